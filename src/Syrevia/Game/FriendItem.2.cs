@@ -1,0 +1,33 @@
+/*
+ * Inspector-editable data for one friend entry: its identity, avatar, star value, type and state,
+ * with ButtonClickedEvent slots to invoke on accept or remove.
+ */
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using SimpleJSON;
+using Sfs2X;
+using Sfs2X.Util;
+using Sfs2X.Entities;
+using Sfs2X.Core;
+using Sfs2X.Logging;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using Syrevia.Game;
+using Syrevia.Scripts.Network;
+
+namespace Syrevia.Game {
+	[System.Serializable]
+	public class FriendItem
+	{
+		public string userId;
+		public string username;
+		public string avatar;
+		public float star;
+		public int type;
+		public int state;
+
+		public Button.ButtonClickedEvent btnAccept;
+		public Button.ButtonClickedEvent btnRemove;
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Net.NetworkInformation;
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using TELRINIA.Utility;
+using UnityEngine.UI;
+
+namespace TELRINIA.Utility {
+public class NetworkSignal : MonoBehaviour
+{
+	public Image imgSignal;
+	private Sfs2X.SmartFox sfs = null;
+
+	private string ipAddr;
+	/// <summary>
+	/// runInBackground keeps the ping and IP checks running while the app is unfocused.
+	/// </summary>
+	void Awake() {
+			imgSignal.gameObject.SetActive(false);
+			Application.runInBackground = true;
+	}
+
+	void Start ()
+	{
+		timeInterval = 5.0f;
+			StartCoroutine (PrepareCheckSinal());
+	}
+
+	IEnumerator PrepareCheckSinal(){
+			// Waits until the connection exists and a ping target is set.
+			while (!Scripts.Network.ConnectionManager.IsInitialized || string.IsNullOrEmpty (Utility.StaticData.IP_PING)) {
+				yield return null;
+			}
+			sfs = Scripts.Network.ConnectionManager.Connection;
+			// The first address is stored as the baseline; any later change counts as a network
+			// switch.
+			ipAddr = Network.player.ipAddress;
+			if (cNetwork != null) {
+				StopCoroutine (cNetwork);
+			}
+			cNetwork = StartCoroutine (CheckNetworkChange ());
+	}
+
+	Coroutine cNetwork, cWarning;
+	IEnumerator CheckNetworkChange(){
+		while (true) {
+			string ip = Network.player.ipAddress;
+				if (string.IsNullOrEmpty (ipAddr)) {
+					ipAddr = ip;
+				} else if(!ipAddr.Equals (ip)) {
+					if (sfs != null) {
+						sfs.Disconnect();
+						sfs = null;
+					}
+					Debug.Log ("Network changed!");
+					AutoFade.LoadLevel("Games");
+					break;
+				}
+				yield return new WaitForSeconds(timeInterval);
+			Ping ping = new Ping (Utility.StaticData.IP_PING);
+				while (!ping.isDone)
+					yield return null;
+			// A ping time of -1 or over 750 ms shows the blinking weak-signal icon.
+			if (ping.time == -1 || ping.time > 750) {
+					Debug.Log ("ping time: " + ping.time);
+					imgSignal.gameObject.SetActive (true);
+					// A new blink coroutine starts on each bad check without stopping the previous
+					// one.
+					cWarning = StartCoroutine (ShowWarning());
+				} else if (cWarning != null) {
+					imgSignal.gameObject.SetActive (false);
+					StopCoroutine (cWarning);
+				}
+		}
+	}
+
+	float timeInterval;
+
+		IEnumerator ShowWarning(){
+			while (true) {
+				var temp = imgSignal.color;
+				// Alpha follows |sin(4t)|, one blink about every 0.785 s, sampled every 0.2 s.
+				imgSignal.color = new Color (temp.r, temp.g, temp.b, Mathf.Abs (Mathf.Sin (Time.time * 4)));
+				yield return new WaitForSeconds(0.2f);
+			}
+		}
+
+}
+}
