@@ -21,11 +21,11 @@ public class ChonDongManager : MonoBehaviour
     public Sprite[] ListSpriteDong;
     public bool IsFree;
 
-    DimondController diamonController;
+    CowBoyController diamonController;
     void Awake()
     {
         Instance = this;
-        diamonController = FindObjectOfType<DimondController>();
+        diamonController = FindObjectOfType<CowBoyController>();
     }
     /// <summary>
     /// Start runs once, so every line begins selected with its label numbered from 1 and its index

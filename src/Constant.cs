@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Constant : MonoBehaviour
+public partial class Constant : MonoBehaviour
 {
     public enum TYPE_CASH 
     {

@@ -160,6 +160,14 @@ public class CowBoyController : MonoBehaviour
         }
     }
 
+    // ChonDongManager.Btn_Thoat: các dòng được chọn
+    public void setDongChon(int[] lines)
+    {
+        arrLineSelect = lines;
+        txtSoDong.text = lines.Length.ToString();
+        txtDat.text = Commons.GetFriendlyNumber(MucCuoc * arrLineSelect.Length);
+    }
+
 	public void exit_OnCLick()
 	{
 		

@@ -5,6 +5,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TELRINIA.Entities;
+using TELRINIA.Utility;
 using Syrevia;
 public class EventItemDetail : MonoBehaviour
 {

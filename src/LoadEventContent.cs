@@ -134,7 +134,7 @@ public class LoadEventContent : MonoBehaviour
             }
             else
             {
-                Syrevia.NotifyBox.Instance.InitNotify("Không kết nối được tới máy chủ, mời bạn thử lại sau ít phút!");
+                StartCoroutine(TELRINIA.UI.Prefaps.NotificationShowInstance.Init().ShowNoti(string.Empty, "Không kết nối được tới máy chủ, mời bạn thử lại sau ít phút!"));
             }
         }));
     }

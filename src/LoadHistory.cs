@@ -182,12 +182,12 @@ public class LoadHistory : MonoBehaviour
                 if (data != null && data.Count > 0)
                 {
                     // During play, the first record is dropped while a spin runs or while
-                    // DimondController reports checkDaoVang. If no spin is running, a
-                    // DimondController must exist in the scene for this check. Removing the only
+                    // CowBoyController reports checkDaoVang. If no spin is running, a
+                    // CowBoyController must exist in the scene for this check. Removing the only
                     // record leaves an empty list, which is still passed on to a builder.
                     if (StaticData.IN_GAME_PLAY)
                     {
-                        if (StaticData.isSpining || FindObjectOfType<DimondController>().checkDaoVang)
+                        if (StaticData.isSpining || FindObjectOfType<CowBoyController>().checkDaoVang)
                         {
                             data.RemoveAt(0);
                         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Facebook.MiniJSON;
 using Syrevia;
-using TELRINIA.Constant;
 using TELRINIA.UI.Prefaps;
 using TELRINIA.Utility;
 using Scripts.Network;

@@ -8,7 +8,6 @@ using TELRINIA.Utility;
 using TELRINIA.UI.Pages;
 using TELRINIA.UI.Prefaps;
 using UnityEngine.EventSystems;
-using Hashtable = Utils.Hashtable;
 using System.Collections;
 using DG.Tweening;
 using System.Collections.Generic;

@@ -739,7 +739,7 @@ namespace Syrevia {
                 default:
                     // Leaving a slot scene is blocked while a spin is running or while
                     // checkDaoVang is set.
-                    if (StaticData.isSpining || FindObjectOfType<DimondController>().checkDaoVang) {
+                    if (StaticData.isSpining || FindObjectOfType<CowBoyController>().checkDaoVang) {
                     } else {
                         AutoFade.LoadLevel("SlotLobby");
                         imgXu.SetActive(true);

@@ -21,7 +21,7 @@ using Sfs2X.Logging;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Syrevia.Game;
-using Syrevia.Scripts.Network;
+using Scripts.Network;
 
 namespace Syrevia {
 	public class King7DoiThuong : MonoBehaviour

@@ -14,7 +14,7 @@ using Sfs2X.Logging;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Syrevia.Game;
-using Syrevia.Scripts.Network;
+using Scripts.Network;
 
 namespace Syrevia.Game {
 	[System.Serializable]

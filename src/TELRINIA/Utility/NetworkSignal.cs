@@ -58,7 +58,7 @@ public class NetworkSignal : MonoBehaviour
 					break;
 				}
 				yield return new WaitForSeconds(timeInterval);
-			Ping ping = new Ping (Utility.StaticData.IP_PING);
+			UnityEngine.Ping ping = new UnityEngine.Ping (Utility.StaticData.IP_PING);
 				while (!ping.isDone)
 					yield return null;
 			// A ping time of -1 or over 750 ms shows the blinking weak-signal icon.

@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TELRINIA.Entities;
-using TELRINIA.Network;
 using UnityEngine.UI;
 using TELRINIA.Utility;
 

@@ -6,7 +6,6 @@
 using UnityEngine;
 
 using TELRINIA.Entities;
-using TELRINIA.Network;
 using UnityEngine.UI;
 
 
@@ -85,7 +84,7 @@ namespace TELRINIA.Utility
         /// text reads false. There is no matching setter here, so a flag is written with
         /// SetString(key, "1").
         /// </summary>
-        public static bool GetBool(string key, bool defaultVal)
+        public static bool GetBool(string key, bool defaultVal = false)
         {
             if (PlayerPrefs.HasKey(key))
             {

@@ -40,6 +40,14 @@ namespace TELRINIA.UI.Prefaps
 		{
 			Show (string.Empty, content, null, null, null, null);
 		}
+		public void Show(string title, string content)
+		{
+			Show (title, content, null, null, null, null);
+		}
+		public void Show(string message, string buttonCancelLabel, string buttonOkLabel, UnityAction onButtonOk)
+		{
+			Show (string.Empty, message, buttonCancelLabel, null, buttonOkLabel, onButtonOk);
+		}
 		public void Show (string title, string content, string btnCancelText, UnityAction _btnCancelAction, string btnOkText, UnityAction _btnOkAction)
 		{
 			// An empty title falls back to the default heading.

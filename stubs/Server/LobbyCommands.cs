@@ -1,0 +1,168 @@
+// Plain stand-in for the game's web API and SmartFox server: the zone login with the game login code and the lobby commands.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Sfs2X.Entities.Data;
+
+namespace StandInServer
+{
+    public partial class GameServer
+    {
+        // Zone login error codes: the client retries once through user/request-glc unless the code is 6, whose message it shows.
+        public const short ErrorZone = 1, ErrorLoginCode = 2, ErrorAlreadyIn = 6;
+
+        // Lists sent with the zone login, kept in state so later jobs (and tests) can fill them:
+        // ticker lines {target, repeat, targetUsers, title, eventId, priority}, news {title, content},
+        // events (EventInfo) and jackpot events (JackpotEventInfo).
+        public readonly List<JsonObject> Tickers = new List<JsonObject>();
+        public readonly List<JsonObject> News = new List<JsonObject>();
+        public readonly List<JsonObject> Events = new List<JsonObject>();
+        public readonly List<JsonObject> JackpotEvents = new List<JsonObject>();
+
+        // user = {id, name, vars}
+        public static ISFSObject UserObject(SfsSession s)
+        {
+            var u = new SFSObject();
+            u.PutInt("id", s.Id);
+            u.PutUtfString("name", s.Account.UserId);
+            u.PutSFSObject("vars", UserVars(s.Account));
+            return u;
+        }
+
+        public static ISFSObject UserVars(Account a)
+        {
+            var v = new SFSObject();
+            v.PutDouble("UserCash", a.Balance);
+            return v;
+        }
+
+        // Tells the client its UserCash (and any other user variable) changed.
+        public void SendUserVars(SfsSession s)
+        {
+            var b = new SFSObject();
+            b.PutInt("user", s.Id);
+            b.PutSFSObject("vars", UserVars(s.Account));
+            s.Send("uservarsUpdate", b);
+        }
+
+        static void LoginError(SfsSession s, short code, string message)
+        {
+            var b = new SFSObject();
+            b.PutUtfString("errorMessage", message);
+            b.PutShort("errorCode", code);
+            s.Send("loginError", b);
+        }
+
+        static string JsonList(IEnumerable<JsonObject> items) => new JsonArray(items.Select(i => i.DeepClone()).ToArray()).ToJsonString(JsonOut);
+
+        // The zone login's data: game list and consts, the player, ticker, news, events, jackpot events.
+        ISFSObject LoginData(Account a)
+        {
+            var games = new JsonArray(Settings.Games.Select(g => (JsonNode)new JsonObject
+            {
+                ["name"] = g,
+                ["icon"] = "",
+                ["message"] = "",
+                ["url"] = g.ToLowerInvariant(),
+                ["active"] = true,
+                ["isActiveHu"] = true,
+                ["enableJackpot"] = false,
+                ["jackpotCash"] = 0,
+            }).ToArray());
+            var consts = new JsonArray();
+            foreach (var (key, value) in new[]
+            {
+                ("social_url", Settings.Fanpage), ("ip_ping", "127.0.0.1"), ("in_review", Settings.AppInReview ? "true" : "false"),
+                ("mini_enable", "true"), ("hot_line", Settings.HotLine), ("email", Settings.Email),
+            })
+            {
+                consts.Add(new JsonObject { ["key"] = key, ["value"] = value });
+            }
+            var user = new JsonObject
+            {
+                ["username"] = a.Username,
+                ["displayName"] = a.DisplayName,
+                ["displayNameChangedTimes"] = 0,
+                ["sex"] = 0,
+                ["avatarUri"] = a.AvatarUri,
+                ["vipId"] = a.VipId,
+                ["gameLevel"] = new JsonObject(),
+                ["gameScore"] = new JsonObject(),
+                ["balances"] = new JsonObject { ["RUB"] = a.Balance },
+            };
+            var d = new SFSObject();
+            d.PutUtfString("jsonConfig", new JsonObject { ["games"] = games, ["consts"] = consts }.ToJsonString(JsonOut));
+            d.PutUtfString("jsonData", user.ToJsonString(JsonOut));
+            // target 2 lines go only to the users they list
+            d.PutUtfString("jsonDataMessage", JsonList(Tickers.Where(t => t["target"]?.ToString() != "2" || (t["targetUsers"] as JsonArray).Any(u => u?.ToString() == a.UserId))));
+            d.PutUtfString("PopUpEvent", JsonList(News));
+            d.PutUtfString("jsonDataEvent", JsonList(Events));
+            d.PutUtfString("JackpotEvent", JsonList(JackpotEvents));
+            return d;
+        }
+
+        void RegisterLobby()
+        {
+            kinds["login"] = (s, b) =>
+            {
+                string zone = b.GetUtfString("zone"), name = b.GetUtfString("user");
+                var p = b.ContainsKey("params") ? b.GetSFSObject("params") : new SFSObject();
+                string code = p.ContainsKey("gameLoginCode") ? p.GetUtfString("gameLoginCode") : null;
+                var a = State.ByLoginCode(code);
+                if (zone != Settings.Zone)
+                {
+                    LoginError(s, ErrorZone, "Khu vực " + zone + " không tồn tại.");
+                }
+                else if (a == null || (!string.IsNullOrEmpty(name) && name != a.UserId))
+                {
+                    LoginError(s, ErrorLoginCode, "Mã đăng nhập không hợp lệ hoặc đã hết hạn.");
+                }
+                else if (s.Account != null)
+                {
+                    LoginError(s, ErrorAlreadyIn, "Bạn đã đăng nhập rồi.");
+                }
+                else
+                {
+                    // The same account on another connection is kicked (its client shows "logged in elsewhere").
+                    var old = SessionOf(a);
+                    if (old != null)
+                    {
+                        EndZoneLogin(old);
+                        old.Close("kick");
+                    }
+                    s.Account = a;
+                    a.OnlineSince = GameState.NowMs;
+                    var reply = new SFSObject();
+                    reply.PutSFSObject("user", UserObject(s));
+                    reply.PutUtfString("zone", zone);
+                    reply.PutSFSObject("params", LoginData(a));
+                    s.Send("login", reply);
+                    Log("sfs #" + s.Id + ": " + a.Username + " in zone " + zone);
+                }
+            };
+
+            commands["UPDATE_USER_VAR_FROM_CACHE"] = (s, p) =>
+            {
+                if (p.ContainsKey("deviceType"))
+                {
+                    s.DeviceType = p.GetUtfString("deviceType");
+                }
+                SendUserVars(s);
+            };
+
+            commands["GET_TIME"] = (s, p) =>
+            {
+                var r = new SFSObject();
+                r.PutLong("date_time", GameState.NowMs);
+                s.SendExt("GET_TIME", r);
+            };
+
+            commands["VQMM_GET_STATE"] = (s, p) =>
+            {
+                var r = new SFSObject();
+                r.PutInt("soLuotQuay", s.Account.Spins);
+                s.SendExt("VQMM_GET_STATE", r);
+            };
+        }
+    }
+}
