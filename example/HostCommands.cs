@@ -166,7 +166,7 @@ namespace Host
             sb.Append("scene: ").Append(SceneManager.GetActiveScene().name).Append('\n');
             foreach (var go in Live())
             {
-                if (go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0)
+                if (go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0 || Clipped(go))
                 {
                     continue;
                 }
@@ -199,6 +199,20 @@ namespace Host
             return sb.ToString();
         }
 
+        // Outside the rect of a RectMask2D above it.
+        static bool Clipped(GameObject go)
+        {
+            for (var t = go.transform.parent; t != null; t = t.parent)
+            {
+                if (t.TryGetComponent(out RectMask2D m) && m.enabled
+                    && !((RectTransform)t).rect.Contains(t.InverseTransformPoint(go.transform.position)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         // Panels the scene table closed at start that are open now, and shown dialogs / spinners.
         public static List<string> Open()
         {
@@ -207,6 +221,25 @@ namespace Host
             open.AddRange(UnityEngine.Object.FindObjectsOfType<ModalLoading>().Select(d => "Loading"));
             open.AddRange(UnityEngine.Object.FindObjectsOfType<Syrevia.Waiting>().Select(d => "Waiting"));
             return open;
+        }
+
+        // The text a target shows: a Text, TMP text or input field (by object name or owner.field).
+        public static string TextOf(string target)
+        {
+            object o = Resolve(target);
+            var go = o as GameObject ?? (o as Component)?.gameObject;
+            if (o is GameObject)
+            {
+                // TryGetComponent: a placeholder would add what GetComponent asks for.
+                o = go.TryGetComponent(out InputField f) ? f : go.TryGetComponent(out Text t) ? t : go.TryGetComponent(out TMPro.TMP_Text tm) ? tm : o;
+            }
+            switch (o)
+            {
+                case Text t: return t.text;
+                case InputField f: return f.text;
+                case TMPro.TMP_Text tm: return tm.text;
+                default: throw new ArgumentException("'" + target + "' shows no text");
+            }
         }
 
         // ---- finding things ----

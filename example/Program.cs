@@ -15,6 +15,19 @@ namespace Host
     {
         const double FrameSeconds = 1 / 30.0;
 
+        // Starts the server stand-in (ports 0 = any free port) and points the client's Config at it.
+        public static GameServer StartServer(ServerSettings settings)
+        {
+            // The client signs its requests with its build constant.
+            settings.SecretKey = Config.SECRET_KEY;
+            var server = new GameServer(settings);
+            server.Start(settings.HttpPort, settings.SfsPort);
+            Config.WEB_API_MAIN = Config.WEB_API_BLAZE = server.ApiUrl;
+            Config.SFS_DEFAULT_HOST = "127.0.0.1";
+            Config.SFS_DEFAULT_TCP_PORT = server.SfsPort;
+            return server;
+        }
+
         // Arguments and GAME_* variables are the server's settings (--http-port, --sfs-port, --quiet, ...).
         public static int Main(string[] args)
         {
@@ -29,13 +42,7 @@ namespace Host
                 Console.Error.WriteLine(ServerSettings.Usage);
                 return 2;
             }
-            // The client signs its requests with its build constant.
-            settings.SecretKey = Config.SECRET_KEY;
-            var server = new GameServer(settings);
-            server.Start(settings.HttpPort, settings.SfsPort);
-            Config.WEB_API_MAIN = Config.WEB_API_BLAZE = server.ApiUrl;
-            Config.SFS_DEFAULT_HOST = "127.0.0.1";
-            Config.SFS_DEFAULT_TCP_PORT = server.SfsPort;
+            var server = StartServer(settings);
             EngineHost.LogEnabled = !settings.Quiet;
 
             Scenes.Register();

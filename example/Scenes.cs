@@ -2,12 +2,12 @@
 // Serialized fields left null are filled by the engine stand-in with blank placeholders (children
 // of their owner, named after the field), so a scene only says what the code looks up by name, tag
 // or type, what starts closed or unset, arrays that need a length, and objects two scripts share.
-using System;
 using System.Collections.Generic;
 using TELRINIA;
 using TELRINIA.Utility;
 using Syrevia;
 using TELRINIA.UI.Game;
+using TELRINIA.UI.Prefaps;
 using TELRINIA.VQMM;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -40,7 +40,7 @@ namespace Host
         }
 
         // ---- "Login": the HUD canvas, kept across scenes, with its login panel ----
-        static void BuildLogin()
+        public static void BuildLogin()
         {
             Basics();
             var canvas = new GameObject("HUDCanvas", typeof(Canvas));
@@ -124,29 +124,23 @@ namespace Host
         }
 
         // ---- "Games": the lobby ----
-        static void BuildGames()
+        public static void BuildGames()
         {
             Basics();
             // PanelGameList (found by name by ConnectionManager) is GamesController's own field.
             var gc = new GameObject("GameController").AddComponent<GamesController>();
             gc.ListImgJackpot = Sprites("Sprites/Game/jackpot_x", 2, 4);
-            // Lobby tile prefab: the jackpot badges of the three bet levels.
-            var icon = Resources.Load<GameObject>("Prefaps/Game/GameIcon").GetComponent<TELRINIA.UI.Prefaps.GameIcon>();
-            if (icon.imgJackPot.Length == 0)
-            {
-                icon.imgJackPot = new[] { Badge(icon, 0), Badge(icon, 1), Badge(icon, 2) };
-            }
         }
 
         // ---- "SlotLobby": room choice of the slot game picked on a tile ----
-        static void BuildSlotLobby()
+        public static void BuildSlotLobby()
         {
             Basics();
             new GameObject("SlotLobby").AddComponent<SlotLobby>();
         }
 
         // ---- the slot table (CowBoyController): 5 reels of 7 cells, 3 visible rows, 20 paylines ----
-        static void BuildSlotTable()
+        public static void BuildSlotTable()
         {
             Basics();
             var con = new GameObject("CowBoyController").AddComponent<CowBoyController>();
@@ -160,6 +154,9 @@ namespace Host
                 reel.background_height = 250;
                 reel.background_count = 7;
                 reel.arrItemCell = new ItemCell[7];
+                // The reel window shows three rows of 250.
+                reel.gameObject.AddComponent<RectMask2D>();
+                Size(reel.gameObject, 250, 750);
                 for (int i = 0; i < 7; i++)
                 {
                     var cell = Child(reel.gameObject, "Cell" + i);
@@ -178,7 +175,9 @@ namespace Host
             con.linesImgShow = new GameObject[20];
             for (int i = 0; i < 20; i++)
             {
+                // A winning line is drawn over the reels.
                 con.LineShow[i] = Child(con.GameCanVas, "Line" + (i + 1));
+                con.LineShow[i].AddComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/Slot/line_" + (i + 1));
                 // The line button shows its own name; its second Image is the "selected" mark.
                 var btn = Child(con.GameCanVas, (i + 1).ToString());
                 btn.AddComponent<Image>();
@@ -193,10 +192,29 @@ namespace Host
         // ---- helpers ----
         static void Basics()
         {
+            Prefabs();
             new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
             new GameObject("EventSystem", typeof(EventSystem));
             // Where notices go when the HUD canvas is hidden.
             new GameObject("DialogCanvas", typeof(Canvas));
+        }
+
+        // Resources prefabs whose shape the code relies on (once per Resources cache).
+        static void Prefabs()
+        {
+            // Dialog: each button in its own holder (Show hides the holder of a button without text).
+            var dlg = Resources.Load<GameObject>("Prefaps/ModalDialog").GetComponent<ModalDialog>();
+            if (dlg.btnOK.transform.parent == dlg.transform)
+            {
+                Under(Child(dlg.gameObject, "OK"), dlg.btnOK);
+                Under(Child(dlg.gameObject, "Cancel"), dlg.btnCancel);
+            }
+            // Lobby tile: the jackpot badges of the three bet levels.
+            var icon = Resources.Load<GameObject>("Prefaps/Game/GameIcon").GetComponent<GameIcon>();
+            if (icon.imgJackPot.Length == 0)
+            {
+                icon.imgJackPot = new[] { Badge(icon, 0), Badge(icon, 1), Badge(icon, 2) };
+            }
         }
 
         static GameObject Child(GameObject parent, string name)

@@ -8,8 +8,8 @@ namespace StandInServer
 {
     public class ServerSettings
     {
-        public int HttpPort = 18080;
-        public int SfsPort = 19933;
+        public int HttpPort = 8080;
+        public int SfsPort = 9933;
         // Salt of the MD5 request signatures; must equal TELRINIA.Utility.Config.SECRET_KEY.
         public string SecretKey = "ppl-secret-key";
         // Zone the SmartFox login must name (Config.SFS_INIT_ZONE).
