@@ -28,6 +28,7 @@ namespace Host
             "  press <object|Component>[N] [method] [arg]  call the handler a button would (no method: click the Button)\n" +
             "  wait <seconds>                              let the game run\n" +
             "  show                                        print what the screen shows\n" +
+            "  scene <name>                                open a scene of the host's table (TaiXiuAdmin: the operator's)\n" +
             "  help, quit";
 
         // ---- input ----
@@ -368,6 +369,9 @@ namespace Host
                     return "";
                 case "show":
                     return Screen();
+                case "scene":
+                    SceneManager.LoadScene(rest);
+                    return "";
                 case "help":
                     return Help + "\n";
                 default:

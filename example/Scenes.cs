@@ -30,6 +30,11 @@ namespace Host
             EngineHost.RegisterScene(First, BuildLogin);
             EngineHost.RegisterScene("Games", BuildGames);
             EngineHost.RegisterScene("SlotLobby", BuildSlotLobby);
+            CardGames.Register();
+            AccountScenes.Register();
+            TaiXiu.Register();
+            MailScenes.Register();
+            SlotScenes.Register();
             // "Lobby" (login with a room to go back to) is the slot table: CowBoyController is the
             // one table in src, and it handles that case (zone = user.gameZone, room "Lobby").
             EngineHost.RegisterScene("Lobby", BuildSlotTable);
@@ -85,12 +90,6 @@ namespace Host
             Under(settings, hud.settingDialog);
             hud.settingDialog.transform.SetAsFirstSibling();
 
-            // Mail: MailItem finds "MailBoxDialog" and "PanelMailContent" by name.
-            hud.mailBox.name = "MailBoxDialog";
-            var mail = hud.mailBox.AddComponent<MailDialogControl>();
-            mail.MailContent.name = "PanelMailContent";
-            mail.MailContent.AddComponent<MailContent>();
-
             // Lucky wheel: RoulleteButtoncontrol finds "LuckyLoop"; the wheel has 12 slots.
             var wheel = hud.vongQuayDialog.AddComponent<RoulleteGamecontrol>();
             hud.vongQuayDialog.AddComponent<RoulleteButtoncontrol>();
@@ -100,17 +99,14 @@ namespace Host
             }
             Child(hud.vongQuayDialog, "LuckyLoop").AddComponent<VQMMManager>();
 
-            // Top-up tabs: 0 top-up, 1 exchange, 2 transfer; each tab mark sits on its tab button.
-            var sao = hud.panelNapDoiChuyen.AddComponent<SaoManager>();
-            sao.Panels = new GameObject[3];
-            sao.imgsActive = new Image[3];
-            for (int i = 0; i < 3; i++)
-            {
-                sao.Panels[i] = Child(hud.panelNapDoiChuyen, "Panel" + i);
-                sao.imgsActive[i] = Child(Child(hud.panelNapDoiChuyen, "Tab" + i), "imgActive").AddComponent<Image>();
-            }
-
             Child(canvas, "NetworkSignal").AddComponent<NetworkSignal>();
+            CardGames.AddToHud(hud, canvas);
+            LobbyHud.AddToHud(hud, canvas);
+            AccountScenes.AddToHud(hud, canvas);
+            TaiXiu.AddToHud(hud);
+            MailScenes.AddToHud(hud, canvas);
+            SlotScenes.AddToHud(hud, canvas);
+            TopUpScenes.AddToHud(hud, canvas);
 
             Panels.Add(hud.panelLogin);
             hud.BroadCast.SetActive(false);
@@ -185,12 +181,13 @@ namespace Host
                 Child(btn, "Mark").AddComponent<Image>();
                 con.linesImgShow[i] = btn;
             }
+            SlotScenes.AddToTable(con);
             con.WinCashRecvTxt.gameObject.SetActive(false);
             Closed(con.DaoVangPanel, con.napTienDialog);
         }
 
         // ---- helpers ----
-        static void Basics()
+        internal static void Basics()
         {
             Prefabs();
             new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
@@ -217,7 +214,7 @@ namespace Host
             }
         }
 
-        static GameObject Child(GameObject parent, string name)
+        internal static GameObject Child(GameObject parent, string name)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
@@ -225,7 +222,7 @@ namespace Host
         }
 
         // Moves objects (or the objects of components) under parent.
-        static void Under(GameObject parent, params UnityEngine.Object[] items)
+        internal static void Under(GameObject parent, params UnityEngine.Object[] items)
         {
             foreach (var o in items)
             {
@@ -234,7 +231,7 @@ namespace Host
             }
         }
 
-        static void Closed(params GameObject[] items)
+        internal static void Closed(params GameObject[] items)
         {
             Panels.RemoveAll(p => p == null);
             foreach (var g in items)
@@ -245,7 +242,7 @@ namespace Host
         }
 
         // A field the game fills itself: no placeholder.
-        static void Unset(params GameObject[] items)
+        internal static void Unset(params GameObject[] items)
         {
             foreach (var g in items)
             {
@@ -253,7 +250,7 @@ namespace Host
             }
         }
 
-        static void Size(GameObject go, float w, float h)
+        internal static void Size(GameObject go, float w, float h)
         {
             ((RectTransform)go.transform).sizeDelta = new Vector2(w, h);
         }

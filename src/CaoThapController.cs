@@ -640,7 +640,7 @@ public class CaoThapController : MonoBehaviour
         if (_idcard == 0 && checkPlay == false)
         {
             btnPlay.SetActive(true);
-            txtTienDat.text = "0";
+            txtTienDat.text = _earnValue;
             txtTienAnCao.text = "0";
             txtTienAnThap.text = "0";
             txtTime.text = "00:00";
@@ -690,7 +690,7 @@ public class CaoThapController : MonoBehaviour
             {
                 aaa[i].SetActive(false);
             }
-            txtTienDat.text = "0";
+            txtTienDat.text = _earnValue;
             txtTienAnCao.text = "0";
             txtTienAnThap.text = "0";
 

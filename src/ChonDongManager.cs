@@ -161,7 +161,7 @@ public class ChonDongManager : MonoBehaviour
         // If nothing is selected, line 0 is used, so the controller never gets an empty array.
         if(list_dong_chon.Count == 0)
         {
-            list_30_dong[0].isClick = true;
+            list_30_dong[0].Dong_Click();
             list_dong_chon.Add(0);
         }
         Debug.Log ("-----------------" + list_dong_chon.Count);

@@ -54,9 +54,9 @@ public class ChuyenKhoanController : MonoBehaviour
             {
                 IDictionary invDict = (IDictionary)Json.Deserialize(www.downloadHandler.text);
                 IDictionary data = (IDictionary)invDict["data"];
-                // The flag is compared as the text "false". Any other value, including a
-                // missing-case variant, is treated as enabled.
-                string enabled = data["enabled"].ToString();
+                // The flag is compared as the text "false" in any case, so a JSON boolean false
+                // (MiniJSON gives "False") counts too. Any other value is treated as enabled.
+                string enabled = data["enabled"].ToString().ToLower();
                 IList reasons = (IList)data["reasons"];
                 if (enabled == "false")
                 {
@@ -133,7 +133,7 @@ public class ChuyenKhoanController : MonoBehaviour
             StartCoroutine(Syrevia.Commons.showReportText(txtReport, "Tài khoản nhập lại không chính xác !!!"));
             GenerateCapcha();
         }
-        else if (int.Parse(txtSoSaoChuyen.text) <= 0)
+        else if (!double.TryParse(txtSoSaoChuyen.text, out double soSao) || soSao <= 0)
         {
             StartCoroutine(Syrevia.Commons.showReportText(txtReport, "Số sao bạn nhập không hợp lệ !!!"));
             GenerateCapcha();
@@ -175,10 +175,8 @@ public class ChuyenKhoanController : MonoBehaviour
                         // example, 5000 − 1000 = 4000.
                         double tiSoSauGD = StaticData.baseUser.balances.RUB - double.Parse(txtSoSaoChuyen.text);
                         StartCoroutine(Syrevia.Commons.CurrencyChange(HUDCanvas.Instance.Avatar.GetComponentInChildren<BasePlayer>().txtCash, HUDCanvas.Instance.Avatar.GetComponentInChildren<BasePlayer>().UserCash, tiSoSauGD, 1, true));
-                        // Parses the shown balance text as the animation start. This expects the
-                        // text to be plain-numeric; the friendly-number format set in OnEnable may
-                        // not parse.
-                        StartCoroutine(Syrevia.Commons.CurrencyChange(txtSoDuSao, double.Parse(txtSoDuSao.text), tiSoSauGD, 1, true));
+                        // Starts from the cached balance the text shows.
+                        StartCoroutine(Syrevia.Commons.CurrencyChange(txtSoDuSao, StaticData.baseUser.balances.RUB, tiSoSauGD, 1, true));
                         // Assigned immediately while the animation above also drives the same
                         // text, so the two write to one field.
                         txtSoDuSao.text = (StaticData.baseUser.balances.RUB - double.Parse(txtSoSaoChuyen.text)).ToString();

@@ -137,7 +137,6 @@ public class CowBoyAnim : MonoBehaviour
         // scrolling and tries again the next frame.
         if (arrItemCell[6].GetComponent<RectTransform>().localPosition.y <= 250f)
         {
-            for (var i = 0; i < arrItemCell.Length; i++)
             {
                 Vector3 locaPositionIitem4 = new Vector3(0f, 500f, 0f);
                 Vector3 locaPositionIitem5 = new Vector3(0f, 250f, 0f);
@@ -152,11 +151,12 @@ public class CowBoyAnim : MonoBehaviour
                 .OnComplete(() =>
                 {
 
-                    // Only the call that sees checkLastSlotAnimStop equal to 4 clears isSpining.
-                    if (con.checkLastSlotAnimStop == 4)
+                    // Only the reel that started last clears isSpining and shows the result.
+                    if (con.arrSlot[con.checkLastSlotAnimStop] != this)
                     {
-                        con.isSpining = false;
+                        return;
                     }
+                    con.isSpining = false;
                     IEPlaySpinAnim = con.playAnim();
                     StartCoroutine(IEPlaySpinAnim);
                 });

@@ -384,6 +384,8 @@ public class CowBoyController : MonoBehaviour
     {
         Debug.Log("OnLogin");
         this.sfs.Send(new JoinRoomRequest("Lobby"));
+        User_Cash = sfs.MySelf.GetVariable("UserCash").GetDoubleValue();
+        txtXu.text = Commons.GetFriendlyNumber(User_Cash);
 
         var param = SFSObject.NewInstance();
         param.PutUtfString("deviceType", Config.PLATFORM);
@@ -565,7 +567,7 @@ public class CowBoyController : MonoBehaviour
         ran.Add(4);
         for (int i = 0; i < arrSlot.Length; i++)
         {
-            int tmp = UnityEngine.Random.Range(0, ran.Count - 1);
+            int tmp = UnityEngine.Random.Range(0, ran.Count);
             int value = ran[tmp];
             ran.RemoveAt(tmp);
             yield return new WaitForSeconds(0.25f);
@@ -721,7 +723,6 @@ public class CowBoyController : MonoBehaviour
             }
             txtThang.text = Commons.GetFriendlyNumber(Win_Cash);
             User_Cash = User_Cash + Win_Cash;
-            txtXu.text = Commons.GetFriendlyNumber(User_Cash);
             IList listLineRsult = (IList)Facebook.MiniJSON.Json.Deserialize(lineResult);
             Debug.Log(lineResult);
             yield return new WaitForSeconds(2.5f);
@@ -779,7 +780,7 @@ public class CowBoyController : MonoBehaviour
     public void getUserWinCash()
     {
         StartCoroutine(Syrevia.Commons.CurrencyChange(txtXu, User_Cash, User_Cash + Miner_cash, 1f));
-        User_Cash = User_Cash + Win_Cash;
+        User_Cash = User_Cash + Miner_cash;
         txtXu.text = Commons.GetFriendlyNumber(User_Cash);
         txtThang.text = Commons.GetFriendlyNumber(Win_Cash + Miner_cash);
     }
@@ -788,6 +789,7 @@ public class CowBoyController : MonoBehaviour
     {
         float duration = 5f;
         float UpPixel = 20;
+        double cash = User_Cash; // before playAnim adds the win
         Debug.Log(txtXu.transform.position);
         Vector3 pos = WinCashRecvTxt.transform.position;
         WinCashRecvTxt.text = "+" + Commons.GetFriendlyNumber(Win_Cash);
@@ -795,7 +797,7 @@ public class CowBoyController : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         StartCoroutine(Syrevia.Commons.MoveObjectToPos(WinCashRecvTxt.gameObject, txtXu.transform.position, new Vector3(1f, 1f, 1f), 1f));
         yield return new WaitForSeconds(1f);
-        StartCoroutine(Syrevia.Commons.CurrencyChange(txtXu, User_Cash, User_Cash + Win_Cash, 1f));
+        StartCoroutine(Syrevia.Commons.CurrencyChange(txtXu, cash, cash + Win_Cash, 1f));
         WinCashRecvTxt.gameObject.SetActive(false);
         WinCashRecvTxt.transform.position = pos;
 

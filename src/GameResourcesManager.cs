@@ -74,7 +74,7 @@ public class GameResourcesManager : MonoBehaviour
             string lower = nameOrUrl.ToLower();
             string url = lower.StartsWith("http://") || lower.StartsWith("https://")
                 ? nameOrUrl : Syrevia.Commons.JoinUrl(Config.WEB_API_MAIN, "bundles/" + nameOrUrl);
-            UnityWebRequest www = UnityWebRequest.Get(url);
+            UnityWebRequest www = UnityWebRequestAssetBundle.GetAssetBundle(url);
             www.SendWebRequest();
             while (!www.isDone)
             {
@@ -86,7 +86,7 @@ public class GameResourcesManager : MonoBehaviour
             }
             if (string.IsNullOrEmpty(www.error))
             {
-                bundle = AssetBundle.LoadFromMemory(www.downloadHandler.data);
+                bundle = DownloadHandlerAssetBundle.GetContent(www);
             }
             else
             {

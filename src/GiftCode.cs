@@ -44,7 +44,7 @@ public class GiftCode : MonoBehaviour {
             // an invalid or used code.
             string stCode = (data["statusCode"]).ToString();
 						if (stCode == "Ok") {
-							ModalDialogInstance.Init().Show("THÔNG BÁO", "Chúc mừng bạn đã nhận được ... từ GiftCode!!! ");
+							ModalDialogInstance.Init().Show("THÔNG BÁO", "Chúc mừng bạn đã nhận được " + Commons.GetFriendlyNumber(Convert.ToDouble(((IDictionary)data["data"])["amt"])) + " từ GiftCode!!! ");
 							// Clearing the field on success keeps the same code from being resent
 							// by a second tap.
 							Pass.text = string.Empty;

@@ -31,7 +31,9 @@ public class HistoryIItem : MonoBehaviour
 
     DoiThuongController doiThuong;
     void Start()
-    {}
+    {
+        doiThuong = FindObjectOfType<DoiThuongController>();
+    }
     public void SetUpNapSao(double time, double price, string detail)
     {
         txtTime.text = ConvertToDateTime(time);
@@ -53,8 +55,7 @@ public class HistoryIItem : MonoBehaviour
         txtReason.text = Commons.GetFriendlyNumber(price) + " Sao";
         txtMoney.text = hsd;
 
-        // doiThuong is never assigned in this class, so this branch relies on it being set
-        // elsewhere before status becomes non-zero.
+        // A fresh row has status 0; a row set up again uses the controller Start found.
         if (status != 0)
         {
             doiThuong.SetTrangThaiGiaoDich(stt,txtName);

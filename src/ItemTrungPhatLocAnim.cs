@@ -78,7 +78,7 @@ public class ItemTrungPhatLocAnim : MonoBehaviour
         {
             StartFinishAnim();
         }
-        else
+        if (_spin)
         {
             setScrolling();
         }
@@ -86,8 +86,8 @@ public class ItemTrungPhatLocAnim : MonoBehaviour
 
     public void StartFinishAnim()
     {
-        // Waits until cell 6 has scrolled to 250 or below before snapping; until then nothing
-        // moves, as scrolling has stopped.
+        // Waits until cell 6 has scrolled to 250 or below before snapping; until then the reel
+        // keeps scrolling.
         if (arrItemCell[6].GetComponent<RectTransform>().localPosition.y <= 250)
         {
             Vector3 new_pos1 = new Vector3(0, 110, 0);

@@ -226,6 +226,7 @@ public class LoadHistory : MonoBehaviour
             else
             {
                 ModalDialogInstance.Init().Show("LỖI KẾT NỐI", "Không kết nối được tới máy chủ, mời bạn thử lại sau ít phút!");
+                interable_buttons(true);
                 return;
             }
         })); ;
@@ -262,7 +263,7 @@ public class LoadHistory : MonoBehaviour
             UserItem.GetComponent<ItemTopUser>().SetTopUser(date, userName, betAmt,
                 wonAmt, isJackpot, roomName);
         }
-        isLoading = true;
+        isLoading = false;
         interable_buttons(true);
         yield return null;
     }

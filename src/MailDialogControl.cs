@@ -50,6 +50,7 @@ public class MailDialogControl : MonoBehaviour {
         IList itemMail = (IList)data["data"];
        
         Debug.Log("so mail: " + itemMail.Count);
+        idMail.Clear();
         for (int i = 0; i < itemMail.Count; i++)
         {
             IDictionary info = (IDictionary)itemMail[i];
@@ -61,8 +62,7 @@ public class MailDialogControl : MonoBehaviour {
 			 // 02-01-1970 in UTC before the conversion to local time.
 			 var dateTime = ConvertToDateTime(Double.Parse(info["time"].ToString()));
 			string mailid = info["id"].ToString();
-            // Ids are appended on every fetch and never cleared here, so repeated fetches repeat
-            // ids in this list.
+            // The list is cleared on each fetch, so it holds the ids of the rows shown.
             idMail.Add(info["id"].ToString());
             List<string>listMailId= new List<string>{mailid};
 

@@ -39,9 +39,9 @@ public class MailItem : MonoBehaviour {
 	
 	void Start () {
 		clickMail.onClick.AddListener(ViewMail);
-		// Looked up by object name, so both objects must be active when this row starts.
+		// Looked up by object name, so the dialog must be active when this row starts.
 		maildialog = GameObject.Find("MailBoxDialog").GetComponent< MailDialogControl >();
-		mc = GameObject.Find("PanelMailContent").GetComponent< MailContent >();
+		mc = MailContent.GetComponent< MailContent >();
 		
 	}
 	public void SetItemMail (string id,string content, string titlel, string date,List<string>mailD,string typeUserId)
@@ -114,7 +114,7 @@ public class MailItem : MonoBehaviour {
           {
 	            Debug.Log(www.downloadHandler.text);
 	            IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
-                this.gameObject.SetActive(false);
+                foreach (Transform item in transform.parent) { item.gameObject.SetActive(false); }
       
         }else{
           

@@ -46,6 +46,7 @@ using Facebook.MiniJSON;
         SmartFox sfs;
         public Text HuTxt;
         bool isShowCashAnim;
+        bool choKetQua;
         IEnumerator ie;
         public GameObject LichSuBacayPopup;
         public GameObject spinIcon;
@@ -69,10 +70,10 @@ using Facebook.MiniJSON;
         {
             
 
-            // The last card's animation decides the state. A time of 0 means the deal has settled
-            // and spinning may resume. A time of 1 means the reveal has just finished, so the win
-            // amount is shown once.
-            if (CardAniQuay[SlotBai - 1].time == 0)
+            // The last card's animation decides the state. A time of 0 (with the reply in) means
+            // the deal has settled and spinning may resume. A time of 1 means the reveal has just
+            // finished, so the win amount is shown once.
+            if (CardAniQuay[SlotBai - 1].time == 0 && !choKetQua)
             {
                 DangQuay = false;
             }
@@ -113,6 +114,8 @@ using Facebook.MiniJSON;
         {
             coinReceived.gameObject.SetActive(false);
             CheckAuToSpinImage.SetActive(false);
+            isShowCashAnim = false;
+            choKetQua = false;
             checkAutoSpin = false;
             DangQuay = false;
         }
@@ -132,12 +135,6 @@ using Facebook.MiniJSON;
         {
             string cmd = (string)evt.Params["cmd"];
             SFSObject pars = (SFSObject)evt.Params["params"];
-            // Responses with statusMini false are dropped here. Because of this, the error
-            // branches in LoadState and ShowResult never see such a response.
-            if (!pars.GetBool("statusMini"))
-            {
-                return;
-            }
             Debug.Log(cmd);
             switch (cmd)
             {
@@ -244,6 +241,7 @@ using Facebook.MiniJSON;
         }
         private void ShowResult(SFSObject pars)
             {
+                  choKetQua = false;
                   string message = pars.GetUtfString("message");
                     if (!pars.GetBool("statusMini"))
                     {
@@ -311,6 +309,7 @@ using Facebook.MiniJSON;
                     // A coroutine that has finished cannot be restarted, so a fresh instance is
                     // stored for the next time auto-spin is turned on.
                     ie = AutoSpin();
+                    checkAutoSpin = false;
                     CheckAuToSpinImage.SetActive(false);
                     break;
                 }
@@ -361,6 +360,7 @@ using Facebook.MiniJSON;
             {
                 StartCoroutine(spinButtonAnim());
                 DangQuay = true;
+                choKetQua = true;
                 Quay_OnClick();
             }
         }

@@ -40,12 +40,6 @@ public class MiniBaCayManager : MonoBehaviour {
 		string cmdId = (string)evt.Params["cmd"];
 		ISFSObject param = (ISFSObject)evt.Params["params"];
 
-		// A false statusMini drops the response here, so the message-dialog branches inside
-		// LoadState and ShowResult never run.
-		if (!param.GetBool("statusMini")) {
-			return;
-		}
-
 		switch (cmdId) {
 			case "MINI_POKER_GET_STATE":
 				{

@@ -46,6 +46,7 @@ public class MiniPokerCardManager : MonoBehaviour
     public Text coinReceived;
     public Text HuTxt;
     bool isShowCashAnim;
+    bool choKetQua;
     double jackpotBanker = 0;
     public GameObject LichSuPopup;
     private bool checkOn;
@@ -87,6 +88,7 @@ public class MiniPokerCardManager : MonoBehaviour
     {
         checkOn = false;
         isShowCashAnim = false;
+        choKetQua = false;
         checkAuto.SetActive(false);
         coinReceived.gameObject.SetActive(false);
         checkAutoSpin = false;
@@ -128,9 +130,9 @@ public class MiniPokerCardManager : MonoBehaviour
             StaticData.CheckChangeScene = false;
         }
 
-        // The last slot's animation time decides when a spin is over: 0 means idle and releases
-        // DangQuay, 1 triggers the prize pop-up once per spin.
-        if (CardAniQuay[SlotBai - 1].time == 0)
+        // The last slot's animation time decides when a spin is over: 0 (with the reply in) means
+        // idle and releases DangQuay, 1 triggers the prize pop-up once per spin.
+        if (CardAniQuay[SlotBai - 1].time == 0 && !choKetQua)
         {
             DangQuay = false;
         }
@@ -215,6 +217,7 @@ public class MiniPokerCardManager : MonoBehaviour
                 // A spent enumerator cannot be restarted, so a fresh one is stored for the next
                 // time auto is switched on.
                 ie = AutoSpin();
+                checkAutoSpin = false;
                 checkAuto.SetActive(false);
                 yield break;
             }
@@ -245,6 +248,7 @@ public class MiniPokerCardManager : MonoBehaviour
         {
             StartCoroutine(spinButtonAnim());
             DangQuay = true;
+            choKetQua = true;
             Quay_OnClick();
         }
     }
@@ -424,13 +428,6 @@ public class MiniPokerCardManager : MonoBehaviour
         string cmd = (string)evt.Params["cmd"];
         SFSObject pars = (SFSObject)evt.Params["params"];
 
-        // Replies without statusMini set are dropped here, which also happens before LoadState and
-        // ShowResult can show their error messages.
-        if (!pars.GetBool("statusMini"))
-        {
-            return;
-        }
-
         switch (cmd)
         {
             case "MINI_POKER_GET_STATE":
@@ -550,6 +547,7 @@ public class MiniPokerCardManager : MonoBehaviour
 
     private void ShowResult(SFSObject pars)
     {
+        choKetQua = false;
         //so tien trong hu
         jackpotBanker = pars.GetDouble("jackpotBanker");
         // The jackpot counts up before the status check, so it updates even when the result

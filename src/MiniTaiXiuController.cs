@@ -335,8 +335,8 @@ public class MiniTaiXiuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Routes server extension responses by "cmd". Any response without a true "statusMini" is
-    /// dropped before routing.
+    /// Routes server extension responses by "cmd". A response without a true "statusMini" reaches
+    /// only the handlers with an error branch; other Tai Xiu refusals show their message.
     /// </summary>
     void ResponseReceived(BaseEvent evt)
     {
@@ -349,7 +349,15 @@ public class MiniTaiXiuController : MonoBehaviour
             message = pars.GetUtfString("message");
         }
 
-        if (!pars.GetBool("statusMini")) return;
+        // A Tai Xiu refusal: GET_STATE and KQ show theirs, the others here; any other command is not for this panel.
+        if (!pars.GetBool("statusMini") && cmd != "MINI_TAI_XIU_GET_STATE" && cmd != "MINI_TAI_XIU_KQ")
+        {
+            if (cmd.StartsWith("MINI_TAI_XIU_") && message != string.Empty)
+            {
+                ModalDialogInstance.Init().Show(message);
+            }
+            return;
+        }
 
         switch (cmd)
         {
@@ -1003,7 +1011,7 @@ public class MiniTaiXiuController : MonoBehaviour
             SoTienUserBetTaiTxt.text = string.Empty;
             SoTienUserBetXiuTxt.text = string.Empty;
         }
-        if (KIEU_CUOC == DAT_CUA.TAI)
+        else if (KIEU_CUOC == DAT_CUA.TAI)
         {
             SoTienUserBetTaiTxt.text = Commons.GetFriendlyNumber(totalBet);
         }
@@ -1379,6 +1387,7 @@ public class MiniTaiXiuController : MonoBehaviour
                 else
                 {
                     soTienCuocThuong = "0";
+                    SoTienUserBetTaiTxt.text = "0";
                 }
                 
             }
@@ -1396,10 +1405,11 @@ public class MiniTaiXiuController : MonoBehaviour
                 else
                 {
                     soTienCuocThuong = "0";
+                    SoTienUserBetXiuTxt.text = "0";
                 }
             }
 
-            mucCuoc = int.Parse(soTienCuocThuong);
+            mucCuoc = double.Parse(soTienCuocThuong);
         }
     }
     /// <summary>
@@ -1431,7 +1441,7 @@ public class MiniTaiXiuController : MonoBehaviour
                 if(soTienCuocThuong != null)
                 {
                     SoTienUserBetTaiTxt.text = Commons.GetFriendlyNumber(double.Parse(soTienCuocThuong));
-                    mucCuoc = int.Parse(soTienCuocThuong);
+                    mucCuoc = double.Parse(soTienCuocThuong);
                 }
                 
             }
@@ -1444,7 +1454,7 @@ public class MiniTaiXiuController : MonoBehaviour
                 if(soTienCuocThuong != null)
                 {
                     SoTienUserBetXiuTxt.text = Commons.GetFriendlyNumber(double.Parse(soTienCuocThuong));
-                    mucCuoc = int.Parse(soTienCuocThuong);
+                    mucCuoc = double.Parse(soTienCuocThuong);
                 }
                 
             }
@@ -1526,6 +1536,7 @@ public class MiniTaiXiuController : MonoBehaviour
     /// </summary>
     public void btnChiTietPhienClick(int index)
     {
+        SessionDetail.gameObject.SetActive(false);
         SessionDetail.gameObject.SetActive(true);
         if (gameState == GAME_STATE.PREPARING)
         {
@@ -1549,7 +1560,26 @@ public class MiniTaiXiuController : MonoBehaviour
                 Destroy(lsXepHang[i]);
             }
         }
+        lsXepHang.Clear();
         TopUserTaiXiu.SetActive(true);
+        // Rows as the sibling games fill theirs: rank, player, winnings.
+        StartCoroutine(Commons.GetDataAPI(Commons.URLEndpoint.Blaze, "leader-board/get-top-winners-taixiu-mini", new Dictionary<string, string>(), (www) =>
+        {
+            if (www.error != null)
+            {
+                ModalDialogInstance.Init().Show("LỖI KẾT NỐI", "Không kết nối được tới máy chủ, mời bạn thử lại sau ít phút!", null, null, null, null);
+                return;
+            }
+            IList data = (IList)((IDictionary)Json.Deserialize(www.downloadHandler.text))["data"];
+            for (int i = 0; i < data.Count; i++)
+            {
+                IDictionary row = (IDictionary)data[i];
+                GameObject item = Instantiate(itemTopUser);
+                item.GetComponent<ItemTopUser>().setTXTopUser((i + 1).ToString(), row["username"].ToString(), double.Parse(row["wonAmt"].ToString()));
+                item.transform.SetParent(panelTopUser, false);
+                lsXepHang.Add(item);
+            }
+        }));
     }
 
 

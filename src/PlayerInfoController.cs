@@ -94,9 +94,9 @@ public class PlayerInfoController : MonoBehaviour
                     }
 
                     // Thời gian chơi
-                    int totalPlayedTime = int.Parse(data["totalPlayedTime"].ToString());
-                    int totalHours = totalPlayedTime / (1000 * 60 * 60);
-                    int totalMinutes = (totalPlayedTime % (1000 * 60 * 60)) / (1000 * 60);
+                    long totalPlayedTime = long.Parse(data["totalPlayedTime"].ToString());
+                    long totalHours = totalPlayedTime / (1000 * 60 * 60);
+                    long totalMinutes = (totalPlayedTime % (1000 * 60 * 60)) / (1000 * 60);
                     total_time_play.text = Commons.GetFriendlyNumber(totalHours) +
                         " Giờ " + totalMinutes + " Phút";
 
@@ -116,7 +116,7 @@ public class PlayerInfoController : MonoBehaviour
                     }
                     else
                     {
-                        max_win.text = "0 Xu";
+                        max_win.text = "0 Sao";
                     }
 
                     IDictionary balances = (IDictionary)data["balances"];
@@ -266,12 +266,12 @@ public class PlayerInfoController : MonoBehaviour
                                 txtRetypePass.text = string.Empty;
                                 UserData.SetString("auto_login", "0");
                                 UserData.SetString("is_login_fb", "0");
-                                UserData.SetString("is_login_play_now", "1");
+                                UserData.SetString("is_login_play_now", "0");
                                 ChangePassPanel.SetActive(false);
                             }
                             else
                             {
-                                ModalDialogInstance.Init().Show(null, "Mật khẩu không chính xác.Vui lòng kiểm tra lại!!!");
+                                ModalDialogInstance.Init().Show(null, ((IList)jsonObject["messages"])[0].ToString());
                             }
 
                         }

@@ -1,10 +1,12 @@
+using Syrevia.Game;
+using TELRINIA.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// Các thẻ chọn cách nạp trong hộp thoại nạp tiền (HUDCanvas.napTienDialog): thẻ cào, SMS (Visa)
 /// và IAP. GamesController.CheckEnable ẩn những cách bị tắt; khi mở, thẻ đầu tiên còn hiện được
-/// chọn.
+/// chọn. Mỗi thẻ cho King7NapTien cùng object tải bảng giá của cách nạp đó.
 /// </summary>
 public class SelectType : MonoBehaviour
 {
@@ -19,6 +21,14 @@ public class SelectType : MonoBehaviour
             visa();
         else if (IAP.gameObject.activeSelf)
             iap();
+        // Mở từ thẻ vừa đổi được (HUDCanvas.open_ReLid): nạp luôn thẻ đó, serial và mã điền sẵn.
+        if (StaticData.isRelid && Card.gameObject.activeSelf && TryGetComponent(out King7NapTien nap))
+        {
+            StaticData.isRelid = false;
+            nap.txtSerial.text = StaticData.CARD_SERI;
+            nap.txtCode.text = StaticData.CARD_CODE;
+            nap.ShowNapTheHolder();
+        }
     }
 
     public void napthe()
@@ -43,5 +53,7 @@ public class SelectType : MonoBehaviour
         panelIAP.SetActive(panel == panelIAP);
         Card.color = Visa.color = IAP.color = Color.black;
         tab.color = Color.white;
+        if (TryGetComponent(out King7NapTien nap))
+            nap.BtnTab_OnClick(tab == Visa ? 1 : tab == Card ? 2 : 3);
     }
 }

@@ -81,13 +81,10 @@ public class TabHeader : MonoBehaviour
         {
             return;
         }
-        // Clears only the other tabs. The chosen tab turns itself on in TabItem.OnSelect.
+        // Highlights the chosen tab and clears the others.
         foreach (var item in tabItems)
         {
-            if (!tabID.Equals(item.TabID))
-            {
-                item.Selected = false;
-            }
+            item.Selected = tabID.Equals(item.TabID);
         }
 
         // selectedTabID is stored only when there is a listener.

@@ -21,7 +21,7 @@ public class TabItem : MonoBehaviour
         {
             _selected = value;
             // Stops if the object has been destroyed, which Unity's null comparison detects.
-            if (gameObject == null)
+            if (this == null)
             {
                 return;
             }

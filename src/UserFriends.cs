@@ -117,11 +117,15 @@ public class UserFriends : MonoBehaviour
         yield return request;
 
         // cập nhật quan hệ bạn bè
-        ChangeUserRelation(friendId, action);
+        bool ok = string.IsNullOrEmpty(request.error);
+        if (ok)
+        {
+            ChangeUserRelation(friendId, action);
+        }
 
         if (callBack != null)
         {
-            callBack(true);
+            callBack(ok);
         }
     }
 	

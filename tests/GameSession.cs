@@ -52,6 +52,25 @@ namespace Tests
 
         public void UntilShown(string text, float maxSimSeconds = 30) => Until(() => Screen.Contains(text), maxSimSeconds);
 
+        // A member who signed in on this device before (name and password remembered, auto login on), in the lobby
+        // with the zone login done (the HUD shows the name); setup runs on the server first.
+        public static GameSession Member(string name, string pass, Action<GameServer, Account> setup = null, Action<ServerSettings> settings = null)
+        {
+            var game = new GameSession(settings, start: false);
+            lock (game.Server.State.Sync)
+            {
+                var a = game.Server.State.Create(game.Server.Settings, name, name);
+                a.PasswordMd5 = GameServer.Md5(pass);
+                setup?.Invoke(game.Server, a);
+            }
+            TELRINIA.Utility.UserData.SetString("uname", name);
+            TELRINIA.Utility.UserData.SetString("password", pass);
+            TELRINIA.Utility.UserData.SetString("auto_login", "1");
+            EngineHost.LoadFirstScene(Scenes.First);
+            game.UntilShown("txtDisplayName: " + name);
+            return game;
+        }
+
         public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
         public void Dispose()

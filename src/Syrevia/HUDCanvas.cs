@@ -334,7 +334,8 @@ namespace Syrevia {
                         string title = messages[0].ToString();
                         if (statusCode == "Ok") {
                             IDictionary data = (IDictionary)result["data"];
-                            string jCoin = data["amt"].ToString();
+                            string jCoin = Commons.GetFriendlyNumber(System.Convert.ToDouble(data["amt"]));
+                            ModalDialogInstance.Init().Show("THÔNG BÁO", "Chúc mừng bạn đã nhận được " + jCoin + " từ GiftCode!!!");
                             // On success the field is cleared so the same code is not sent again
                             // by accident.
                             this.txtGifCode.text = string.Empty;
@@ -450,19 +451,19 @@ namespace Syrevia {
             Instance.isDrag = true;
             float x, y;
             x = Input.mousePosition.x + z;
-            if (x + z < leftBorder) {
+            if (x < leftBorder) {
                 x = leftBorder;
             }
-            if (x + z > rightBorder) {
+            if (x > rightBorder) {
                 x = rightBorder;
             }
             
             y = Input.mousePosition.y + t;
             
-            if (y + t < botBorder) {
+            if (y < botBorder) {
                 y = botBorder;
             }
-            if (y + t > topBorder) {
+            if (y > topBorder) {
                 y = topBorder;
             }
             transform.position = new Vector2(x, y);
@@ -610,7 +611,7 @@ namespace Syrevia {
             }
         }
         public void BtnDoiThuong() {
-            doiThuongDialog.SetActive(true);
+            LoadDoiThuongDialog();
         }
 
         public void profile_Click() {
@@ -712,6 +713,7 @@ namespace Syrevia {
             Instance.isDisplayMiniGame = false;
             hideMinigameObject();
             Instance.gameObject.transform.localScale = new Vector3(0, 0, 0);
+            sfs = ConnectionManager.Connection;
             if (sfs != null) {
                 sfs.RemoveAllEventListeners();
                 if (sfs.IsConnected) {

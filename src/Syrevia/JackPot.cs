@@ -89,6 +89,13 @@ namespace Syrevia
         }
         public void Open_OnClick()
         {
+            // The first open on a connection listens to it and asks for the jackpot; pushes keep it current.
+            if (sfs != Scripts.Network.ConnectionManager.Connection)
+            {
+                sfs = Scripts.Network.ConnectionManager.Connection;
+                sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+                sfs.Send(new ExtensionRequest("JACK_POT_INFO", new SFSObject()));
+            }
 			StartCoroutine(Show());
         }
         /// <summary>

@@ -687,7 +687,7 @@ namespace Syrevia {
 		/// <summary>
 		/// An unrecognised provider falls back to index 0.
 		/// </summary>
-		void OnDoiTheChangeTab(string provider) {
+		public void OnDoiTheChangeTab(string provider) {
 			int idx = 0;
 			switch (provider) {
 			case "MB":

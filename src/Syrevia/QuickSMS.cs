@@ -38,13 +38,28 @@ namespace Syrevia
             Show(true);
         }
 
+        /// <summary>
+        /// Gửi tin nạp number/content; với isCheckSmsActive thì chỉ khi nạp SMS đang bật
+        /// (StaticData.SMS_ENABLE).
+        /// </summary>
         public static void Show(bool isCheckSmsActive)
         {
+            if (isCheckSmsActive && TELRINIA.Utility.StaticData.SMS_ENABLE != 1)
+            {
+                ModalDialogInstance.Init().Show("THÔNG BÁO", "Chức năng nạp SMS đang tạm khóa!");
+                return;
+            }
+            Send();
         }
 
+        /// <summary>
+        /// Mở trình nhắn tin của máy với số và nội dung soạn sẵn.
+        /// </summary>
         public static void Send()
         {
-
+            if (string.IsNullOrEmpty(number) || string.IsNullOrEmpty(content))
+                return;
+            Application.OpenURL("sms:" + number + "?body=" + System.Uri.EscapeDataString(content));
         }
     }
 }

@@ -49,6 +49,7 @@ namespace StandInServer
     {
         public int Status = 200;
         public JsonNode Json;
+        public string Text;     // a plain-text body instead of Json
     }
 
     public partial class GameServer : IDisposable
@@ -80,6 +81,13 @@ namespace StandInServer
             RegisterCore();
             RegisterLogin();
             RegisterLobby();
+            RegisterMail();
+            RegisterTaiXiu();
+            RegisterCardGames();
+            RegisterSlots();
+            RegisterTopUp();
+            RegisterAccount();
+            RegisterHud();
         }
 
         public void Start() => Start(Settings.HttpPort, Settings.SfsPort);
@@ -116,6 +124,7 @@ namespace StandInServer
         public void Stop()
         {
             listener?.Stop();
+            txTimer?.Dispose();
             foreach (var s in Sessions())
             {
                 s.Close(null);
@@ -143,7 +152,8 @@ namespace StandInServer
             try
             {
                 r.Body = string.IsNullOrWhiteSpace(body) ? null : JsonNode.Parse(body) as JsonObject;
-                if (!web.TryGetValue(r.Path, out var handler))
+                // "a/b/*" answers every "a/b/<id>" without a path of its own.
+                if (!web.TryGetValue(r.Path, out var handler) && !web.TryGetValue(r.Path.Substring(0, r.Path.LastIndexOf('/') + 1) + "*", out handler))
                 {
                     reply = Fail("Không tìm thấy dịch vụ " + r.Path, 404, "NotFound");
                 }
@@ -164,10 +174,10 @@ namespace StandInServer
                 Log("/" + r.Path + " failed: " + e);
                 reply = Fail("Máy chủ gặp lỗi, mời bạn thử lại sau!", 500, "ServerError");
             }
-            Log(r.Method + " /" + r.Path + " -> " + reply.Status + " " + (reply.Json?["messages"]?.ToJsonString(JsonOut) ?? ""));
+            Log(r.Method + " /" + r.Path + " -> " + reply.Status + " " + ((reply.Json as JsonObject)?["messages"]?.ToJsonString(JsonOut) ?? reply.Text ?? ""));
             ctx.Response.StatusCode = reply.Status;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
-            await ctx.Response.WriteAsync(reply.Json.ToJsonString(JsonOut));
+            ctx.Response.ContentType = (reply.Text != null ? "text/plain" : "application/json") + "; charset=utf-8";
+            await ctx.Response.WriteAsync(reply.Text ?? reply.Json.ToJsonString(JsonOut));
         }
 
         // {statusCode, messages, data}: the envelope every reply has.
@@ -231,6 +241,7 @@ namespace StandInServer
                         continue;
                     }
                     var (kind, body) = Sfs2X.Core.SfsWire.Decode(line);
+                    s.LastActive = GameState.NowMs;
                     lock (State.Sync)
                     {
                         try
@@ -320,6 +331,7 @@ namespace StandInServer
         public readonly int Id;         // SmartFox user id
         public Account Account;         // set by the zone login
         public string DeviceType = "";
+        public long LastActive = GameState.NowMs; // epoch ms of its last message
         readonly StreamWriter writer;
 
         public SfsSession(GameServer server, TcpClient tcp, int id)

@@ -12,7 +12,21 @@ namespace StandInServer
         public string Subject;
         public string Body;
         public long Time;           // epoch ms
-        public int State;           // 0 = unread, 1 = read
+        public HashSet<string> ReadBy = new HashSet<string>();  // users who read it
+
+        public int StateFor(string userId) => ReadBy.Contains(userId) ? 1 : 0;  // 0 = unread, 1 = read
+
+        public void SetRead(string userId, bool read)
+        {
+            if (read)
+            {
+                ReadBy.Add(userId);
+            }
+            else
+            {
+                ReadBy.Remove(userId);
+            }
+        }
     }
 
     public class Account

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Sfs2X.Entities.Data;
 
 namespace StandInServer
@@ -33,6 +34,7 @@ namespace StandInServer
         {
             var v = new SFSObject();
             v.PutDouble("UserCash", a.Balance);
+            v.PutUtfString("UserID", a.UserId);
             return v;
         }
 
@@ -55,6 +57,20 @@ namespace StandInServer
 
         static string JsonList(IEnumerable<JsonObject> items) => new JsonArray(items.Select(i => i.DeepClone()).ToArray()).ToJsonString(JsonOut);
 
+        // BaseUserInfo: the player's name, avatar and balance (login data and GET_GAME_INFO).
+        JsonObject UserJson(Account a) => new JsonObject
+        {
+            ["username"] = a.Username,
+            ["displayName"] = a.DisplayName,
+            ["displayNameChangedTimes"] = 0,
+            ["sex"] = 0,
+            ["avatarUri"] = a.AvatarUri,
+            ["vipId"] = a.VipId,
+            ["gameLevel"] = new JsonObject(),
+            ["gameScore"] = new JsonObject(),
+            ["balances"] = new JsonObject { ["RUB"] = a.Balance },
+        };
+
         // The zone login's data: game list and consts, the player, ticker, news, events, jackpot events.
         ISFSObject LoginData(Account a)
         {
@@ -62,7 +78,7 @@ namespace StandInServer
             {
                 ["name"] = g,
                 ["icon"] = "",
-                ["message"] = "",
+                ["message"] = Settings.Maintenance.Contains(g) ? "Game đang bảo trì, mời bạn quay lại sau!" : "",
                 ["url"] = g.ToLowerInvariant(),
                 ["active"] = true,
                 ["isActiveHu"] = true,
@@ -72,24 +88,13 @@ namespace StandInServer
             var consts = new JsonArray();
             foreach (var (key, value) in new[]
             {
-                ("social_url", Settings.Fanpage), ("ip_ping", "127.0.0.1"), ("in_review", Settings.AppInReview ? "true" : "false"),
+                ("social_url", ApiUrl + "social/"), ("ip_ping", Settings.PingHost), ("in_review", Settings.AppInReview ? "true" : "false"),
                 ("mini_enable", "true"), ("hot_line", Settings.HotLine), ("email", Settings.Email),
             })
             {
                 consts.Add(new JsonObject { ["key"] = key, ["value"] = value });
             }
-            var user = new JsonObject
-            {
-                ["username"] = a.Username,
-                ["displayName"] = a.DisplayName,
-                ["displayNameChangedTimes"] = 0,
-                ["sex"] = 0,
-                ["avatarUri"] = a.AvatarUri,
-                ["vipId"] = a.VipId,
-                ["gameLevel"] = new JsonObject(),
-                ["gameScore"] = new JsonObject(),
-                ["balances"] = new JsonObject { ["RUB"] = a.Balance },
-            };
+            var user = UserJson(a);
             var d = new SFSObject();
             d.PutUtfString("jsonConfig", new JsonObject { ["games"] = games, ["consts"] = consts }.ToJsonString(JsonOut));
             d.PutUtfString("jsonData", user.ToJsonString(JsonOut));
@@ -98,18 +103,43 @@ namespace StandInServer
             d.PutUtfString("PopUpEvent", JsonList(News));
             d.PutUtfString("jsonDataEvent", JsonList(Events));
             d.PutUtfString("JackpotEvent", JsonList(JackpotEvents));
+            if (!a.IsGuest)
+            {
+                d.PutSFSObject("onlineGiftInfo", OnlineGiftInfo(a));
+            }
             return d;
+        }
+
+        // SmartFox's user idle time (Settings.IdleSeconds): checked until the server stops.
+        async Task IdleWatch()
+        {
+            while (HttpPort == 0 || app != null)
+            {
+                await Task.Delay(100);
+                lock (State.Sync)
+                {
+                    foreach (var s in Sessions().Where(s => s.Account != null && GameState.NowMs - s.LastActive > Settings.IdleSeconds * 1000))
+                    {
+                        EndZoneLogin(s);
+                        s.Close("idle");
+                    }
+                }
+            }
         }
 
         void RegisterLobby()
         {
+            if (Settings.IdleSeconds > 0)
+            {
+                _ = IdleWatch();
+            }
             kinds["login"] = (s, b) =>
             {
                 string zone = b.GetUtfString("zone"), name = b.GetUtfString("user");
                 var p = b.ContainsKey("params") ? b.GetSFSObject("params") : new SFSObject();
                 string code = p.ContainsKey("gameLoginCode") ? p.GetUtfString("gameLoginCode") : null;
                 var a = State.ByLoginCode(code);
-                if (zone != Settings.Zone)
+                if (zone != Settings.Zone && zone != SlotZone)
                 {
                     LoginError(s, ErrorZone, "Khu vực " + zone + " không tồn tại.");
                 }

@@ -156,7 +156,10 @@ namespace StandInServer
                 return Ok(UserInfo(a));
             };
 
-            web["cms/get-game-app-config"] = r => Ok(new JsonObject
+            // The config of a build ("partner_version_platform") of the server's partner.
+            web["cms/get-game-app-config"] = r => !r.Q("buildInfo").StartsWith(Settings.Partner + "_")
+                ? Fail("Không tìm thấy cấu hình cho bản cài đặt " + r.Q("buildInfo") + "!", 404, "NotFound")
+                : Ok(new JsonObject
             {
                 ["email"] = Settings.Email,
                 ["hotLine"] = Settings.HotLine,
@@ -219,7 +222,7 @@ namespace StandInServer
                     ["subject"] = m.Subject,
                     ["body"] = m.Body,
                     ["time"] = m.Time,
-                    ["state"] = m.State,
+                    ["state"] = m.StateFor(a.UserId),
                 }).ToArray()));
             };
         }

@@ -20,8 +20,19 @@ namespace StandInServer
         // Tai Xiu round: betting phase and result phase, in seconds.
         public double TaiXiuBetSeconds = 50;
         public double TaiXiuResultSeconds = 15;
+        // Usernames allowed to use the Tai Xiu operator panel (ROOM_TAIXIU_CONFIG); their chat lines are marked.
+        public string[] TaiXiuOperators = { "admin" };
+        // SmartFox user idle time: a zone user who sends nothing for this long is disconnected with reason "idle" (0 = never).
+        public double IdleSeconds = 0;
+        // Cao Thấp: seconds a round lasts before its winnings are taken.
+        public double CaoThapSeconds = 120;
         // Gift codes the server creates: code -> amount credited once per account.
         public Dictionary<string, double> GiftCodes = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase) { ["TANTHU"] = 10000 };
+        // Gold-time frames ("HHmmss-HHmmss,..."; empty = no gold-time event) and the bonus of each frame.
+        public string GoldTime = "";
+        public double GoldTimeBonus = 5000;
+        // News of the mailbox and the login popup: "title|content" each.
+        public string[] News = { };
         // Mail put in every new registered account's inbox; an empty subject sends none.
         public string WelcomeSubject = "Chào mừng bạn đến với Phát Phát Lộc";
         public string WelcomeBody = "Chúc bạn chơi game vui vẻ và may mắn!";
@@ -33,8 +44,24 @@ namespace StandInServer
         public bool CardEnabled = true;
         public bool IapEnabled = true;
         public bool BrokersEnabled = true;
+        // Top-up and exchange: the SMS top-up number, the stars that must stay after a shop exchange, star transfer rules.
+        public string SmsNumber = "8771";
+        public double TradeMinCash = 0;
+        public bool TransferEnabled = true;
+        public double TransferMin = 10000, TransferMax = 10000000, TransferFee = 0.02;
+        // Lobby and HUD: the partner whose builds get the app config (Config.PARTNER), the seconds between two
+        // LIST_JACKPOT pushes, the online gift's steps (seconds online -> cash, repeated after the last), the host the
+        // client pings (const ip_ping), the games under maintenance (their tiles carry a message).
+        public string Partner = "ppl";
+        public string PingHost = "127.0.0.1";
+        public string[] Maintenance = { };
+        public double JackpotPushSeconds = 5;
+        public (int seconds, double cash)[] OnlineGifts = { (600, 1000), (1800, 2000), (3600, 5000) };
         // Slot games listed in the lobby, in tile order (the jackpot badges use the first three).
         public string[] Games = { "Diamond", "HoaQua", "AiCap" };
+        // Gold jackpot (JackPot dialog): the fee of one join, and the joined players that trigger the award.
+        public double JackpotFee = 1000;
+        public int JackpotPlayers = 5;
         public bool Quiet = false;
 
         // One entry per setting: name (arg --name, env GAME_NAME with '-' as '_'), and how to apply a value.
@@ -48,8 +75,15 @@ namespace StandInServer
             ("start-spins", (s, v) => s.StartSpins = int.Parse(v)),
             ("tx-bet-seconds", (s, v) => s.TaiXiuBetSeconds = Num(v)),
             ("tx-result-seconds", (s, v) => s.TaiXiuResultSeconds = Num(v)),
+            ("tx-operators", (s, v) => s.TaiXiuOperators = v.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)),
+            ("idle-seconds", (s, v) => s.IdleSeconds = Num(v)),
+            ("caothap-seconds", (s, v) => s.CaoThapSeconds = Num(v)),
             ("gift-codes", (s, v) => s.GiftCodes = ParseCodes(v)),
+            ("gold-time", (s, v) => s.GoldTime = v),
+            ("gold-time-bonus", (s, v) => s.GoldTimeBonus = Num(v)),
+            ("news", (s, v) => s.News = v.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)),
             ("hot-line", (s, v) => s.HotLine = v),
+            ("jackpot-push-seconds", (s, v) => s.JackpotPushSeconds = Num(v)),
             ("app-in-review", (s, v) => s.AppInReview = bool.Parse(v)),
             ("quiet", (s, v) => s.Quiet = v == "" || bool.Parse(v)),
         };

@@ -31,7 +31,10 @@ namespace UnityEngine
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 if (!cache.TryGetValue((key, typeof(GameObject)), out var tg) || Object.IsNull(tg))
+                {
                     cache[(key, typeof(GameObject))] = tg = Placeholders.NewTemplate(name);
+                    if (EngineHost.s_Prefabs.TryGetValue(key, out var build)) build((GameObject)tg);
+                }
                 o = t == typeof(GameObject) ? tg : ((GameObject)tg).GetComponent(t);
             }
             else

@@ -73,6 +73,10 @@ namespace UnityEngine
 
         public static void LoadFirstScene(string name) => LoadSceneNow(name, LoadSceneMode.Single);
 
+        // The prefab table: build shapes the asset named name (a Resources prefab or an asset bundle's) when first loaded.
+        internal static readonly Dictionary<string, Action<GameObject>> s_Prefabs = new Dictionary<string, Action<GameObject>>();
+        public static void RegisterPrefab(string name, Action<GameObject> build) => s_Prefabs[name] = build;
+
         public static void NotifyIo() => s_Io.Set();
         public static bool WaitIo(int milliseconds) => s_Io.WaitOne(milliseconds);
         internal static void BeginIo() => Interlocked.Increment(ref s_PendingIo);

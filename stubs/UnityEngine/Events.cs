@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (engine): UnityEngine.Events (UnityAction, UnityEvent), UnityEngine.SceneManagement, UnityEngine.Purchasing (types only).
+// Stand-in for UnityEngine (engine): UnityEngine.Events (UnityAction, UnityEvent), UnityEngine.SceneManagement.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -123,9 +123,3 @@ namespace UnityEngine.SceneManagement
     }
 }
 
-namespace UnityEngine.Purchasing
-{
-    // Unity IAP is not part of this player: only the types src declares fields of.
-    public interface IStoreController { }
-    public interface IExtensionProvider { }
-}

@@ -192,17 +192,15 @@ namespace Scripts.Network
 
                         if (index == 0)
                         {
-                            // Round-tripping through double.ToString makes int.Parse throw on
-                            // fractional values or values beyond int range.
-                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(int.Parse(ketquatx[0].ToString()), int.Parse(ketquatx[1].ToString()), int.Parse(ketquatx[2].ToString()));
+                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(ketquatx[0], ketquatx[1], ketquatx[2]);
                         }
                         if (index == 1)
                         {
-                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(int.Parse(ketquabc[0].ToString()), int.Parse(ketquabc[1].ToString()), int.Parse(ketquabc[2].ToString()));
+                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(ketquabc[0], ketquabc[1], ketquabc[2]);
                         }
                         if (index == 2)
                         {
-                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(int.Parse(ketquatj[0].ToString()), int.Parse(ketquatj[1].ToString()), int.Parse(ketquatj[2].ToString()));
+                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(ketquatj[0], ketquatj[1], ketquatj[2]);
                         }                        
                         index++;
                         
@@ -227,7 +225,7 @@ namespace Scripts.Network
                             {
                                 
                                 BroadCastItem broadCastItem = new BroadCastItem(message, LifeCycle.Loop, BroadcastType.Normal, BroadcastPriority.Normal, string.Empty, 1);
-                                StaticData.BroadCastListItem.Add(broadCastItem);
+                                TextRunnerLoop.Instance.AddBroadCast(broadCastItem);
                             }
                         }
                         else
@@ -284,7 +282,7 @@ namespace Scripts.Network
                                         txtUserCash.text = Commons.GetFriendlyNumber(lastUpdateTotalCash);
                                     }
                                     lastUpdateTotalCash = totalCash;
-                                    mInstance.StartCoroutine(UpdateCurrencyTextBox(goUserCash, changeCash, totalCash, delayTime));
+                                    coroutineUpdateCash = mInstance.StartCoroutine(UpdateCurrencyTextBox(goUserCash, changeCash, totalCash, delayTime));
                                 }
                             }
                         }

@@ -18,7 +18,7 @@ using Sfs2X.Entities.Match;
 
 namespace Syrevia.Game
 {
-    public class King7NapTien : MonoBehaviour
+    public class King7NapTien : MonoBehaviour, IStoreListener
     {
         public GameObject PanelHolder;
         public GameObject PanelContentHolder;
@@ -75,6 +75,7 @@ namespace Syrevia.Game
         private string noItemCardMess, noItemSmsMess, noItemInAppMess;
 
         private int currentTabIdx = 0;
+        private int selectedSmsNetwork = (int)Constant.CardType.MOBI;
 
         private static IStoreController m_StoreController;
         private static IExtensionProvider m_StoreExtensionProvider;
@@ -89,6 +90,7 @@ namespace Syrevia.Game
                 return;
 
             sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+            modalPanel = ModalPanel.Instance();
             isActiveCardCharge = false;
             isActiveSmsCharge = false;
 
@@ -99,6 +101,7 @@ namespace Syrevia.Game
 
         void Start()
         {
+            GetConfig();
         }
         private void ResponseReceived(BaseEvent evt)
         {
@@ -152,19 +155,36 @@ namespace Syrevia.Game
                     Waiting.Stop();
                     if (pms.GetUtfString("tyGiaType") == "IN-APP-PURCHASE")
                     {
+                        BindInApp(pms);
                     }
                     else if (pms.GetUtfString("tyGiaType") == "PP-CARD")
                     {
+                        BindCard(pms);
                     }
                     else if (pms.GetUtfString("tyGiaType") == "SMS")
                     {
+                        BindSms(pms);
                     }
+                    PanelNoItem.SetActive((currentTabIdx == 1 ? lstSms.Count : currentTabIdx == 2 ? lstCard.Count : lstInApp.Count) == 0);
                     break;
             }
         }
 
+        /// <summary>
+        /// 1 SMS, 2 thẻ cào, 3 in-app: hiện khung của thẻ đó rồi xin tỷ giá của nó.
+        /// </summary>
         public void BtnTab_OnClick(int index)
         {
+            currentTabIdx = index;
+            PanelSmsHolder.SetActive(index == 1);
+            PanelCardHolder.SetActive(index == 2);
+            PanelInAppHolder.SetActive(index == 3);
+            HideNapTheHolder();
+            PanelNoItem.SetActive(false);
+            txtMessNoItem.text = index == 1 ? noItemSmsMess : index == 2 ? noItemCardMess : noItemInAppMess;
+            if (index == 1)
+                GetGroupConfig();
+            GetInfo();
         }
 
         /// <summary>
@@ -270,6 +290,89 @@ namespace Syrevia.Game
             // match the new data.
             GetCardItem(seletedCardType);
 
+        }
+
+        /// <summary>
+        /// Gói nạp trên cửa hàng: mảng như của thẻ, thêm mã sản phẩm "arrItemId". Bấm một gói là mua
+        /// qua cửa hàng, cửa hàng được khởi tạo lần đầu với các mã này.
+        /// </summary>
+        public void BindInApp(ISFSObject pms)
+        {
+            foreach (Transform tf in RecInAppContent.transform)
+            {
+                Destroy(tf.gameObject);
+            }
+            lstInApp.Clear();
+
+            string[] arrItemId = pms.GetUtfStringArray("arrItemId");
+            double[] arrTyGia = pms.GetDoubleArray("arrTyGia");
+            double[] arrMenhGiaThe = pms.GetDoubleArray("arrMenhGiaThe");
+            string[] arrDonViTien = pms.GetUtfStringArray("arrDonViTien");
+            ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+            for (int i = 0; i < arrTyGia.Length; i++)
+            {
+                TyGiaItem ls = new TyGiaItem();
+                ls.index = i;
+                ls.itemId = arrItemId[i];
+                ls.tyGia = arrTyGia[i];
+                ls.menhGia = arrMenhGiaThe[i];
+                ls.donViTien = arrDonViTien[i];
+                ls.btnClick = new Button.ButtonClickedEvent();
+                ls.btnClick.AddListener(() => { BuyInApp(ls.itemId); });
+                lstInApp.Add(ls);
+                builder.AddProduct(ls.itemId, ProductType.Consumable);
+
+                GameObject newBtn = Instantiate(btnInAppEntity);
+                NapTienEntity cvs = newBtn.GetComponent<NapTienEntity>();
+                cvs.txtTienGame.text = String.Format("{0} {1}", Commons.GetFriendlyNumber(ls.tyGia), TELRINIA.Utility.UserData.getSelectedCurrency() == "RUB" ? "Xu" : "Siling");
+                cvs.txtTienThuc.text = String.Format("{0} {1}", Commons.GetFriendlyNumber(ls.menhGia), ls.donViTien);
+                cvs.button.onClick = ls.btnClick;
+                newBtn.transform.SetParent(RecInAppContent, false);
+            }
+            if (m_StoreController == null)
+            {
+                UnityPurchasing.Initialize(this, builder);
+            }
+        }
+
+        public void BuyInApp(string itemId)
+        {
+            if (m_StoreController == null)
+            {
+                modalPanel.Show("Cửa hàng chưa sẵn sàng, mời bạn thử lại sau!");
+                return;
+            }
+            Waiting.Start();
+            m_StoreController.InitiatePurchase(itemId);
+        }
+
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+        {
+            m_StoreController = controller;
+            m_StoreExtensionProvider = extensions;
+        }
+
+        public void OnInitializeFailed(InitializationFailureReason error)
+        {
+            Debug.Log("IAP: " + error);
+        }
+
+        /// <summary>
+        /// Cửa hàng đã thu tiền: máy chủ kiểm tra biên nhận rồi trả lời NAP_INAPP_PURCHASE.
+        /// </summary>
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
+        {
+            ISFSObject pms = SFSObject.NewInstance();
+            pms.PutUtfString("productId", e.purchasedProduct.definition.id);
+            pms.PutUtfString("receipt", e.purchasedProduct.receipt);
+            ConnectionManager.SendRequest("NAP_INAPP_PURCHASE", pms);
+            return PurchaseProcessingResult.Complete;
+        }
+
+        public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+        {
+            Waiting.Stop();
+            modalPanel.Show("Giao dịch chưa được thanh toán, tài khoản của bạn không được cộng sao!");
         }
 
         #region Param
@@ -378,7 +481,7 @@ namespace Syrevia.Game
                     noItemCardMess = arrCV[i];
                     if (currentTabIdx == 2)
                     {
-                        txtMessNoItem.text = noItemInAppMess;
+                        txtMessNoItem.text = noItemCardMess;
                     }
                 }
                 if (arrCK[i] == "SMS_ACTIVE")
@@ -386,7 +489,7 @@ namespace Syrevia.Game
                     noItemSmsMess = arrCV[i];
                     if (currentTabIdx == 1)
                     {
-                        txtMessNoItem.text = noItemInAppMess;
+                        txtMessNoItem.text = noItemSmsMess;
                     }
                 }
                 if (arrCK[i] == "INAPP_ACTIVE")
@@ -400,12 +503,27 @@ namespace Syrevia.Game
             }
         }
 
+        /// <summary>
+        /// index là Constant.CardType của nhà mạng gửi tin (MOBI, VIETTEL, VINA).
+        /// </summary>
         public void BtnSmsSetNetwork(int index)
         {
+            selectedSmsNetwork = index;
+            imgSelectedSmsMB.gameObject.SetActive(index == (int)Constant.CardType.MOBI);
+            imgSelectedSmsVT.gameObject.SetActive(index == (int)Constant.CardType.VIETTEL);
+            imgSelectedSmsVN.gameObject.SetActive(index == (int)Constant.CardType.VINA);
         }
 
+        /// <summary>
+        /// Soạn tin theo mẫu của nhà mạng đang chọn ({0} mã gói, {1} userId, {2} đơn vị tiền) và mở
+        /// trình nhắn tin của máy tới số SMS_NUMBER qua QuickSMS.
+        /// </summary>
         public void SendSms(string codeVT, string codeVI, string codeMO, string currency)
         {
+            bool vt = selectedSmsNetwork == (int)Constant.CardType.VIETTEL, vn = selectedSmsNetwork == (int)Constant.CardType.VINA;
+            QuickSMS.number = smsNumber;
+            QuickSMS.content = string.Format(vt ? strFormat_SMS_VT : vn ? strFormat_SMS_VI : strFormat_SMS_MO, vt ? codeVT : vn ? codeVI : codeMO, TELRINIA.Utility.StaticData.user.userId, currency);
+            QuickSMS.Show();
         }
 
         public void ShowNapTheHolder()
@@ -418,8 +536,22 @@ namespace Syrevia.Game
             PanelNapTheHolder.SetActive(false);
         }
 
+        /// <summary>
+        /// Gửi serial và mã thẻ của loại thẻ đang chọn; cả hai không được để trống.
+        /// </summary>
         public void BtnSubmitNapThe_Click()
         {
+            if (txtSerial.text.Trim().Length == 0 || txtCode.text.Trim().Length == 0)
+            {
+                modalPanel.Show("Bạn chưa nhập đủ số serial và mã thẻ!");
+                return;
+            }
+            Waiting.Start();
+            ISFSObject pms = SFSObject.NewInstance();
+            pms.PutUtfString("cardType", new[] { "", "MB", "VT", "VN", "BIT" }[seletedCardType]);
+            pms.PutUtfString("serial", txtSerial.text.Trim());
+            pms.PutUtfString("code", txtCode.text.Trim());
+            ConnectionManager.SendRequest("NAP_TIEN_THE_CAO", pms);
         }
 
         /// <summary>
@@ -494,6 +626,9 @@ namespace Syrevia.Game
         private void GetInfo()
         {
             Waiting.Start();
+            ISFSObject pms = SFSObject.NewInstance();
+            pms.PutUtfString("tyGiaType", currentTabIdx == 1 ? "SMS" : currentTabIdx == 2 ? "PP-CARD" : "IN-APP-PURCHASE");
+            ConnectionManager.SendRequest("GET_TY_GIA_QUY_DOI", pms);
         }
 
         public void GetConfig()

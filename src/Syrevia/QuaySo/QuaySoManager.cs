@@ -233,6 +233,7 @@ namespace Syrevia.QuaySo
 
         public void GetConfig()
         {
+            sfs.Send(new ExtensionRequest("QUAY_SO_CONFIG", SFSObject.NewInstance()));
         }
 
         public void Show()
@@ -484,6 +485,7 @@ namespace Syrevia.QuaySo
             {
                 ModalPanel.Instance().Show(pars.GetUtfString("message"));
                 Hide();
+                ActiveButton(true);
                 yield break;
             }
 

@@ -121,13 +121,12 @@ namespace TELRINIA.Utility
                 imgAvatar.sprite = null;
                 yield break;
             }
-            // For http URLs the sprite is set only when url.Equals(imgAvatar) holds, comparing the
-            // string with the Image component.
+            // For http URLs the sprite is set once the download succeeds.
             if (url.ToLower().StartsWith("http"))
             {
                 WWW www = new WWW(url);
                 yield return www; //...load image from url
-                if (url.Equals(imgAvatar))
+                if (string.IsNullOrEmpty(www.error))
                 {
                     imgAvatar.sprite = Sprite.Create(
                         www.texture,

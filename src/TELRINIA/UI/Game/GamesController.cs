@@ -452,10 +452,10 @@ namespace TELRINIA.UI.Game
                         string thongBao = string.Format("Người chơi {0} thắng {1} tại game {2} ", userName, Commons.GetFriendlyNumber(winCash), roomName);
                         if(!StaticData.APP_IN_REVIEW)
                         {
-                        // Server win messages are queued in the shared ticker list. The 0 is the
+                        // Server win messages are queued on the ticker. The 0 is the
                         // repeat count passed to BroadCastItem.
                         BroadCastItem broadCastItem = new BroadCastItem(thongBao, LifeCycle.Loop, BroadcastType.Normal, BroadcastPriority.Normal, string.Empty, 0);
-                        StaticData.BroadCastListItem.Add(broadCastItem);
+                        TextRunnerLoop.Instance.AddBroadCast(broadCastItem);
                         }
                       }
                       break;
@@ -472,7 +472,6 @@ namespace TELRINIA.UI.Game
                           else
                           timeWait = 60f;
                           TaiXiuIcon.txtTime.fontSize = 60;
-                        }
                             // The totals animate from the last shown values to the new ones over
                             // 0.5 s. The new values then become the base for the next update.
                             StartCoroutine(Commons.CurrencyChange(
@@ -499,6 +498,7 @@ namespace TELRINIA.UI.Game
                          {
                             timeRemainTemp = 0;
                          }                   
+                        }
                       }
                       break;
                       case "MINI_TAI_XIU_CAN_CUA":
@@ -624,6 +624,7 @@ namespace TELRINIA.UI.Game
                     {
                         case "social_url":
                             StaticData.SOCIAL_URL = config.value;
+                            UserFriends.GetFriends();
                             break;
                         case "ip_ping":
                             StaticData.IP_PING = config.value;
@@ -664,6 +665,12 @@ namespace TELRINIA.UI.Game
                 StartCoroutine(FindAvata(svcUser));
                
             }
+            // The online-time gift counter (on the HUD canvas) starts from the login data.
+            OnlineGift onlineGift = Syrevia.HUDCanvas.Instance.transform.parent.GetComponentInChildren<OnlineGift>(true);
+            if (onlineGift != null && resObj.ContainsKey(Params.ONLINE_GIFT_INFO))
+            {
+                onlineGift.Init(resObj.GetSFSObject(Params.ONLINE_GIFT_INFO));
+            }
             // Dòng broadcast
             if (resObj.ContainsKey(Params.JSON_DATA_BROAD_CAST_MSG)&& !StaticData.APP_IN_REVIEW)
             {
@@ -700,6 +707,22 @@ namespace TELRINIA.UI.Game
                 // and then GET_TIME is sent so the gold-time icon can be checked against server
                 // time.
                 StaticData.eventInfo = JsonHelper.getJsonArray<EventInfo>(resObj.GetUtfString(Params.JSON_DATA_EVENT));
+                // The old dots and banners leave the strip before the new banners come: Destroy
+                // only acts at the end of the frame, and the counts below are of the new ones.
+                foreach (Transform child in Syrevia.HUDCanvas.Instance.scrollDot)
+                {
+                    Destroy(child.gameObject);
+                }
+                Syrevia.HUDCanvas.Instance.scrollDot.DetachChildren();
+                for (int i = Syrevia.HUDCanvas.Instance.ListAds.childCount - 1; i >= 0; i--)
+                {
+                    Transform child = Syrevia.HUDCanvas.Instance.ListAds.GetChild(i);
+                    if(child.gameObject.GetComponent<Button>().enabled == true)
+                    {
+                       child.SetParent(null);
+                       Destroy(child.gameObject);
+                    }          
+                }
                 for(int i=0; i < StaticData.eventInfo.Length; i++)
                 {
                     Debug.Log(StaticData.eventInfo.Length);
@@ -711,17 +734,6 @@ namespace TELRINIA.UI.Game
                 }               
               
                 sfs.Send(new ExtensionRequest("GET_TIME", SFSObject.NewInstance()));
-                foreach (Transform child in Syrevia.HUDCanvas.Instance.scrollDot)
-                {
-                    Destroy(child.gameObject);
-                }
-                foreach (Transform child in Syrevia.HUDCanvas.Instance.ListAds)
-                {
-                    if(child.gameObject.GetComponent<Button>().enabled == true)
-                    {
-                       Destroy(child.gameObject);
-                    }          
-                }
                 Syrevia.HUDCanvas.Instance.posAdsX = Syrevia.HUDCanvas.Instance.ListAds.gameObject.GetComponent<RectTransform>().localPosition.x;
                 Syrevia.HUDCanvas.Instance.ListAds.GetComponent<RectTransform>().localPosition=new Vector3(0,0);
                 // The dot row padding depends on the banner count: 100 for fewer than 3, 80 for 3
@@ -937,7 +949,7 @@ namespace TELRINIA.UI.Game
                 // The server number is cast straight to BroadcastPriority, so it must be a value
                 // that enum defines.
                 int priority = int.Parse(data["priority"].ToString());
-                TextRunnerLoop.Instance.AddBroadCast(message, LifeCycle.Loop, broadCastType, (BroadcastPriority)priority, eventId, repeat);
+                TextRunnerLoop.Instance.AddBroadCast(message, LifeCycle, broadCastType, (BroadcastPriority)priority, eventId, repeat);
             }
         }
 
@@ -982,7 +994,7 @@ namespace TELRINIA.UI.Game
         /// <summary>
         /// Asks the web service for a new game login code. The digest is MD5 over userId, zone,
         /// clientInfo and the secret key joined in that order, so the server must join them the
-        /// same way. A transport error or a non-200 reply falls back to a full re-login in
+        /// same way. A transport error, a non-200 reply or a refusal falls back to a full re-login in
         /// RequestGame.
         /// </summary>
         private void RequestGameLoginCode()
@@ -1008,8 +1020,11 @@ namespace TELRINIA.UI.Game
                         Debug.Log(www.downloadHandler.text);
                         if (svcResult.messages.Count > 0)
                         {
+                            RequestGame();
                             return;
                         }
+                        StaticData.user.gameLoginCode = svcResult.data.gameLoginCode;
+                        SendLoginRequest();
                     }
                     else
                     {

@@ -94,7 +94,7 @@ namespace TELRINIA.UI.Prefaps
                 playGame(config.name);
         }
 
-        public void setTextHu(int _nho, int _vua, int _lon)
+        public void setTextHu(double _nho, double _vua, double _lon)
         {
             // Each counter animates from its last value only when the shown text differs; the
             // final text is then set directly and the value kept as the next start.
@@ -120,7 +120,9 @@ namespace TELRINIA.UI.Prefaps
             // The dice game opens in place without leaving the server.
             if (gameName == "TaiXiu")
             {
-                MiniGameItem item = new MiniGameItem();
+                // A disabled item on its own object: a MiniGameItem made with new is null to Unity.
+                MiniGameItem item = new GameObject("TaiXiuItem").AddComponent<MiniGameItem>();
+                item.enabled = false;
                 item.bundleName = "minitaixiu-active";
                 HUDCanvas.Instance.btnTaiXiuOnClick(item);
                 return;
