@@ -104,10 +104,14 @@ namespace Host
             Closed(Child(xeng.gameObject, "XengFree"));
             Child(pieces, "TaoBan").AddComponent<TaoBanController>();
             Child(pieces, "Tabs").AddComponent<TabHeader>();
+            Child(pieces, "Profile").AddComponent<SelectMenu>();
             var coins = Child(pieces, "CoinDrop").AddComponent<CoinDropController>();
             coins.CoinSample.AddComponent<CoinChild>().time_alive = 2;
             Child(pieces, "MouseClick").AddComponent<MouseClick>();
-            Object.FindObjectOfType<EventSystem>().gameObject.AddComponent<PhysicalDragThreshold>();
+            // Its EventSystem field is left empty: it takes the scene's.
+            var es = Object.FindObjectOfType<EventSystem>().gameObject;
+            es.AddComponent<PhysicalDragThreshold>();
+            Unset(es.transform.Find("eventSystem").gameObject);
             Camera.main.gameObject.AddComponent<Utils.PerfectPixelCamera2D>();
         }
 

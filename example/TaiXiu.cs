@@ -145,16 +145,11 @@ namespace Host
             Under(row, item.displayName, item.message, item.datetime);
         }
 
-        // The operator's screen: its modal panel, the config fields and the two dialogs (message, jackpot award).
+        // The operator's screen (its messages go to the HUD's ModalPanel): the config fields and the two dialogs
+        // (message, jackpot award).
         static void BuildAdmin()
         {
             Scenes.Basics();
-            var modal = new GameObject("ModalPanel").AddComponent<ModalPanel>();
-            var content = modal.modalPanelObject.transform.GetChild(0).gameObject;
-            Under(content, modal.txtTitle, modal.alertText, modal.bottomPanel);
-            Under(modal.bottomPanel, modal.btn1, modal.btn2, modal.btn3);
-            modal.modalPanelObject.SetActive(false);
-
             var k = new GameObject("King7TaiXiu").AddComponent<King7TaiXiuController>();
             Label(k.btnGameState.gameObject, "");
             foreach (var (panel, title, fields) in new[] { (k.panelMessageIngame, "THÔNG BÁO", new Object[] { k.inputMessageIngame }),

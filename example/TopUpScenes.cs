@@ -170,7 +170,8 @@ namespace Host
             Closed(k.goMainPanel, k.goMobileCardPanel, k.goProductPanel);
         }
 
-        // DaiLyManager: its rows under list, from a row template of five texts (number, name, phone, address, link).
+        // DaiLyManager: its rows under list, from a row template of five texts (number, name, phone, address, link)
+        // whose DaiLyItemController calls the phone or opens the link.
         static void Agents(GameObject panel, GameObject prefabs)
         {
             var m = panel.AddComponent<DaiLyManager>();
@@ -189,8 +190,6 @@ namespace Host
             Unset(c.txt_phone.gameObject, c.txt_fbLink.gameObject);
             c.txt_phone = texts[2];
             c.txt_fbLink = texts[4];
-            Button(Child(texts[2].gameObject, "btnCall"), "", c.call_phone);
-            Button(Child(texts[4].gameObject, "btnLink"), "", c.open_fbLink);
         }
 
         // A button with the given handlers (as the inspector wires them) and a label when text is given.

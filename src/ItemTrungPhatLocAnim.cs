@@ -78,7 +78,7 @@ public class ItemTrungPhatLocAnim : MonoBehaviour
         {
             StartFinishAnim();
         }
-        if (_spin)
+        else
         {
             setScrolling();
         }

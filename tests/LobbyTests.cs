@@ -125,6 +125,10 @@ namespace Tests
             game.Until(() => Config.KW_CONTACT_PHONE == "18001234");
             Assert.Equal("18001234", StaticData.HOT_LINE);
             Assert.Equal("127.0.0.1", StaticData.IP_PING);
+            Assert.Equal(game.Server.Settings.Email, StaticData.EMAIL);
+            Assert.Equal(game.Server.ApiUrl + "social/", StaticData.SOCIAL_URL);
+            Assert.True(StaticData.MINI_ENABLE);
+            Assert.False(StaticData.APP_IN_REVIEW);
             Assert.False(Hud.btnDaiLy.activeSelf);
             Assert.False(Hud.napTienDialog.GetComponent<SelectType>().IAP.gameObject.activeSelf);
             Assert.True(Hud.napTienDialog.GetComponent<SelectType>().Card.gameObject.activeSelf);
@@ -373,11 +377,12 @@ namespace Tests
                 foreach (var (k, v) in pots)
                 {
                     game.Server.Jackpots[k + "_100"] = v;
+                    game.Server.Jackpots[k + "_1000"] = v * 10;
                 }
             }
             SignIn(game);
             game.UntilShown("GameIcon(Clone)/txtHuNho: 123,457");
-            Assert.Equal("1,000,000", Tile(0).txtHuVua.text);
+            Assert.Equal("10,000,000", Tile(0).txtHuLon.text);
             Assert.Equal("300,000", Tile(1).txtHuNho.text);
 
             game.Input.Press("iconTopHu", "IconTopHu_Onclick");
@@ -499,6 +504,232 @@ namespace Tests
             // 5 s: the first step; 10 s: the second; then the list repeats from 10 s (15 s = 10 + 5).
             game.UntilShown("OnlineGift/txtCash: 3,000", 12);
             game.UntilShown("OnlineGift/txtCash: 4,000", 6);
+        }
+
+        // ---- 10. mini-game menu ----
+
+        [Fact]
+        public void MenuLauncherFetchesAMiniGameOnceShowsItAndCollapsesTheHud()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            SignIn(game);
+            game.Input.Press("HUD", "Menu_OnClick");
+            game.Until(() => Hud.MenuDetail.transform.localScale == Vector3.one, 1);
+            Assert.False(Hud.MenuLight.activeSelf);
+
+            game.Input.Press("HUD", "btnPokerOnClick", "btnMiniPoker");
+            game.Until(() => Hud.objPokerMini != null && Hud.objPokerMini.activeSelf);
+            var poker = Hud.objPokerMini;
+            Assert.True(Hud.isDisplayMiniGame);
+            game.Until(() => Hud.transform.localScale == Vector3.zero, 1);
+            Assert.Equal(Vector3.zero, Hud.MenuDetail.transform.localScale);
+
+            // Closed by the game itself, it comes back without a second download.
+            game.Input.Press("MiniPokerCardManager", "BtnCloseClick");
+            game.Until(() => !poker.activeSelf && Hud.transform.localScale == Vector3.one, 2);
+            game.Input.Press("HUD", "Menu_OnClick");
+            game.Input.Press("HUD", "btnPokerOnClick", "btnMiniPoker");
+            Assert.Same(poker, Hud.objPokerMini);
+            Assert.True(poker.activeSelf);
+
+            HUDCanvas.Hide();
+            Assert.False(Hud.transform.parent.gameObject.activeSelf);
+            HUDCanvas.Show();
+            Assert.True(Hud.transform.parent.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void MenuButtonDragsWithItsGrabPointInsideTheScreenAndTheDragsClickIsSwallowed()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            SignIn(game);
+            var rect = ((RectTransform)Hud.transform).rect;
+            float right = Screen.width - rect.width / 2, bottom = rect.height / 2;
+            // Grabbed 20 px right of and 10 px above its centre, then pulled past the bottom-right corner.
+            EngineHost.MousePosition = Hud.transform.position + new Vector3(20, 10, 0);
+            game.Input.Press("HUD", "OnPointerDown");
+            EngineHost.MousePosition = new Vector3(right + 30, bottom - 5, 0);
+            game.Input.Press("HUD", "Menu_OnDrag");
+            Assert.Equal(right, Hud.transform.position.x, 1);
+            Assert.Equal(bottom, Hud.transform.position.y, 1);
+            EngineHost.MousePosition = new Vector3(400, 300, 0);
+            game.Input.Press("HUD", "Menu_OnDrag");
+            Assert.Equal(380, Hud.transform.position.x, 1);
+            Assert.Equal(290, Hud.transform.position.y, 1);
+
+            game.Input.Press("HUD", "Menu_OnClick");
+            game.Input.Wait(0.5f);
+            Assert.Equal(Vector3.zero, Hud.MenuDetail.transform.localScale);
+            game.Input.Press("HUD", "Menu_OnClick");
+            game.Until(() => Hud.MenuDetail.transform.localScale == Vector3.one, 1);
+        }
+
+        [Fact]
+        public void OlderMiniGameMenuOfTheSceneOpensTheMenuAndItsDialogs()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            SignIn(game);
+            var menu = UnityEngine.Object.FindObjectOfType<MiniGameManager>();
+            game.Input.Press("MiniGameManager", "Menu_OnClick");
+            game.Until(() => menu.MenuDetail.transform.localScale == Vector3.one, 1);
+            game.Input.Press("MiniGameManager", "Menu_OnClick");
+            game.Until(() => menu.MenuDetail.transform.localScale == Vector3.zero, 1);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<MiniGameManager>());
+
+            game.Input.Press("MiniGameManager", "setting_Click");
+            Assert.True(Open("settingDialog"));
+            game.Input.Press("MiniGameManager", "fanpageOnClick");
+            Assert.Contains("https://www.facebook.com/", EngineHost.OpenedUrls);
+            MiniGameManager.Hide();
+            Assert.False(menu.gameObject.activeSelf);
+            MiniGameManager.Show();
+            Assert.True(menu.gameObject.activeSelf);
+            game.Input.Press("MiniGameManager", "LogoutClick");
+            game.UntilShown("Bạn muốn đăng xuất tài khoản?");
+        }
+
+        // ---- 11. server-directed table join ----
+
+        [Fact]
+        public void TheServerSendsThePlayerToATableWithItsPassword()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            var a = SignIn(game);
+            lock (game.Server.State.Sync)
+            {
+                game.Server.LobbyRooms[7] = ("Bàn VIP", "1234");
+                game.Server.LobbyRooms[8] = ("Bàn thường", "");
+            }
+            game.Server.SendToRoom(a, 7, "1111");
+            game.Input.Wait(0.5f);
+            Assert.Null(ConnectionManager.Connection.LastJoinedRoom);
+            // No password: none is sent, and a room without one lets the player in.
+            game.Server.SendToRoom(a, 8, null);
+            game.Until(() => ConnectionManager.Connection.LastJoinedRoom?.Name == "Bàn thường");
+            game.Server.SendToRoom(a, 7, "1234");
+            game.Until(() => ConnectionManager.Connection.LastJoinedRoom?.Name == "Bàn VIP");
+        }
+
+        // ---- 12. HUD openers and links ----
+
+        [Fact]
+        public void HudButtonsOpenTheirDialogsAndLinks()
+        {
+            using var game = new GameSession(s => { s.StartSpins = 0; s.Fanpage = "https://fanpage.local/ppl"; });
+            SignIn(game);
+            game.Until(() => Config.KW_FANPAGE == "https://fanpage.local/ppl");
+            foreach (var (button, panel) in new[]
+            {
+                ("setting_Click", "settingDialog"), ("profile_Click", "playerInfoDialog"), ("btnTopUser_Onclick", "topUserPopup"),
+                ("btn_PayTable", "PayTablePopup"), ("btnCSKH", "SendMess"), ("NapTien_Click", "panelNapDoiChuyen"),
+            })
+            {
+                game.Input.Press("HUD", button);
+                Assert.True(Open(panel), button);
+            }
+            game.Input.Press("HUD", "LoadDoiThuongDialog");
+            Assert.True(Open("panelNapDoiChuyen"));
+
+            Hud.doiThuongDialog.SetActive(true);
+            game.Input.Press("HUD", "open_ReLid");
+            Assert.True(StaticData.isRelid);
+            Assert.True(Open("napTienDialog"));
+            Assert.False(Open("doiThuongDialog"));
+
+            game.Input.Press("HUD", "fanpageOnClick");
+            game.Input.Press("HUD", "napVaoDienThoai");
+            Assert.Contains("https://fanpage.local/ppl", EngineHost.OpenedUrls);
+            Assert.Contains("tel://*100*" + StaticData.CARD_CODE + "#", EngineHost.OpenedUrls);
+
+            game.Input.Press("HUD", "LoadJackPostIcon");
+            Assert.True(Hud.jackpostIcon.activeSelf);
+            Assert.False(Hud.Avatar.activeSelf);
+            game.Input.Press("HUD", "LoadAvataIcon");
+            Assert.True(Hud.Avatar.activeSelf && Hud.imgXu.activeSelf);
+            Assert.False(Hud.jackpostIcon.activeSelf);
+        }
+
+        [Fact]
+        public void SoundSettingsAreKeptAndMuteTheMusic()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            SignIn(game);
+            game.Input.Press("HUD", "setting_Click");
+            game.Input.Press("SettingDialog", "SoundBg_Changed", "false");
+            Assert.Equal("0", PlayerPrefs.GetString("sound_bg"));
+            Assert.Equal(0, Hud.SoundBackGround.volume);
+            game.Input.Press("SettingDialog", "SoundBg_Changed", "true");
+            Assert.Equal(1, Hud.SoundBackGround.volume);
+            game.Input.Press("SettingDialog", "SoundFx_Changed", "false");
+            Assert.Equal("0", PlayerPrefs.GetString("sound_fx"));
+            Assert.False(StaticData.SOUND_EFFECT_ON);
+        }
+
+        [Fact]
+        public void ExitButtonLogsOutInTheLobbyAndGoesBackFromTheSlotLobby()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            SignIn(game);
+            // From a slot table back to its lobby, from there back to the lobby of games.
+            game.Input.Press("GameIcon[0]", "Click");
+            game.UntilShown("scene: SlotLobby");
+            game.Input.Press("SlotLobby", "playGame_OnClick");
+            game.UntilShown("scene: Diamond");
+            game.Input.Wait(1);
+            game.Input.Press("HUD", "LogoutClick");
+            game.UntilShown("scene: SlotLobby");
+            Assert.True(Hud.imgXu.activeSelf);
+            Assert.False(Hud.jackpostIcon.activeSelf);
+            game.Input.Press("HUD", "LogoutClick");
+            game.UntilShown("scene: Games");
+            game.UntilShown("txtDisplayName: player01");
+
+            game.Input.Press("HUD", "LogoutClick");
+            game.UntilShown("Bạn muốn đăng xuất tài khoản?");
+            game.Input.Press("ModalDialog", "OkClick");
+            // Back to a guest session: no player card.
+            game.Until(() => UserData.GetBool("is_login_play_now", false) && PlayerPrefs.GetInt("PlayNow") == 1);
+            game.UntilShown("icon_TaiXiu");
+            Assert.DoesNotContain("txtDisplayName: player01", game.Screen);
+        }
+
+        // ---- 13. busy spinner and network signal ----
+
+        [Fact]
+        public void BusySpinnerTurnsWhileShownAndHides()
+        {
+            using var game = new GameSession();
+            Waiting.Stop();
+            game.Input.Wait(0.2f);
+            Assert.DoesNotContain("Waiting", HostCommands.Open());
+            Waiting.Start();
+            var spinner = UnityEngine.Object.FindObjectOfType<Waiting>();
+            float angle = spinner.transform.eulerAngles.z;
+            game.Input.Wait(0.2f);
+            Assert.Contains("Waiting", HostCommands.Open());
+            Assert.NotEqual(angle, spinner.transform.eulerAngles.z);
+            Waiting.Stop();
+            Assert.DoesNotContain("Waiting", HostCommands.Open());
+        }
+
+        [Fact]
+        public void SignalIconShowsWhenThePingHostCannotBeReached()
+        {
+            using var game = new GameSession(s => s.PingHost = "ping.invalid");
+            var signal = UnityEngine.Object.FindObjectOfType<NetworkSignal>();
+            game.UntilShown("icon_TaiXiu");
+            Assert.False(signal.imgSignal.gameObject.activeSelf);
+            game.Until(() => signal.imgSignal.gameObject.activeSelf, 8);
+        }
+
+        [Fact]
+        public void SignalIconStaysHiddenWhileThePingHostAnswers()
+        {
+            using var game = new GameSession();
+            var signal = UnityEngine.Object.FindObjectOfType<NetworkSignal>();
+            game.UntilShown("icon_TaiXiu");
+            game.Input.Wait(7);
+            Assert.False(signal.imgSignal.gameObject.activeSelf);
         }
     }
 }

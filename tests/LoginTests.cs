@@ -398,7 +398,7 @@ namespace Tests
             game.UntilShown("txtContent: Bạn muốn đăng xuất tài khoản?");
             Ok(game);
             game.Until(() => game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null));
-            Assert.Null(game.Server.SessionOf(member));
+            game.Until(() => game.Server.SessionOf(member) == null, 5);
             Assert.Equal("0", UserData.GetString("auto_login"));
             Assert.Equal("1", UserData.GetString("is_login_play_now"));
             Assert.DoesNotContain("txtDisplayName: " + Name, game.Screen);
@@ -415,7 +415,7 @@ namespace Tests
             game.UntilShown("txtContent: Bạn muốn đăng xuất tài khoản?");
             Ok(game);
             game.Until(() => game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null));
-            Assert.Null(game.Server.SessionOf(member));
+            game.Until(() => game.Server.SessionOf(member) == null, 5);
             Assert.DoesNotContain("settingDialog", game.Screen);
         }
 
@@ -488,12 +488,15 @@ namespace Tests
         // ---- 10. zone login refused ----
 
         // A member opens a slot game's room list and comes back to the lobby, which logs in to the zone again.
-        static void ToSlotLobbyAndBack(GameSession game)
+        // Returns once the member is in the zone on a new connection.
+        static void ToSlotLobbyAndBack(GameSession game, Account member)
         {
+            SfsSession before = game.Server.SessionOf(member);
             game.Input.Press("GameIcon[0]", "Click");
             game.UntilShown("scene: SlotLobby");
             game.Input.Press("HUDCanvas", "LogoutClick");
             game.UntilShown("scene: Games");
+            game.Until(() => game.Server.SessionOf(member) is SfsSession s && s != before);
         }
 
         [Fact]
@@ -507,8 +510,7 @@ namespace Tests
             {
                 game.Server.State.NewLoginCode(member);
             }
-            ToSlotLobbyAndBack(game);
-            game.Until(() => game.Server.SessionOf(member) != null);
+            ToSlotLobbyAndBack(game, member);
             game.UntilShown("txtDisplayName: " + Name);
             Assert.True(Logged(log, "/user/request-glc -> 200"));
             Assert.False(Logged(log, "/user/login "));
@@ -526,22 +528,33 @@ namespace Tests
             game.Until(() => Logged(log, "/user/login-guest -> 200"));
         }
 
-        [Fact]
-        public void ARefusedCodeRequestSignsInAgainAsThePlayer()
+        // The web session ended (the code request is refused): the lobby loading again (as after a
+        // game, or NetworkSignal after a network change) signs in again the way the player did.
+        [Theory]
+        [InlineData("password", "/user/login -> 200")]
+        [InlineData("facebook", "/user/login-by-facebook -> 200")]
+        [InlineData("guest", "/user/login-by-device -> 200")]
+        public void ARefusedCodeRequestSignsInAgainTheWayThePlayerDid(string way, string path)
         {
-            using var game = MemberGame();
-            game.UntilShown("txtDisplayName: " + Name);
-            Account member = Only(game);
+            using var game = way == "password" ? MemberGame() : new GameSession();
+            game.UntilShown(way == "password" ? "txtDisplayName: " + Name : Guest);
+            if (way == "facebook")
+            {
+                AsFacebookUser("fb-2003", "Lan Nguyen", () => game.Input.Press("login", "btnLoginFacebook"));
+                game.UntilShown("txtDisplayName: Lan Nguyen");
+            }
+            Account player = game.Server.State.ById(StaticData.user.userId);
+            SfsSession before = game.Server.SessionOf(player);
             var log = ServerLog(game);
             lock (game.Server.State.Sync)
             {
-                member.AccessToken = null;
-                member.GameLoginCode = null;
+                player.AccessToken = null;
+                player.GameLoginCode = null;
             }
-            ToSlotLobbyAndBack(game);
-            game.Until(() => game.Server.SessionOf(member) != null);
+            AutoFade.LoadLevel("Games");
+            game.Until(() => game.Server.SessionOf(player) is SfsSession s && s != before);
             Assert.True(Logged(log, "Phiên đăng nhập đã hết hạn"));
-            Assert.True(Logged(log, "/user/login -> 200"));
+            Assert.True(Logged(log, path));
         }
 
         [Fact]

@@ -329,6 +329,7 @@ namespace Tests
             using var game = SignedIn();
             // A new account has one spin: the wheel opens by itself at login, with its badge.
             game.Until(() => Open(game).Contains("vongQuayDialog"));
+            game.Input.Wait(0.1f);
             Assert.Contains("notiIconVongQuay: 1", game.Screen);
             lock (game.Server.State.Sync)
             {
@@ -360,6 +361,7 @@ namespace Tests
             string screen = game.Screen;
             Assert.Contains("Award1/txtTitle: 1,000 Krao", screen);
             Assert.Contains("Award3/txtTitle: Chúc may mắn", screen);
+            Assert.Contains("Award15/txtTitle: 100,000 Krao", screen);
             Assert.Contains("txt1LanCash: 1,000/1 lượt", screen);
             Assert.Contains("txt10LanCash: 9,000/10 lượt", screen);
             Assert.Contains("txtFreeRemain: 1", screen);
@@ -466,6 +468,57 @@ namespace Tests
             game.Input.Press("JackPot", "Close_OnClick");
             game.Input.Wait(0.5f);
             Assert.DoesNotContain("ThamGiaPanel", Open(game));
+        }
+
+        [Fact]
+        public void SmallPiecesOfTheTableKeepTheirChoicesTabsAndCoins()
+        {
+            using var game = AtTable();
+            // Create-table options: only the listed values are kept.
+            game.Input.Press("TaoBanController", "SetXu", "50");
+            game.Input.Press("TaoBanController", "SetXu", "70");
+            game.Input.Press("TaoBanController", "SetNguoi", "6");
+            Assert.Equal(50, PlayerPrefs.GetInt("SoXu"));
+            Assert.Equal(6, PlayerPrefs.GetInt("SoLuongNguoi"));
+            game.Input.Press("TaoBanController", "CloseTaoBan", "TaoBan");
+            Assert.Null(GameObject.Find("TaoBan"));
+
+            // Tab bar: the tab flagged Selected is lit from the start; a tap moves the light.
+            var tabs = game.Find<TabHeader>();
+            string picked = null;
+            tabs.OnTabSelect = id => picked = id;
+            tabs.BuildTab(new System.Collections.Generic.List<TabItemInfo>
+            {
+                new TabItemInfo { TabID = "a", Text = "Luật chơi" }, new TabItemInfo { TabID = "b", Text = "Lịch sử", Selected = true },
+            });
+            var items = tabs.GetComponentsInChildren<TabItem>();
+            Assert.Equal("b", picked);
+            Assert.True(items[1].Selected && items[1].IconSelected.gameObject.activeSelf && !items[0].Selected);
+            items[0].OnSelect();
+            Assert.Equal("a", picked);
+            Assert.True(items[0].Selected && !items[1].Selected && !items[1].IconSelected.gameObject.activeSelf);
+
+            // Profile tabs, the free-xeng panel and the fan page.
+            game.Input.Press("SelectMenu", "chienCong");
+            var menu = game.Find<SelectMenu>();
+            Assert.True(menu.rank.activeSelf && !menu.personal.activeSelf && menu.chiencong.color == Config.HIGHLIGHT_COLOR);
+            var xeng = game.Find<GetXengController>();
+            xeng.XengFreeOnClick(xeng.transform.Find("XengFree").gameObject);
+            Assert.Contains("XengFree", Open(game));
+            game.Input.Press("GetXengController", "OpenFanpage");
+            Assert.Contains(Config.KW_FANPAGE, EngineHost.OpenedUrls);
+            game.Input.Press("GetXengController", "Close");
+            Assert.DoesNotContain("XengFree", Open(game));
+
+            // The coin shower: twenty coins that go after their time; the picker opens on top.
+            Assert.Empty(EngineHost.Errors);
+            game.Input.Wait(2.5f);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<CoinChild>());
+            game.Input.Press("CowBoyController", "chonDong_OnClick");
+            var panel = game.Find<CowBoyController>().ChonDongPanel.transform;
+            Assert.Equal(panel.parent.childCount - 1, panel.GetSiblingIndex());
+            Assert.Equal(9, UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
+            Assert.Equal(3.6f, Camera.main.orthographicSize, 3);
         }
     }
 }

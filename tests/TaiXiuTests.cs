@@ -179,6 +179,10 @@ namespace Tests
             Assert.Equal("tai", Sprite(tx.ListHistory[0]));
             Assert.Contains("TaiXiuImgShow: [image] taiShowImg", game.Screen);
             Assert.Equal(10, game.Server.TaiXiuJar);
+            // The newest history icon is the round just played.
+            game.Input.Press("MiniTaiXiuController", "btnChiTietPhienClick", "1");
+            game.Until(() => tx.SessionDetail.TaiTransform.childCount == 1 && tx.SessionDetail.XiuTransform.childCount == 1, 5);
+            Assert.Equal(session.Substring(1), Text(tx.SessionDetail.txtSessionID));
 
             // MINI_TAI_XIU_START: the next round.
             game.Until(() => tx.txtSession.text != session, 60);

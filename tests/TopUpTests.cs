@@ -239,6 +239,13 @@ namespace Tests
             // 55,000 + 30,000 left over: more than the 50,000 held.
             game.Input.Press("MobileCardEntity[1]");
             game.UntilShown("txtContent: Bạn phải có tối thiểu 85,000 xu để đổi thẻ này!!!");
+            game.Input.Press("ModalDialog", "OkClick");
+
+            // The shop checks again with the balance it holds (spent meanwhile): its refusal is shown as it says it.
+            Player(game).Balance = 35000;
+            game.Input.Press("MobileCardEntity[0]");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.UntilShown("txtContent: Số dư của bạn không đủ để đổi thưởng!");
             Assert.Empty(game.Server.Exchanges);
         }
 
@@ -269,7 +276,7 @@ namespace Tests
             game.Input.Wait(1.2f);
             Assert.Contains("txtCash: 30,000", game.Screen);
             Assert.Contains("ChuyenKhoan/txtSoDuSao: 30,000", game.Screen);
-            Assert.Equal((30000.0, 19600.0), (Player(game).Balance, friend.Balance));
+            Assert.Equal((30000.0, 69600.0), (Player(game).Balance, friend.Balance));
         }
 
         [Theory]
@@ -332,8 +339,8 @@ namespace Tests
             game.UntilShown("DaiLyDialog/list/prefab(Clone)/Name: Đại lý Thần Tài");
             Assert.Contains("DaiLyDialog/list/prefab(Clone)/No: 1", game.Screen);
             Assert.Contains("DaiLyDialog/list/prefab(Clone)/Phone: 0901234567", game.Screen);
-            game.Input.Press("prefab(Clone)/Phone/btnCall[0]");
-            game.Input.Press("prefab(Clone)/Link/btnLink[1]");
+            game.Input.Press("DaiLyItemController[0]", "call_phone");
+            game.Input.Press("DaiLyItemController[1]", "open_fbLink");
             Assert.Equal(new[] { "tel://0901234567", "https://www.facebook.com/dailythantai" }, EngineHost.OpenedUrls.ToArray()[^2..]);
         }
 
@@ -363,6 +370,10 @@ namespace Tests
             game.Input.Wait(0.2f);
             Assert.Contains("PanelNapTheHolder/txtSerial: [input] 10012345678", game.Screen);
             Assert.Contains("PanelNapTheHolder/txtCode: [input] 512345678901", game.Screen);
+
+            var detail = new GameObject("CardDetail").AddComponent<CardDetailItem>();
+            detail.setData(50000, 10, 55000);
+            Assert.Equal(("50,000 VNĐ", "10%", "55,000 SAO"), (detail.txtMenhGia.text, detail.txtKhuyenMai.text, detail.txtTongSao.text));
         }
     }
 }

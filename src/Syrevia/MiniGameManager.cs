@@ -67,6 +67,15 @@ namespace Syrevia
             }
         }
 
+        private void Awake()
+        {
+            // A menu placed in a scene is the one the static members and handlers use.
+            if (m_Instance == null)
+            {
+                m_Instance = this;
+            }
+        }
+
         private void Start()
         {
             // Reading Instance here creates the canvas if it does not exist yet before hiding it.

@@ -241,7 +241,7 @@ namespace StandInServer
 
         static WebReply SocialFail(string message, int status) => Plain(new JsonObject { ["statusCode"] = "Error", ["message"] = message }, status);
 
-        static readonly WebReply SocialOk = Plain(new JsonObject { ["statusCode"] = "Ok" });
+        static WebReply SocialOk() => Plain(new JsonObject { ["statusCode"] = "Ok" });
 
         void RegisterSocial()
         {
@@ -286,7 +286,7 @@ namespace StandInServer
                         Friendships.Add(new Friendship { From = me.UserId, To = to.UserId });
                     }
                 }
-                return SocialOk;
+                return SocialOk();
             };
 
             // action 1 accepts a request to me, 0 rejects (or withdraws) a request, -1 ends a friendship.
@@ -312,7 +312,7 @@ namespace StandInServer
                 {
                     Friendships.Remove(f);
                 }
-                return SocialOk;
+                return SocialOk();
             };
 
             web["social/update-user-state"] = r =>
@@ -323,7 +323,7 @@ namespace StandInServer
                     return SocialFail("Phiên đăng nhập đã hết hạn, mời bạn đăng nhập lại!", 401);
                 }
                 SocialStates[me.UserId] = int.TryParse(r.Text("state"), out int st) ? st : 1;
-                return SocialOk;
+                return SocialOk();
             };
 
             web["social/post-user-message"] = r =>
@@ -334,7 +334,7 @@ namespace StandInServer
                     return SocialFail("Phiên đăng nhập đã hết hạn, mời bạn đăng nhập lại!", 401);
                 }
                 SocialMessages.Add((JsonObject)r.Body.DeepClone());
-                return SocialOk;
+                return SocialOk();
             };
         }
     }

@@ -88,9 +88,9 @@ namespace StandInServer
             {
                 Events.Add(GoldTimeEvent());
             }
-            foreach (var n in Settings.News)
+            foreach (var n in Settings.News.Select(n => n.Split('|', 2)))
             {
-                News.Add(new JsonObject { ["title"] = n.Split('|')[0], ["content"] = n.Contains('|') ? n.Substring(n.IndexOf('|') + 1) : "" });
+                News.Add(new JsonObject { ["title"] = n[0], ["content"] = n.Length > 1 ? n[1] : "" });
             }
 
             // state 1 = read, 0 = unread; only mail of the user's inbox.

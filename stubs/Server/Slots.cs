@@ -54,6 +54,14 @@ namespace StandInServer
             return r;
         }
 
+        // A balance change: the UserCash variable and the HUD's cash push.
+        void Cash(SfsSession s, double change)
+        {
+            s.Account.Balance += change;
+            SendUserVars(s);
+            PushCash(s, change);
+        }
+
         void Broadcast(string cmd, ISFSObject p)
         {
             foreach (var s in Sessions().Where(x => x.Account != null))
@@ -74,7 +82,12 @@ namespace StandInServer
                 s.Send("roomJoin", r);
             };
 
-            commands["PLAYER_SPIN"] = (s, p) => s.SendExt("PLAYER_SPIN", Spin(s.Account, p));
+            commands["PLAYER_SPIN"] = (s, p) =>
+            {
+                double before = s.Account.Balance;
+                s.SendExt("PLAYER_SPIN", Spin(s.Account, p));
+                PushCash(s, s.Account.Balance - before);
+            };
 
             commands["PLAY_GOLD_MINER"] = (s, p) =>
             {
@@ -86,14 +99,13 @@ namespace StandInServer
                     cash += bet * (1 + luck.Next(10));
                 }
                 pl.MinerTurns = 0;
-                s.Account.Balance += cash;
+                Cash(s, cash);
                 var r = new SFSObject();
                 r.PutBool("status", true);
                 r.PutDouble("Miner_Cash", cash);
                 // The client adds this spin's win and the miner's cash to it itself.
                 r.PutDouble("User_Cash", s.Account.Balance - pl.LastWin - cash);
                 s.SendExt("PLAY_GOLD_MINER", r);
-                SendUserVars(s);
             };
 
             // Only the slot table asks (Util.JoinRoom); the lobby would take this reply as an order to join.
@@ -132,13 +144,12 @@ namespace StandInServer
                 }
                 int[] grid = Deal(9, MiniSymbols);
                 double win = grid[3] == grid[4] && grid[4] == grid[5] ? bet * MiniPays[grid[4]] : 0;
-                s.Account.Balance += win - bet;
                 var r = new SFSObject();
                 r.PutBool("statusMini", true);
                 r.PutIntArray("Result", grid);
                 r.PutDouble("cash", win);
                 s.SendExt("MINI_SLOT_KQ", r);
-                SendUserVars(s);
+                Cash(s, win - bet);
             };
 
             commands["VQMM_QUAY"] = (s, p) =>
@@ -151,13 +162,12 @@ namespace StandInServer
                 }
                 int slot = StackedWheel.Count > 0 ? StackedWheel.Dequeue() : 1 + luck.Next(12);
                 a.Spins += slot == 12 ? 0 : -1;
-                a.Balance += WheelPrizes[slot];
                 var r = new SFSObject();
                 r.PutBool("status", true);
                 r.PutInt("kqVQMM", slot);
                 r.PutInt("soLuotQuay", a.Spins);
                 s.SendExt("VQMM_KQ", r);
-                SendUserVars(s);
+                Cash(s, WheelPrizes[slot]);
             };
 
             commands["QUAY_SO_CONFIG"] = (s, p) =>
@@ -230,6 +240,7 @@ namespace StandInServer
                 {
                     pl.RollFreeK -= used;
                     a.Balance += won - cost;
+                    PushCash(s, won - cost);
                 }
                 else
                 {
@@ -270,10 +281,9 @@ namespace StandInServer
                     s.SendExt("JACK_POT_JOIN", Refuse(pl.InJackpot ? "Bạn đã tham gia Hũ vàng rồi." : "Bạn không đủ xu để tham gia."));
                     return;
                 }
-                a.Balance -= Settings.JackpotFee;
+                Cash(s, -Settings.JackpotFee);
                 JackpotTotal += Settings.JackpotFee;
                 pl.InJackpot = true;
-                SendUserVars(s);
                 var r = new SFSObject();
                 r.PutBool("status", true);
                 r.PutUtfString("userName", a.UserId);
@@ -291,7 +301,7 @@ namespace StandInServer
         // The pot goes to the winner; every player is told, and may join again.
         public void AwardJackpot(Account w)
         {
-            w.Balance += JackpotTotal;
+            double pot = JackpotTotal;
             var r = new SFSObject();
             r.PutBool("status", true);
             r.PutUtfString("userAvatar", w.AvatarUri);
@@ -310,7 +320,11 @@ namespace StandInServer
             var ws = SessionOf(w);
             if (ws != null)
             {
-                SendUserVars(ws);
+                Cash(ws, pot);
+            }
+            else
+            {
+                w.Balance += pot;
             }
         }
 
@@ -394,7 +408,7 @@ namespace StandInServer
         static (string title, double value, int level) QuaySoAward(string code, int k)
         {
             double fee = code == "RUB" ? 1000 : 100;
-            double value = k % 4 == 3 ? 0 : k == 15 ? fee * 100 : fee * (k % 4 + 1) * (k / 4 + 1) / 2;
+            double value = k == 15 ? fee * 100 : k % 4 == 3 ? 0 : fee * (k % 4 + 1) * (k / 4 + 1) / 2;
             string coin = code == "RUB" ? " Krao" : " Siling";
             return (value == 0 ? "Chúc may mắn" : value.ToString("N0") + coin, value, k == 15 ? 0 : 1);
         }

@@ -32,8 +32,9 @@ namespace StandInServer
 
     public partial class GameServer
     {
-        // gameState as the client numbers it.
-        public const int TxPlaying = 1, TxFinishing = 2, TxPreparing = 3;
+        // gameState as the client numbers it; 2 (finishing) is not used: the result follows the balancing at once,
+        // so the client counts the round just closed as finished (its history icons, its session detail).
+        public const int TxPlaying = 1, TxPreparing = 3;
         public const double TaiXiuFee = 0.02;
         public const string TaiXiuRoomCode = "05U0BA1X";
         const int TaiXiuRoomId = 905;
@@ -47,7 +48,7 @@ namespace StandInServer
         public readonly List<JsonObject> TaiXiuChat = new List<JsonObject>();
         public Random TaiXiuDice = new Random();
         public readonly HashSet<SfsSession> TaiXiuChatters = new HashSet<SfsSession>();   // sessions with the chat open
-        readonly HashSet<SfsSession> txRoom = new HashSet<SfsSession>();
+        readonly HashSet<SfsSession> txRoom = new HashSet<SfsSession>(), txHomeSent = new HashSet<SfsSession>();
         long txPhaseEnd, txSession = 1000;
         Timer txTimer;
 
@@ -57,9 +58,26 @@ namespace StandInServer
             {
                 lock (State.Sync)
                 {
-                    if (GameState.NowMs >= txPhaseEnd)
+                    try
                     {
-                        TaiXiuNextPhase();
+                        if (GameState.NowMs >= txPhaseEnd)
+                        {
+                            TaiXiuNextPhase();
+                        }
+                        // The lobby tile's live state, to each session that has not had the latest (also one just logged in).
+                        foreach (var s in Sessions().Where(s => s.Account != null && TaiXiuPhase == TxPlaying && txHomeSent.Add(s)))
+                        {
+                            var o = new SFSObject();
+                            o.PutDouble("taiTotalCash", TaiXiuCurrent.Total(1));
+                            o.PutDouble("xiuTotalCash", TaiXiuCurrent.Total(2));
+                            o.PutFloat("timeRemain", (float)Math.Round(TxRemain));
+                            o.PutFloat("timeWaiting", (float)Settings.TaiXiuBetSeconds);
+                            s.SendExt("MINI_TAI_XIU_HOME_STATE", o);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Log("Tai Xiu round failed: " + e);
                     }
                 }
             }, null, 0, 50);
@@ -204,19 +222,7 @@ namespace StandInServer
             TaiXiuHome();
         }
 
-        // The lobby tile's live state.
-        void TaiXiuHome()
-        {
-            TaiXiuToAll("MINI_TAI_XIU_HOME_STATE", s =>
-            {
-                var o = new SFSObject();
-                o.PutDouble("taiTotalCash", TaiXiuCurrent.Total(1));
-                o.PutDouble("xiuTotalCash", TaiXiuCurrent.Total(2));
-                o.PutFloat("timeRemain", TaiXiuPhase == TxPlaying ? (float)Math.Round(TxRemain) : 0);
-                o.PutFloat("timeWaiting", (float)Settings.TaiXiuBetSeconds);
-                return o;
-            });
-        }
+        void TaiXiuHome() => txHomeSent.Clear();
 
         public ISFSObject TaiXiuState(Account a)
         {
@@ -263,7 +269,7 @@ namespace StandInServer
         void TaiXiuFinish()
         {
             var r = TaiXiuCurrent;
-            TaiXiuPhase = TxFinishing;
+            TaiXiuPhase = TxPreparing;
             txPhaseEnd = GameState.NowMs + (long)(Settings.TaiXiuResultSeconds * 1000);
             int big = r.Total(1) > r.Total(2) ? 1 : 2;
             double room = r.Total(3 - big);
@@ -276,7 +282,7 @@ namespace StandInServer
             {
                 var o = TxReply(true, "Cân cửa phiên #" + r.Session);
                 o.PutFloat("timeRemain", TxRemain);
-                o.PutInt("gameState", TxFinishing);
+                o.PutInt("gameState", TxPreparing);
                 return o;
             });
             foreach (var g in r.Bets.Where(b => b.Refund > 0).GroupBy(b => b.Account))
@@ -313,7 +319,6 @@ namespace StandInServer
             {
                 TaiXiuHistory.RemoveAt(0);
             }
-            TaiXiuPhase = TxPreparing;
             TaiXiuToAll("MINI_TAI_XIU_KQ", s =>
             {
                 var o = TxReply(true, win == 1 ? "TÀI" : "XỈU");

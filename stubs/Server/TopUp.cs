@@ -68,14 +68,14 @@ namespace StandInServer
             if (s != null)
             {
                 SendUserVars(s);
-                PushCash(s, c.provider == "" ? "Bạn đã đổi " + c.title + ". Mã nhận quà: " + e.Code
+                PushBalance(s, c.provider == "" ? "Bạn đã đổi " + c.title + ". Mã nhận quà: " + e.Code
                     : "Bạn đã đổi " + c.title + " " + c.value.ToString("N0", CultureInfo.InvariantCulture) + " VND. Mã thẻ: " + e.Code + ", Serial: " + e.Serial);
             }
             return e;
         }
 
         // PLAYER_CHANGE_CASH: the new balance, and a message for the player when one is given.
-        void PushCash(SfsSession s, string message)
+        void PushBalance(SfsSession s, string message)
         {
             var p = new SFSObject();
             p.PutDouble("userCashAffect", s.Account.Balance);
@@ -192,14 +192,17 @@ namespace StandInServer
                 double got = Math.Round(amt * (1 - Settings.TransferFee));
                 a.Balance -= amt;
                 b.Balance += got;
-                foreach (var (acc, msg) in new[] { (a, (string)null), (b, "Bạn nhận được " + got.ToString("N0", CultureInfo.InvariantCulture) + " sao từ " + a.DisplayName) })
+                // The sender's client takes the amount off itself; the receiver is told.
+                var sa = SessionOf(a);
+                if (sa != null)
                 {
-                    var s = SessionOf(acc);
-                    if (s != null)
-                    {
-                        SendUserVars(s);
-                        PushCash(s, msg);
-                    }
+                    SendUserVars(sa);
+                }
+                var sb = SessionOf(b);
+                if (sb != null)
+                {
+                    SendUserVars(sb);
+                    PushBalance(sb, "Bạn nhận được " + got.ToString("N0", CultureInfo.InvariantCulture) + " sao từ " + a.DisplayName);
                 }
                 return Ok(new JsonObject { ["amt"] = amt, ["received"] = got, ["balance"] = a.Balance });
             };

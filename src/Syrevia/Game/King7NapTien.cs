@@ -599,6 +599,7 @@ namespace Syrevia.Game
 
         public void Show(string moneyCurrency)
         {
+            PanelHolder.SetActive(true);
             GameObject _panelContent = PanelHolder.transform.GetChild(0).gameObject;
 
             // The panel starts at zero scale and grows to full size over 0.3 seconds.
