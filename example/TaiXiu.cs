@@ -4,7 +4,6 @@
 using Syrevia;
 using Syrevia.ChatPopup;
 using Syrevia.Game;
-using Syrevia.TaiXiuMini;
 using UnityEngine;
 using UnityEngine.UI;
 

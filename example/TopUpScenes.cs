@@ -39,7 +39,7 @@ namespace Host
             var ck = transfer.AddComponent<ChuyenKhoanController>();
             Under(transfer, ck.txtSoDuSao, ck.txtTaiKhoan, ck.txtTaiKhoanNhapLai, ck.txtSoSaoChuyen, ck.txtSoSaoNhan, ck.txtLyDo, ck.txtCapcha, ck.txtInputCapcha, ck.txtReport);
             Button(Child(transfer, "btnChuyen"), "CHUYỂN", ck.click_ThanhToan);
-            Button(Child(transfer, "btnDaiLy"), "ĐẠI LÝ", ck.open_panel_daily);
+            Button(Child(transfer, "btnXemDaiLy"), "ĐẠI LÝ", ck.open_panel_daily);
             Agents(ck.DailyPanel, prefabs);
             Closed(ck.DailyPanel, transfer);
 

@@ -78,7 +78,7 @@ public class ItemTrungPhatLocAnim : MonoBehaviour
         {
             StartFinishAnim();
         }
-        else
+        if (_spin)
         {
             setScrolling();
         }

@@ -13,7 +13,7 @@ using TELRINIA.UI.Prefaps;
 using System;
 
 /// <summary>
-/// Owns the inbox list; idMail collects every id fetched and feeds delete-all.
+/// Owns the inbox list; idMail holds the ids of the mail listed and feeds delete-all.
 /// </summary>
 public class MailDialogControl : MonoBehaviour {
     public List<string>idMail = new List<string>();

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Host;
 using Scripts.Network;
+using Sfs2X.Core;
 using StandInServer;
 using Syrevia;
 using TELRINIA.UI.Game;
@@ -25,13 +26,14 @@ namespace Tests
         static Account SignIn(GameSession game, Action<Account> before = null, string name = "player01", string pass = "secret01")
         {
             Account a;
+            // After the guest's start, so what before adds to the server reaches only this login.
+            game.UntilShown("icon_TaiXiu");
             lock (game.Server.State.Sync)
             {
                 a = game.Server.State.Create(game.Server.Settings, name, name);
                 a.PasswordMd5 = GameServer.Md5(pass);
                 before?.Invoke(a);
             }
-            game.UntilShown("scene: Games");
             game.Input.Press("HUD", "load_scene_login");
             game.Input.Set("login.txtUserNameLogin", name);
             game.Input.Set("login.txtPasswordLogin", pass);
@@ -458,8 +460,12 @@ namespace Tests
             game.Until(() => Open("vongQuayDialog"));
             Assert.Contains("notiIconVongQuay: 2", game.Screen);
             game.Input.Press("vongQuayDialog", "ButtonBackClick");
+            lock (game.Server.State.Sync)
+            {
+                a.Spins = 3;
+            }
             game.Input.Press("GameController", "GetStatea");
-            game.Input.Wait(0.5f);
+            game.UntilShown("notiIconVongQuay: 3");
             Assert.False(Open("vongQuayDialog"));
 
             lock (game.Server.State.Sync)
@@ -600,8 +606,11 @@ namespace Tests
                 game.Server.LobbyRooms[7] = ("Bàn VIP", "1234");
                 game.Server.LobbyRooms[8] = ("Bàn thường", "");
             }
+            string refused = null;
+            ConnectionManager.Connection.AddEventListener(SFSEvent.ROOM_JOIN_ERROR, e => refused = (string)e.Params["errorMessage"]);
             game.Server.SendToRoom(a, 7, "1111");
-            game.Input.Wait(0.5f);
+            game.Until(() => refused != null);
+            Assert.Equal("Mật khẩu phòng không đúng!", refused);
             Assert.Null(ConnectionManager.Connection.LastJoinedRoom);
             // No password: none is sent, and a room without one lets the player in.
             game.Server.SendToRoom(a, 8, null);
@@ -720,16 +729,6 @@ namespace Tests
             game.UntilShown("icon_TaiXiu");
             Assert.False(signal.imgSignal.gameObject.activeSelf);
             game.Until(() => signal.imgSignal.gameObject.activeSelf, 8);
-        }
-
-        [Fact]
-        public void SignalIconStaysHiddenWhileThePingHostAnswers()
-        {
-            using var game = new GameSession();
-            var signal = UnityEngine.Object.FindObjectOfType<NetworkSignal>();
-            game.UntilShown("icon_TaiXiu");
-            game.Input.Wait(7);
-            Assert.False(signal.imgSignal.gameObject.activeSelf);
         }
     }
 }

@@ -278,7 +278,7 @@ namespace Tests
             Assert.Contains("scene: Login", game.Screen);
             Ok(game);
             game.UntilShown(Guest);
-            Assert.True(game.Server.State.Accounts.Values.Any(a => a.IsGuest));
+            Assert.Contains(game.Server.State.Accounts.Values, a => a.IsGuest);
         }
 
         // ---- 5. Facebook ----

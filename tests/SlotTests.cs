@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ZoneLoginRetriesOnceThroughSignInAndAnEmptyLoginCodeGoesBackToTheLobby()
+        public void ZoneLoginRetriesOnceThroughSignInThenGivesUpWithTheErrorDialog()
         {
             using var game = SignedIn();
             // The login code expired: the table signs in again on the web and logs in with the new code.
@@ -98,19 +98,26 @@ namespace Tests
             game.Input.Press("SlotLobby", "playGame_OnClick");
             game.UntilShown("txtXu: 50,000");
             Assert.DoesNotContain("LỖI KẾT NỐI", game.Screen);
+            Assert.Equal(Player(game).GameLoginCode, StaticData.user.gameLoginCode);
 
-            // Without a login code the table does not connect.
+            // Expired again, and the web sign-in fails too: the error dialog leads back to the lobby.
             game.Input.Press("CowBoyController", "exit_OnCLick");
             game.UntilShown("icon_Diamond");
-            StaticData.user.gameLoginCode = "";
+            lock (game.Server.State.Sync)
+            {
+                game.Server.State.NewLoginCode(Player(game));
+                Player(game).PasswordMd5 = GameServer.Md5("matkhaumoi");
+            }
             game.Input.Press("GameIcon[0]", "Click");
             game.UntilShown("scene: SlotLobby");
             game.Input.Press("SlotLobby", "playGame_OnClick");
+            game.UntilShown("Không kết nối được tới máy chủ, vui lòng thử lại sau.");
+            game.Input.Press("ModalDialog", "OkClick");
             game.UntilShown("scene: Games");
         }
 
         [Fact]
-        public void LostConnectionShowsTheReasonAndGoesBackToTheLobby()
+        public void LostConnectionOrAnEmptyLoginCodeGoesBackToTheLobby()
         {
             using var game = AtTable();
             lock (game.Server.State.Sync)
@@ -120,6 +127,15 @@ namespace Tests
             game.UntilShown("Tài khoản của bạn đã đăng nhập vào hệ thống trên thiết bị khác.");
             game.Input.Press("ModalDialog", "OkClick");
             game.UntilShown("scene: Games");
+
+            // Without a login code the table does not connect.
+            game.UntilShown("icon_Diamond");
+            StaticData.user.gameLoginCode = "";
+            game.Input.Press("GameIcon[0]", "Click");
+            game.UntilShown("scene: SlotLobby");
+            game.Input.Press("SlotLobby", "playGame_OnClick");
+            game.UntilShown("scene: Games");
+            Assert.DoesNotContain("Loading", Open(game));
         }
 
         [Fact]
@@ -301,6 +317,26 @@ namespace Tests
             Assert.Contains("Reel2/Strip/Cell6/imgIcon: [image] trung_1", screen);
             Assert.Equal(51900, Balance(game));
             Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
+        public void MiniSlotReelsStopEvenWhenTheyPassTheStopPointInOneFrame()
+        {
+            using var game = SignedIn();
+            game.Input.Press("HUD", "btnMiniSlotOnclick", "btnMiniSlot");
+            game.Until(() => game.Find<TrungPhatLoc>() != null);
+            var slot = game.Find<TrungPhatLoc>();
+            foreach (var reel in slot.arrSlot)
+            {
+                reel.speed = 4600;
+            }
+            // At this speed the reels pass count 20 with cell 6 still high; they must scroll on and stop.
+            for (int i = 0; i < 2; i++)
+            {
+                game.Input.Press("TrungPhatLoc", "Quay_OnClick");
+                game.Input.Wait(0.5f);
+                game.Until(() => slot.btnQuay.interactable, 20);
+            }
         }
 
         [Fact]

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using Host;
-using Scripts.Network;
 using Sfs2X.Entities.Data;
 using StandInServer;
 using Syrevia;
-using Syrevia.ChatPopup;
 using Syrevia.Game;
 using Syrevia.TaiXiuMini;
 using TELRINIA.Utility;
@@ -198,7 +196,8 @@ namespace Tests
             game.Server.TaiXiuDice = new Dice(1, 2, 3);
             game.UntilShown("txtCash: ");
             var tile = UnityEngine.Object.FindObjectOfType<TELRINIA.UI.Game.GamesController>().PanelGameList.GetChild(3).GetComponent<TELRINIA.UI.Prefaps.GameIcon>();
-            game.Until(() => game.Server.TaiXiuPhase == GameServer.TxPlaying, 60);
+            long first = game.Server.TaiXiuCurrent.Session;
+            game.Until(() => game.Server.TaiXiuCurrent.Session > first, 60);
             Bet(game, Other(game, "Bình"), 1, 1500);
             game.Until(() => tile.txtTai.text == "1,500", 5);
             game.Until(() => tile.txtTime.text == "Chờ cân cửa...", 60);

@@ -39,7 +39,7 @@ namespace Syrevia
         }
 
         /// <summary>
-        /// Gửi tin nạp number/content; với isCheckSmsActive thì chỉ khi nạp SMS đang bật
+        /// Sends the number/content top-up text; with isCheckSmsActive only while SMS top-up is on
         /// (StaticData.SMS_ENABLE).
         /// </summary>
         public static void Show(bool isCheckSmsActive)
@@ -53,7 +53,7 @@ namespace Syrevia
         }
 
         /// <summary>
-        /// Mở trình nhắn tin của máy với số và nội dung soạn sẵn.
+        /// Opens the phone's messaging with the number and the text filled in.
         /// </summary>
         public static void Send()
         {

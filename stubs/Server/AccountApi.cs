@@ -89,13 +89,13 @@ namespace StandInServer
         static JsonArray Latest(IEnumerable<Trans> list, WebRequest r) =>
             new JsonArray(list.Reverse().Take(int.TryParse(r.Q("size"), out int n) ? n : 50).Select(t => t.Row.DeepClone()).ToArray());
 
-        public int VipLevel(Account a) => State.VipLevels.TakeWhile(p => a.VipPoints >= p).Count();
+        int VipLevel(Account a) => State.VipLevels.TakeWhile(p => a.VipPoints >= p).Count();
 
         void RegisterAccount()
         {
-            foreach (var (path, kind) in new[] { ("game", "game"), ("depo", "depo"), ("withdraw", "withdraw"), ("ex", "ex") })
+            foreach (string kind in new[] { "game", "depo", "withdraw", "ex" })
             {
-                web["user/get-last-" + path + "-trans"] = r => Asker(r) == null ? NoAccount()
+                web["user/get-last-" + kind + "-trans"] = r => Asker(r) == null ? NoAccount()
                     : Ok(Latest(History.Where(t => t.UserId == r.Q("userId") && t.Kind == kind && (r.Q("gameType") == "" || t.GameType == r.Q("gameType"))), r));
             }
             web["leader-board/get-jackpot-winners"] = r =>
@@ -116,7 +116,7 @@ namespace StandInServer
                 }
                 if (a.PasswordMd5 == null)
                 {
-                    return Fail("Tài khoản chơi ngay chưa có mật khẩu!");
+                    return Fail("Tài khoản của bạn chưa có mật khẩu!");
                 }
                 if (!string.Equals(a.PasswordMd5, r.Text("oldPwd"), StringComparison.OrdinalIgnoreCase))
                 {

@@ -171,7 +171,7 @@ namespace Syrevia.Game
         }
 
         /// <summary>
-        /// 1 SMS, 2 thẻ cào, 3 in-app: hiện khung của thẻ đó rồi xin tỷ giá của nó.
+        /// 1 SMS, 2 prepaid card, 3 in-app: shows that tab's holder, then asks for its rates.
         /// </summary>
         public void BtnTab_OnClick(int index)
         {
@@ -293,8 +293,8 @@ namespace Syrevia.Game
         }
 
         /// <summary>
-        /// Gói nạp trên cửa hàng: mảng như của thẻ, thêm mã sản phẩm "arrItemId". Bấm một gói là mua
-        /// qua cửa hàng, cửa hàng được khởi tạo lần đầu với các mã này.
+        /// Store packages: the card arrays plus the product ids in "arrItemId". A click buys through
+        /// the store, which is initialised with these ids the first time.
         /// </summary>
         public void BindInApp(ISFSObject pms)
         {
@@ -358,7 +358,7 @@ namespace Syrevia.Game
         }
 
         /// <summary>
-        /// Cửa hàng đã thu tiền: máy chủ kiểm tra biên nhận rồi trả lời NAP_INAPP_PURCHASE.
+        /// The store has taken the payment: the server checks the receipt and answers NAP_INAPP_PURCHASE.
         /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {
@@ -504,7 +504,7 @@ namespace Syrevia.Game
         }
 
         /// <summary>
-        /// index là Constant.CardType của nhà mạng gửi tin (MOBI, VIETTEL, VINA).
+        /// index is the Constant.CardType of the sending network (MOBI, VIETTEL, VINA).
         /// </summary>
         public void BtnSmsSetNetwork(int index)
         {
@@ -515,8 +515,8 @@ namespace Syrevia.Game
         }
 
         /// <summary>
-        /// Soạn tin theo mẫu của nhà mạng đang chọn ({0} mã gói, {1} userId, {2} đơn vị tiền) và mở
-        /// trình nhắn tin của máy tới số SMS_NUMBER qua QuickSMS.
+        /// Writes the text from the chosen network's format ({0} package code, {1} userId, {2} currency)
+        /// and opens the phone's messaging to SMS_NUMBER through QuickSMS.
         /// </summary>
         public void SendSms(string codeVT, string codeVI, string codeMO, string currency)
         {
@@ -537,7 +537,7 @@ namespace Syrevia.Game
         }
 
         /// <summary>
-        /// Gửi serial và mã thẻ của loại thẻ đang chọn; cả hai không được để trống.
+        /// Sends the serial and code for the chosen card type; neither may be empty.
         /// </summary>
         public void BtnSubmitNapThe_Click()
         {
