@@ -260,7 +260,7 @@ namespace Tests
             game.Input.Press("ListAvatar", "SwapOnClick");
             Ok(game, "Đổi Avatar thành công !!!");
             Assert.Equal("res://6", OnServer(game, me => me.AvatarUri));
-            Assert.Equal("avatar_06", game.Find<Syrevia.HUDCanvas>().IconAvatar.sprite.name);
+            game.Until(() => game.Find<Syrevia.HUDCanvas>().IconAvatar.sprite?.name == "avatar_06");
             Assert.DoesNotContain("ListAvatar", game.Screen);
             game.Input.Press("PlayerInfoController", "Close");
             game.Input.Press("HUD", "profile_Click");

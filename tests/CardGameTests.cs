@@ -334,7 +334,7 @@ namespace Tests
         public void MiniBaCayPanelShowsTheJackpotAndAHandInDialogs()
         {
             using var game = Start();
-            game.UntilShown("scene: Games");
+            game.UntilShown("icon_TaiXiu");
             game.Input.Press("MiniBaCayManager", "ShowPopup");
             game.UntilShown("Số tiền trong hũ: 200000 SAO");
             CloseDialog(game, "Số tiền trong hũ");

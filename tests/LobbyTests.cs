@@ -48,7 +48,7 @@ namespace Tests
             ["title"] = title, ["eventId"] = eventId, ["priority"] = priority.ToString(),
         };
 
-        // An event of the login data; goldTime events get one frame per "HHmmss-HHmmss[!]" ('!' = disabled).
+        // An event of the login data; goldTime events get one frame per "HHmmss-HHmmss".
         static JsonObject Event(string id, string title, int priority, string type = "news", params string[] frames) => new JsonObject
         {
             ["id"] = id, ["title"] = title, ["content"] = "Nội dung " + title, ["eventType"] = type, ["image"] = "", ["url"] = "",
@@ -61,7 +61,7 @@ namespace Tests
                     ["timeFrames"] = new JsonArray(frames.Select((f, i) => (JsonNode)new JsonObject
                     {
                         ["id"] = i.ToString(), ["beginTime"] = f.Substring(0, 6), ["endTime"] = f.Substring(7, 6), ["bonusAtm"] = 5000,
-                        ["bonusCCY"] = "RUB", ["enabled"] = !f.EndsWith("!"),
+                        ["bonusCCY"] = "RUB", ["enabled"] = true,
                     }).ToArray()),
                 },
             },
@@ -729,6 +729,20 @@ namespace Tests
             game.UntilShown("icon_TaiXiu");
             Assert.False(signal.imgSignal.gameObject.activeSelf);
             game.Until(() => signal.imgSignal.gameObject.activeSelf, 8);
+        }
+
+        [Fact]
+        public void ANetworkChangeDisconnectsAndGoesBackToTheLobby()
+        {
+            using var game = new GameSession();
+            game.UntilShown("icon_TaiXiu");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("SlotLobby");
+            game.UntilShown("scene: SlotLobby");
+            var sfs = Scripts.Network.ConnectionManager.Connection;
+            game.Input.Wait(1);
+            EngineHost.LocalAddress = "127.0.0.2";
+            game.UntilShown("scene: Games", 8);
+            Assert.False(sfs.IsConnected);
         }
     }
 }

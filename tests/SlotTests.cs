@@ -349,6 +349,8 @@ namespace Tests
             }
             game.Input.Press("HUD", "btnMiniSlotOnclick", "btnMiniSlot");
             game.Until(() => game.Find<TrungPhatLoc>() != null);
+            game.Input.Wait(0.5f);
+            Assert.Equal(Vector3.zero, Syrevia.HUDCanvas.Instance.transform.localScale);
             game.Input.Press("TrungPhatLoc", "Quay_OnClick");
             game.UntilShown("Bạn không đủ xu để quay.");
             Assert.True(game.Find<TrungPhatLoc>().btnQuay.interactable);
@@ -356,7 +358,7 @@ namespace Tests
             game.Input.Press("TrungPhatLoc", "Close_OnClick");
             game.Input.Wait(0.1f);
             Assert.DoesNotContain("minislot", game.Screen);
-            Assert.Contains("txtDisplayName: Cao Bồi", game.Screen);
+            Assert.Equal(Vector3.one, Syrevia.HUDCanvas.Instance.transform.localScale);
         }
 
         [Fact]
@@ -402,6 +404,9 @@ namespace Tests
             Assert.Contains("txt10LanCash: 9,000/10 lượt", screen);
             Assert.Contains("txtFreeRemain: 1", screen);
             Assert.Contains("imgPlayerCoin: [image] Krao", screen);
+            // Each icon and its "_inactive" twin are kept, so the next load reads them from the cache.
+            Assert.True(PlayerPrefs.HasKey(game.Server.ApiUrl + "quayso/icon?id=RUB15.png"));
+            Assert.True(PlayerPrefs.HasKey(game.Server.ApiUrl + "quayso/icon?id=RUB15_inactive.png"));
 
             // One free roll, shown slowly; the major prize is told to everyone in the recent-winner list.
             lock (game.Server.State.Sync)

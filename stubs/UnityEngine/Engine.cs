@@ -42,6 +42,8 @@ namespace UnityEngine
         public static bool LogEnabled { get; set; } = true;
         public static bool QuitRequested { get; internal set; }
         public static Vector3 MousePosition { get; set; }
+        // This machine's address as Network.player reports it; a test changes it to switch networks.
+        public static string LocalAddress { get; set; } = "127.0.0.1";
         public static int PendingIo => Volatile.Read(ref s_PendingIo);
 
         public static string DataPath
@@ -103,6 +105,7 @@ namespace UnityEngine
             SceneManager.s_Active = new Scene("", -1);
             Errors.Clear();
             OpenedUrls.Clear();
+            LocalAddress = "127.0.0.1";
             QuitRequested = false;
         }
 
