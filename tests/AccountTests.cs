@@ -24,6 +24,8 @@ namespace Tests
         {
             var game = new GameSession();
             game.Until(() => !string.IsNullOrEmpty(StaticData.baseUser.displayName));
+            // The player card takes the login's avatar once the HUD shows it.
+            game.Input.Wait(1);
             return game;
         }
 
@@ -42,6 +44,8 @@ namespace Tests
             UserData.SetString("auto_login", "1");
             EngineHost.LoadFirstScene(Scenes.First);
             game.Until(() => !string.IsNullOrEmpty(StaticData.baseUser.displayName));
+            // The player card takes the login's avatar once the HUD shows it.
+            game.Input.Wait(1);
             return game;
         }
 

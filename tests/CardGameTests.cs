@@ -21,7 +21,7 @@ namespace Tests
         // Opens a mini game as the player does: the HUD's menu, then its launcher (the bundle is downloaded once).
         static T Open<T>(GameSession game, string handler, string launcher) where T : UnityEngine.Object
         {
-            game.UntilShown("scene: Games");
+            game.UntilShown("icon_TaiXiu");
             game.Input.Press("HUD", "Menu_OnClick");
             game.Input.Press("HUD", handler, launcher);
             game.Until(() => game.Find<T>() != null);
