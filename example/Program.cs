@@ -31,15 +31,9 @@ namespace Host
         // Arguments and GAME_* variables are the server's settings (--http-port, --sfs-port, --quiet, ...).
         public static int Main(string[] args)
         {
-            ServerSettings settings;
-            try
+            ServerSettings settings = ServerSettings.FromArgsOrUsage(args);
+            if (settings == null)
             {
-                settings = ServerSettings.FromArgs(args);
-            }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
-            {
-                Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine(ServerSettings.Usage);
                 return 2;
             }
             var server = StartServer(settings);

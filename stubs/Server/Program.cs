@@ -11,15 +11,9 @@ namespace StandInServer
     {
         public static int Main(string[] args)
         {
-            ServerSettings settings;
-            try
+            ServerSettings settings = ServerSettings.FromArgsOrUsage(args);
+            if (settings == null)
             {
-                settings = ServerSettings.FromArgs(args);
-            }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
-            {
-                Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine(ServerSettings.Usage);
                 return 2;
             }
             var server = new GameServer(settings);

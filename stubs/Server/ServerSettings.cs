@@ -100,6 +100,21 @@ namespace StandInServer
 
         public static string Usage => "settings: " + string.Join(", ", Table.Select(t => "--" + t.name + " / GAME_" + t.name.ToUpperInvariant().Replace('-', '_')));
 
+        // For the programs: the settings, or null after printing what was wrong and the usage.
+        public static ServerSettings FromArgsOrUsage(string[] args)
+        {
+            try
+            {
+                return FromArgs(args);
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.Error.WriteLine(e.Message);
+                Console.Error.WriteLine(Usage);
+                return null;
+            }
+        }
+
         // Env first, then args (args win).
         public static ServerSettings FromArgs(string[] args, Func<string, string> env = null)
         {
