@@ -397,7 +397,7 @@ namespace Tests
             game.Input.Press("HUDCanvas", "LogoutClick");
             game.UntilShown("txtContent: Bạn muốn đăng xuất tài khoản?");
             Ok(game);
-            game.Until(() => game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null));
+            game.Until(() => { lock (game.Server.State.Sync) { return game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null); } });
             game.Until(() => game.Server.SessionOf(member) == null, 5);
             Assert.Equal("0", UserData.GetString("auto_login"));
             Assert.Equal("1", UserData.GetString("is_login_play_now"));
@@ -414,7 +414,7 @@ namespace Tests
             game.Input.Press("HUDCanvas", "DangXuat");
             game.UntilShown("txtContent: Bạn muốn đăng xuất tài khoản?");
             Ok(game);
-            game.Until(() => game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null));
+            game.Until(() => { lock (game.Server.State.Sync) { return game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null); } });
             game.Until(() => game.Server.SessionOf(member) == null, 5);
             Assert.DoesNotContain("settingDialog", game.Screen);
         }
@@ -453,7 +453,7 @@ namespace Tests
             Assert.Contains("txtTitle: LỖI KẾT NỐI", game.Screen);
             Assert.Equal("1", UserData.GetString("is_login_play_now"));
             Ok(game);
-            game.Until(() => game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null));
+            game.Until(() => { lock (game.Server.State.Sync) { return game.Server.State.Accounts.Values.Any(a => a.IsGuest && game.Server.SessionOf(a) != null); } });
         }
 
         [Fact]

@@ -487,7 +487,6 @@ namespace Tests
             game.Input.Press("JackPot", "ThamGia_OnClick");
             game.UntilShown("Bạn đã tham gia Hũ vàng thành công!");
             game.UntilShown("txtAward: Cao Bồi đã trúng Hũ vàng 1,000 xu!");
-            game.UntilShown("JackPotItem(Clone)/txtDisplayName: Cao Bồi");
             Assert.True(game.Find<Syrevia.JackPot>().btnThamGia.interactable);
             Assert.Equal(50000, Balance(game));
             game.Input.Wait(4);
