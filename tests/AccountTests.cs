@@ -5,6 +5,10 @@ using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Host;
+using Scripts.Network;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Requests;
 using StandInServer;
 using Syrevia.Game;
 using TELRINIA.UI.Game;
@@ -576,6 +580,61 @@ namespace Tests
             host.StartCoroutine(UserFriends.CheckInviteFriend(binh, a => answer = a));
             game.Until(() => answer != null);
             Assert.Equal("", answer);
+        }
+
+        [Fact]
+        public void AFriendOnlineWithEnoughBalanceIsInvitedToTheTable()
+        {
+            using var game = WithFriends(out string binh, out _, out _);
+            string code;
+            lock (game.Server.State.Sync)
+            {
+                var b = game.Server.State.ById(binh);
+                game.Server.State.NewSession(b);
+                b.Balance = 3000;
+                code = b.GameLoginCode;
+                game.Server.LobbyRooms[8] = ("Bàn thường", "", 2000);
+                game.Server.LobbyRooms[9] = ("Bàn VIP", "4321", 5000);
+            }
+            // Binh is online on his own device.
+            var friend = new SmartFox();
+            bool online = false;
+            Sfs2X.Entities.Invitation.Invitation invite = null;
+            var login = new Sfs2X.Entities.Data.SFSObject();
+            login.PutUtfString("gameLoginCode", code);
+            friend.AddEventListener(SFSEvent.CONNECTION, e => friend.Send(new LoginRequest("", "", game.Server.Settings.Zone, login)));
+            friend.AddEventListener(SFSEvent.LOGIN, e => online = true);
+            friend.AddEventListener(SFSEvent.INVITATION, e => invite = (Sfs2X.Entities.Invitation.Invitation)e.Params["invitation"]);
+            friend.Connect(Config.SFS_DEFAULT_HOST, Config.SFS_DEFAULT_TCP_PORT);
+            game.Until(() => { friend.ProcessEvents(); return online; });
+
+            var host = game.Find<GamesController>();
+            string Check()
+            {
+                string answer = null;
+                host.StartCoroutine(UserFriends.CheckInviteFriend(binh, a => answer = a));
+                game.Until(() => answer != null);
+                return answer;
+            }
+            string me = OnServer(game, a => a.UserId);
+            game.UntilShown("icon_TaiXiu");
+            game.Server.SendToRoom(Me(game), 9, "4321");
+            game.Until(() => ConnectionManager.Connection.LastJoinedRoom?.Name == "Bàn VIP");
+            Assert.Equal("", Check());
+            game.Server.SendToRoom(Me(game), 8, null);
+            game.Until(() => ConnectionManager.Connection.LastJoinedRoom?.Name == "Bàn thường");
+            Assert.Equal(binh, Check());
+
+            host.StartCoroutine(UserFriends.SendInviteRequest(binh));
+            game.Until(() => { friend.ProcessEvents(); return invite != null; });
+            friend.Disconnect();
+            Assert.Equal("Lan Anh mời bạn chơi  tại phòng 8: [Bàn thường], cược 2000 Xu", invite.Params.GetUtfString("msg"));
+            Assert.Equal(8, invite.Params.GetInt("roomID"));
+            Assert.Equal(game.Server.Settings.Zone, invite.Params.GetUtfString("zone_name"));
+            lock (game.Server.State.Sync)
+            {
+                Assert.Equal(me, (string)game.Server.SocialMessages.Single()["fromUser"]);
+            }
         }
     }
 }

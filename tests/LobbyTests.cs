@@ -603,8 +603,8 @@ namespace Tests
             var a = SignIn(game);
             lock (game.Server.State.Sync)
             {
-                game.Server.LobbyRooms[7] = ("Bàn VIP", "1234");
-                game.Server.LobbyRooms[8] = ("Bàn thường", "");
+                game.Server.LobbyRooms[7] = ("Bàn VIP", "1234", 1000);
+                game.Server.LobbyRooms[8] = ("Bàn thường", "", 100);
             }
             string refused = null;
             ConnectionManager.Connection.AddEventListener(SFSEvent.ROOM_JOIN_ERROR, e => refused = (string)e.Params["errorMessage"]);

@@ -334,6 +334,15 @@ namespace StandInServer
                     return SocialFail("Phiên đăng nhập đã hết hạn, mời bạn đăng nhập lại!", 401);
                 }
                 SocialMessages.Add((JsonObject)r.Body.DeepClone());
+                // A table invitation reaches each online friend as a SmartFox invitation.
+                var c = r.Body["content"];
+                if (r.Text("kind") == "GameJoinInvite" && c != null && r.Body["toUsers"] is JsonArray to)
+                {
+                    foreach (var a in to.Select(u => State.ById((string)u)).Where(a => a != null))
+                    {
+                        SendInvitation(a, (string)c["msg"], (int)c["room_id"], (string)c["password"], (string)c["zone_name"]);
+                    }
+                }
                 return SocialOk();
             };
         }

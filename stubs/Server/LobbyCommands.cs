@@ -35,6 +35,7 @@ namespace StandInServer
             var v = new SFSObject();
             v.PutDouble("UserCash", a.Balance);
             v.PutUtfString("UserID", a.UserId);
+            v.PutUtfString("DisplayName", a.DisplayName);
             return v;
         }
 

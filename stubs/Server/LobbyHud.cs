@@ -14,8 +14,8 @@ namespace StandInServer
         // The jackpot board's games (LIST_JACKPOT keys) and their pools in Jackpot(game, stake).
         static readonly (string key, string pool)[] BoardGames =
             { ("Diamond", "Diamond"), ("HoaQua", "HoaQua"), ("AiCap", "AiCap"), ("MiniSlot", "MiniSlot"), ("MiniPoker", "poker"), ("MiniBaCay", "3Cay") };
-        // Rooms of the lobby zone a player can be sent to (USER_JOIN_ROOM): id -> name and password ("" = none).
-        public readonly Dictionary<int, (string name, string password)> LobbyRooms = new Dictionary<int, (string, string)>();
+        // Rooms of the lobby zone a player can be sent to (USER_JOIN_ROOM): id -> name, password ("" = none) and stake in Xu.
+        public readonly Dictionary<int, (string name, string password, double cash)> LobbyRooms = new Dictionary<int, (string, string, double)>();
         // Online gifts each account has taken.
         readonly Dictionary<string, int> giftsTaken = new Dictionary<string, int>();
 
@@ -97,7 +97,12 @@ namespace StandInServer
                     r.PutUtfString("name", room.name);
                     r.PutUtfString("group", "lobby");
                     r.PutBool("isGame", true);
-                    r.PutSFSObject("vars", new SFSObject());
+                    var vars = new SFSObject();
+                    vars.PutUtfString("roomname", room.name);
+                    vars.PutUtfString("password", room.password);
+                    vars.PutUtfString("currencyCode", "RUB");
+                    vars.PutDouble("cash", room.cash);
+                    r.PutSFSObject("vars", vars);
                     var b = new SFSObject();
                     b.PutSFSObject("room", r);
                     s.Send("roomJoin", b);
