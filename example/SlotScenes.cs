@@ -108,6 +108,7 @@ namespace Host
             var coins = Child(pieces, "CoinDrop").AddComponent<CoinDropController>();
             coins.CoinSample.AddComponent<CoinChild>().time_alive = 2;
             Child(pieces, "MouseClick").AddComponent<MouseClick>();
+            Child(pieces, "Polygon").AddComponent<PolygonImage>();
             // Its EventSystem field is left empty: it takes the scene's.
             var es = Object.FindObjectOfType<EventSystem>().gameObject;
             es.AddComponent<PhysicalDragThreshold>();

@@ -501,9 +501,12 @@ namespace Tests
             }
             game.UntilShown("Bạn Tư đã trúng Hũ vàng 5,000 xu!");
 
-            // A tap outside the box closes the dialog.
+            // Both awards head the history tab; a tap outside the box closes the dialog.
             game.Input.Press("JackPot", "Open_OnClick");
             game.Input.Wait(0.5f);
+            game.Input.Press("JackPot", "Tab_Change", "1");
+            Assert.Contains("JackPotItem(Clone)/txtDisplayName: Bạn Tư", game.Screen);
+            Assert.Contains("JackPotItem(Clone)/txtDisplayName: Cao Bồi", game.Screen);
             EngineHost.MousePosition = new Vector3(5000, 5000, 0);
             game.Input.Press("JackPot", "Close_OnClick");
             game.Input.Wait(0.5f);
@@ -559,6 +562,76 @@ namespace Tests
             Assert.Equal(panel.parent.childCount - 1, panel.GetSiblingIndex());
             Assert.Equal(9, UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
             Assert.Equal(3.6f, Camera.main.orthographicSize, 3);
+        }
+
+        // Stands for a sprite of the scene that takes MouseClick's messages.
+        class Touchable : MonoBehaviour
+        {
+            public static readonly System.Collections.Generic.List<string> Got = new System.Collections.Generic.List<string>();
+            void MouseDown(MouseClick.GetFrontmostRaycastHitResult hit) => Got.Add(name + " down");
+            void MouseDrag(MouseClick.GetFrontmostRaycastHitResult hit) => Got.Add(name + " drag");
+            void MouseUp(MouseClick.GetFrontmostRaycastHitResult hit) => Got.Add(name + " up");
+        }
+
+        [Fact]
+        public void MouseClickGivesPressDragAndReleaseToTheFrontmostSprite()
+        {
+            using var game = AtTable();
+            Touchable.Got.Clear();
+            var pieces = GameObject.Find("MouseClick").transform.parent;
+            foreach (var (name, x, order) in new[] { ("back", 0f, 5), ("front", 40f, 9), ("hidden", 60f, 2) })
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(pieces, false);
+                go.transform.position = new Vector3(x, 0, 0);
+                go.AddComponent<SpriteRenderer>().sortingOrder = order;
+                go.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+                go.AddComponent<Touchable>();
+            }
+            GameObject.Find("hidden").SetActive(false);
+
+            // Over both: the higher order takes the press, and keeps the drag and release off it.
+            EngineHost.MousePosition = new Vector3(20, 10, 0);
+            EngineHost.SetMouseButton(0, true);
+            game.Input.Wait(0.1f);
+            EngineHost.MousePosition = new Vector3(-45, 0, 0);
+            game.Input.Wait(0.1f);
+            EngineHost.SetMouseButton(0, false);
+            game.Input.Wait(0.1f);
+            Assert.Equal(new[] { "front down", "front drag", "front up" }, Touchable.Got.Distinct());
+
+            // Outside every box nothing is picked.
+            Touchable.Got.Clear();
+            EngineHost.MousePosition = new Vector3(500, 500, 0);
+            EngineHost.SetMouseButton(0, true);
+            game.Input.Wait(0.1f);
+            EngineHost.SetMouseButton(0, false);
+            game.Input.Wait(0.1f);
+            Assert.Empty(Touchable.Got);
+        }
+
+        [Fact]
+        public void PolygonImageDrawsTheSpritesOwnMeshInsideTheImage()
+        {
+            using var game = AtTable();
+            var image = GameObject.Find("Polygon").GetComponent<UnityEngine.UI.Image>();
+            image.rectTransform.sizeDelta = new Vector2(200, 100);
+            var sprite = Sprite.Create(new Texture2D(40, 20), new Rect(0, 0, 40, 20), new Vector2(0.5f, 0.5f));
+            image.sprite = sprite;
+            // A plain quad sprite keeps the image's quad.
+            Assert.Equal(4, image.GenerateMesh().currentVertCount);
+
+            // A triangle: its corners land at the same spots of the image's rect, with the sprite's uv.
+            sprite.OverrideGeometry(new[] { new Vector2(0, 0), new Vector2(40, 0), new Vector2(20, 20) }, new ushort[] { 0, 1, 2 });
+            var mesh = image.GenerateMesh();
+            var verts = new System.Collections.Generic.List<UIVertex>();
+            mesh.GetUIVertexStream(verts);
+            Assert.Equal(new[] { new Vector3(-100, -50, 0), new Vector3(100, -50, 0), new Vector3(0, 50, 0) }, verts.Select(v => v.position));
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0.5f, 1) }, verts.Select(v => (Vector2)v.uv0));
+
+            // Only a simple image is reshaped.
+            image.type = UnityEngine.UI.Image.Type.Sliced;
+            Assert.Equal(4, image.GenerateMesh().currentVertCount);
         }
     }
 }

@@ -199,26 +199,30 @@ namespace UnityEngine
 
         public Bounds bounds => new Bounds((rect.size * 0.5f - pivot) / pixelsPerUnit, rect.size / pixelsPerUnit);
 
-        public Vector2[] vertices
+        Vector2[] m_Corners;
+        ushort[] m_Triangles;
+
+        // A mesh of its own instead of the rect's quad; positions in pixels from the rect's bottom-left corner.
+        public void OverrideGeometry(Vector2[] vertices, ushort[] triangles)
         {
-            get
-            {
-                Vector2 min = -pivot / pixelsPerUnit, max = (rect.size - pivot) / pixelsPerUnit;
-                return new[] { new Vector2(min.x, max.y), new Vector2(max.x, max.y), new Vector2(max.x, min.y), new Vector2(min.x, min.y) };
-            }
+            m_Corners = vertices;
+            m_Triangles = triangles;
         }
+
+        Vector2[] Corners => m_Corners ?? new[] { new Vector2(0, rect.height), rect.size, new Vector2(rect.width, 0), Vector2.zero };
+
+        public Vector2[] vertices => Corners.Select(v => (v - pivot) / pixelsPerUnit).ToArray();
 
         public Vector2[] uv
         {
             get
             {
-                float w = Math.Max(1, texture.width), h = Math.Max(1, texture.height);
-                float x0 = rect.xMin / w, x1 = rect.xMax / w, y0 = rect.yMin / h, y1 = rect.yMax / h;
-                return new[] { new Vector2(x0, y1), new Vector2(x1, y1), new Vector2(x1, y0), new Vector2(x0, y0) };
+                var size = new Vector2(Math.Max(1, texture.width), Math.Max(1, texture.height));
+                return Corners.Select(v => (rect.position + v) / size).ToArray();
             }
         }
 
-        public ushort[] triangles => new ushort[] { 0, 1, 2, 2, 3, 0 };
+        public ushort[] triangles => m_Triangles ?? new ushort[] { 0, 1, 2, 2, 3, 0 };
     }
 
     public sealed class Shader : Object

@@ -148,13 +148,32 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-        public bool OverlapPoint(Vector2 point) => false;
+        // Where a segment first enters the shape (0 = start, 1 = end), or null if it misses.
+        internal virtual float? Enter(Vector2 start, Vector2 end) => null;
     }
 
+    // The box is taken axis-aligned in world space: position, offset and scale, no rotation.
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
         public Vector2 offset { get; set; }
+
+        internal override float? Enter(Vector2 start, Vector2 end)
+        {
+            Vector3 p = transform.position, s = transform.lossyScale;
+            float t0 = 0, t1 = 1;
+            bool Clip(float from, float to, float centre, float half)
+            {
+                float d = to - from, lo = centre - Math.Abs(half), hi = centre + Math.Abs(half);
+                if (d == 0)
+                    return from >= lo && from <= hi;
+                float u = (lo - from) / d, v = (hi - from) / d;
+                t0 = Math.Max(t0, Math.Min(u, v));
+                t1 = Math.Min(t1, Math.Max(u, v));
+                return t0 <= t1;
+            }
+            return Clip(start.x, end.x, p.x + offset.x * s.x, size.x * s.x / 2) && Clip(start.y, end.y, p.y + offset.y * s.y, size.y * s.y / 2) ? t0 : null;
+        }
     }
 
     public struct RaycastHit2D
@@ -166,13 +185,13 @@ namespace UnityEngine
         public Transform transform => collider != null ? collider.transform : null;
     }
 
-    // No physics is simulated: nothing is ever hit.
+    // No physics is simulated: a linecast finds the active colliders that the segment crosses, nearest first.
     public static class Physics2D
     {
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) => new RaycastHit2D[0];
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask) => new RaycastHit2D[0];
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end) => default;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
-        public static Collider2D OverlapPoint(Vector2 point) => null;
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) =>
+            Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && c.gameObject.activeInHierarchy)
+                .Select(c => (c, t: c.Enter(start, end))).Where(h => h.t != null).OrderBy(h => h.t.Value)
+                .Select(h => new RaycastHit2D { collider = h.c, point = start + (end - start) * h.t.Value, distance = (end - start).magnitude * h.t.Value })
+                .ToArray();
     }
 }
