@@ -211,8 +211,11 @@ namespace Tests
             var noWin = new[] { 0, 1, 2, 3, 4, 1, 2, 3, 4, 5, 2, 3, 4, 5, 0 };
             lock (game.Server.State.Sync)
             {
-                game.Server.StackedReels.Enqueue(noWin);
-                game.Server.StackedReels.Enqueue(noWin);
+                // The spin, the quick auto spin and the one auto spin after it.
+                for (int i = 0; i < 3; i++)
+                {
+                    game.Server.StackedReels.Enqueue(noWin);
+                }
             }
             var con = game.Find<CowBoyController>();
             float start = Time.time;
@@ -505,6 +508,8 @@ namespace Tests
             game.Input.Press("JackPot", "Open_OnClick");
             game.Input.Wait(0.5f);
             game.Input.Press("JackPot", "Tab_Change", "1");
+            game.Input.Wait(0.5f);
+            Assert.DoesNotContain("txtLuatChoi", game.Screen);
             Assert.Contains("JackPotItem(Clone)/txtDisplayName: Bạn Tư", game.Screen);
             Assert.Contains("JackPotItem(Clone)/txtDisplayName: Cao Bồi", game.Screen);
             EngineHost.MousePosition = new Vector3(5000, 5000, 0);
