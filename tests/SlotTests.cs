@@ -516,6 +516,18 @@ namespace Tests
             game.Input.Press("JackPot", "Close_OnClick");
             game.Input.Wait(0.5f);
             Assert.DoesNotContain("ThamGiaPanel", Open(game));
+
+            // At the slot table (a new connection) the server's history replaces the rows, once each.
+            game.Input.Press("GameIcon[0]", "Click");
+            game.UntilShown("scene: SlotLobby");
+            game.Input.Press("SlotLobby", "playGame_OnClick");
+            game.UntilShown("txtXu: 50,000");
+            game.Input.Press("JackPot", "Open_OnClick");
+            game.Input.Wait(0.5f);
+            game.Input.Press("JackPot", "Tab_Change", "1");
+            game.Input.Wait(0.5f);
+            game.UntilShown("JackPotItem(Clone)/txtDisplayName: Cao Bồi");
+            Assert.Equal(new[] { "Bạn Tư", "Cao Bồi" }, game.Screen.Split('\n').Where(l => l.Contains("JackPotItem(Clone)/txtDisplayName: ")).Select(l => l.Split(": ")[1]));
         }
 
         [Fact]

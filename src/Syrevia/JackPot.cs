@@ -89,9 +89,14 @@ namespace Syrevia
         }
         public void Open_OnClick()
         {
-            // The first open on a connection listens to it and asks for the jackpot; pushes keep it current.
+            // The first open on a connection listens to it and asks for the jackpot, whose history
+            // replaces the rows listed so far; pushes keep it current.
             if (sfs != Scripts.Network.ConnectionManager.Connection)
             {
+                foreach (Transform row in historyScroll.transform.GetChild(0))
+                {
+                    Destroy(row.gameObject);
+                }
                 sfs = Scripts.Network.ConnectionManager.Connection;
                 sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
                 sfs.Send(new ExtensionRequest("JACK_POT_INFO", new SFSObject()));
