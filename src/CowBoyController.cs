@@ -454,12 +454,12 @@ public class CowBoyController : MonoBehaviour
                 zoneName = string.Empty;
             }, "Đồng ý", () =>
             {
-                ModalLoading.Show();
                 if (!string.IsNullOrEmpty(zoneName) && !zoneName.Equals(sfs.CurrentZone))
                 {
                 }
                 else
                 {
+                    ModalLoading.Show();
                     TELRINIA.Utility.Util.JoinRoom(roomId, roomPassword);
                 }
             });

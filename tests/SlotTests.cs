@@ -296,6 +296,20 @@ namespace Tests
             game.Input.Wait(0.2f);
             Assert.Equal((Player(game).UserId, 7), game.Server.RoomJoins[0]);
             Assert.DoesNotContain("Loading", game.Screen.Split('\n').Last(l => l.StartsWith("open:")));
+
+            // A table of another zone is not joined from here, and no spinner is left up.
+            lock (game.Server.State.Sync)
+            {
+                game.Server.SendInvitation(Player(game), "Bạn Năm mời bạn chơi tại phòng 8", 8, "", game.Server.Settings.Zone);
+            }
+            game.UntilShown("Bạn Năm mời bạn chơi tại phòng 8");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.Input.Wait(2);
+            lock (game.Server.State.Sync)
+            {
+                Assert.Single(game.Server.RoomJoins);
+            }
+            Assert.DoesNotContain("Loading", game.Screen.Split('\n').Last(l => l.StartsWith("open:")));
         }
 
         static string Open(GameSession game) => game.Screen.Split('\n').Last(l => l.StartsWith("open:"));
