@@ -79,7 +79,7 @@ public class MouseClick : MonoBehaviour {
 			int[] sortingLayerArray = new int[rayCastHit2DArray.Length];
 			int[] orderInLayerArray = new int[rayCastHit2DArray.Length];
 			
-			int maxOrderInLayer = 0;
+			int maxOrderInLayer = int.MinValue;
 			int maxOrderInLayerArrayIndex = 0;
 			
 			for (int i = 0; i < rayCastHit2DArray.Length; i++) 
@@ -114,8 +114,7 @@ public class MouseClick : MonoBehaviour {
 			
 			for (int i = 0; i < orderInLayerArray.Length; i++) 
 			{
-				// Within that layer, the highest order wins, and on ties the later hit wins. If
-				// every order is negative, none passes the >= 0 test and index 0 is returned.
+				// Within that layer, the highest order wins, and on ties the later hit wins.
 				if ((orderInLayerArray[i] >= maxOrderInLayer) && (sortingLayerArray[i] == maxSortingLayerId)) 
 				{
 					maxOrderInLayer = orderInLayerArray[i];

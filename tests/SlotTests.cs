@@ -610,7 +610,7 @@ namespace Tests
             using var game = AtTable();
             Touchable.Got.Clear();
             var pieces = GameObject.Find("MouseClick").transform.parent;
-            foreach (var (name, x, order) in new[] { ("back", 0f, 5), ("front", 40f, 9), ("hidden", 60f, 2) })
+            foreach (var (name, x, order) in new[] { ("back", 0f, 5), ("front", 40f, 9), ("hidden", 60f, 2), ("low", 300f, -5), ("high", 340f, -1) })
             {
                 var go = new GameObject(name);
                 go.transform.SetParent(pieces, false);
@@ -630,6 +630,15 @@ namespace Tests
             EngineHost.SetMouseButton(0, false);
             game.Input.Wait(0.1f);
             Assert.Equal(new[] { "front down", "front drag", "front up" }, Touchable.Got.Distinct());
+
+            // Negative orders: still the higher one.
+            Touchable.Got.Clear();
+            EngineHost.MousePosition = new Vector3(320, 0, 0);
+            EngineHost.SetMouseButton(0, true);
+            game.Input.Wait(0.1f);
+            EngineHost.SetMouseButton(0, false);
+            game.Input.Wait(0.1f);
+            Assert.Equal(new[] { "high down", "high drag", "high up" }, Touchable.Got.Distinct());
 
             // Outside every box nothing is picked.
             Touchable.Got.Clear();
