@@ -621,33 +621,26 @@ namespace Tests
             }
             GameObject.Find("hidden").SetActive(false);
 
+            // A press at one point, held for a frame while the pointer goes to another, then released.
+            string[] Click(Vector3 at, Vector3 releaseAt)
+            {
+                Touchable.Got.Clear();
+                EngineHost.MousePosition = at;
+                EngineHost.SetMouseButton(0, true);
+                game.Input.Wait(0.1f);
+                EngineHost.MousePosition = releaseAt;
+                game.Input.Wait(0.1f);
+                EngineHost.SetMouseButton(0, false);
+                game.Input.Wait(0.1f);
+                return Touchable.Got.Distinct().ToArray();
+            }
+
             // Over both: the higher order takes the press, and keeps the drag and release off it.
-            EngineHost.MousePosition = new Vector3(20, 10, 0);
-            EngineHost.SetMouseButton(0, true);
-            game.Input.Wait(0.1f);
-            EngineHost.MousePosition = new Vector3(-45, 0, 0);
-            game.Input.Wait(0.1f);
-            EngineHost.SetMouseButton(0, false);
-            game.Input.Wait(0.1f);
-            Assert.Equal(new[] { "front down", "front drag", "front up" }, Touchable.Got.Distinct());
-
+            Assert.Equal(new[] { "front down", "front drag", "front up" }, Click(new Vector3(20, 10, 0), new Vector3(-45, 0, 0)));
             // Negative orders: still the higher one.
-            Touchable.Got.Clear();
-            EngineHost.MousePosition = new Vector3(320, 0, 0);
-            EngineHost.SetMouseButton(0, true);
-            game.Input.Wait(0.1f);
-            EngineHost.SetMouseButton(0, false);
-            game.Input.Wait(0.1f);
-            Assert.Equal(new[] { "high down", "high drag", "high up" }, Touchable.Got.Distinct());
-
+            Assert.Equal(new[] { "high down", "high drag", "high up" }, Click(new Vector3(320, 0, 0), new Vector3(320, 0, 0)));
             // Outside every box nothing is picked.
-            Touchable.Got.Clear();
-            EngineHost.MousePosition = new Vector3(500, 500, 0);
-            EngineHost.SetMouseButton(0, true);
-            game.Input.Wait(0.1f);
-            EngineHost.SetMouseButton(0, false);
-            game.Input.Wait(0.1f);
-            Assert.Empty(Touchable.Got);
+            Assert.Empty(Click(new Vector3(500, 500, 0), new Vector3(500, 500, 0)));
         }
 
         [Fact]
