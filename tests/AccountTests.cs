@@ -616,12 +616,12 @@ namespace Tests
                 game.Until(() => answer != null);
                 return answer;
             }
-            string me = OnServer(game, a => a.UserId);
+            Account me = OnServer(game, a => a);
             game.UntilShown("icon_TaiXiu");
-            game.Server.SendToRoom(Me(game), 9, "4321");
+            game.Server.SendToRoom(me, 9, "4321");
             game.Until(() => ConnectionManager.Connection.LastJoinedRoom?.Name == "Bàn VIP");
             Assert.Equal("", Check());
-            game.Server.SendToRoom(Me(game), 8, null);
+            game.Server.SendToRoom(me, 8, null);
             game.Until(() => ConnectionManager.Connection.LastJoinedRoom?.Name == "Bàn thường");
             Assert.Equal(binh, Check());
 
@@ -633,7 +633,7 @@ namespace Tests
             Assert.Equal(game.Server.Settings.Zone, invite.Params.GetUtfString("zone_name"));
             lock (game.Server.State.Sync)
             {
-                Assert.Equal(me, (string)game.Server.SocialMessages.Single()["fromUser"]);
+                Assert.Equal(me.UserId, (string)game.Server.SocialMessages.Single()["fromUser"]);
             }
         }
     }
