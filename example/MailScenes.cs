@@ -75,8 +75,8 @@ namespace Host
             Child(hud.settingDialog, "btnGopY").AddComponent<Button>().onClick.AddListener(gopY.Show);
             Closed(gopY.gameObject);
 
-            // The older mini-game menu: its mailbox is the SmartFox one (King7HopThu, which listens once it is first
-            // opened, after the zone login) and its events dialog. Built inactive so nothing runs before login.
+            // The older mini-game menu: its mailbox is the SmartFox one (King7HopThu, which listens on the connection of
+            // the moment each time the menu's button shows it) and its events dialog. Built inactive so nothing runs before login.
             var holder = Child(canvas, "MiniGame");
             holder.SetActive(false);
             var menu = holder.AddComponent<MiniGameManager>();

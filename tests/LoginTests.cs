@@ -164,13 +164,13 @@ namespace Tests
 
         // ---- 3. registration ----
 
-        static void OpenRegister(GameSession game)
+        internal static void OpenRegister(GameSession game)
         {
             game.Input.Press("HUDCanvas", "load_scene_dangky");
             game.Input.Press("login", "btnDangKy");
         }
 
-        static void FillRegister(GameSession game, string name, string pass, string confirm, string captcha = null)
+        internal static void FillRegister(GameSession game, string name, string pass, string confirm, string captcha = null)
         {
             game.Input.Set("login.txtUserNameRegist", name);
             game.Input.Set("login.txtPasswordRegist", pass);

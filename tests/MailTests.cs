@@ -140,27 +140,36 @@ namespace Tests
         [Fact]
         public void SmartFoxMailboxShowsNewsAndMailAndReadsDeletesAndMarksAllRead()
         {
-            using var game = Member((s, a) =>
-            {
-                for (int i = 1; i <= 4; i++)
-                {
-                    s.State.AddMail(a.UserId, "Thư " + i, "Nội dung " + i);
-                }
-            }, st => st.News = new[] { "Sự kiện mới|Nạp thẻ nhận quà" });
-            int updates = 0;
-            game.Input.Press("MiniGameManager", "btnMailBox");
-            game.Find<King7HopThu>().updateEmailCount = () => updates++;
+            using var game = new GameSession(st => st.News = new[] { "Sự kiện mới|Nạp thẻ nhận quà" });
+            game.UntilShown("txtDisplayName: Standalone PC");
 
-            // No unread mail given: it opens on the news.
-            game.Input.Press("King7HopThu", "Show", "0");
+            // A guest, no marker lit: the menu's button opens it on the news.
+            game.Input.Press("MiniGameManager", "btnMailBox");
             game.UntilShown("NewsEntity(Clone)/txtTitle: Sự kiện mới");
             Assert.Contains("txtTitle: THÔNG TIN", game.Screen);
             game.Input.Press("NewsEntity(Clone)");
             Assert.Contains("thongBaoNoiDung: Nạp thẻ nhận quà", game.Screen);
             game.Input.Press("King7HopThu", "backToList");
             Assert.DoesNotContain("thongBaoNoiDung", game.Screen);
+            // A click outside the box closes it.
+            EngineHost.MousePosition = new Vector3(5000, 5000, 0);
+            game.Input.Press("King7HopThu", "Close_OnClick");
+            game.Until(() => !HostCommands.Open().Contains("PanelHolder"));
 
-            game.Input.Press("King7HopThu", "BtnTab_OnClick", "2");
+            // Registering logs in on a new connection; the welcome mail and three more light the marker, so it opens on the inbox.
+            LoginTests.OpenRegister(game);
+            LoginTests.FillRegister(game, Name, Pass, Pass);
+            game.Input.Press("login", "SignUp");
+            game.UntilShown("txtDisplayName: " + Name);
+            lock (game.Server.State.Sync)
+            {
+                for (int i = 1; i <= 3; i++)
+                {
+                    game.Server.State.AddMail(Me(game).UserId, "Thư " + i, "Nội dung " + i);
+                }
+            }
+            game.Until(() => MarkerShown(game));
+            game.Input.Press("MiniGameManager", "btnMailBox");
             game.Until(() => HostCommands.Live().Count(g => g.name == "EmailEntity(Clone)") == 4);
             Assert.Contains("txtTitle: HỘP THƯ", game.Screen);
             Assert.Contains("EmailEntity(Clone)/txtNguoiGui: Hệ thống", game.Screen);
@@ -168,8 +177,7 @@ namespace Tests
             // Read one: the row opens its mail and the server marks it read.
             game.Input.Press("EmailEntity(Clone)[0]");
             Assert.Contains("emailNguoiGui: Người gửi : Hệ thống", game.Screen);
-            game.Until(() => updates == 1);
-            Assert.Equal(1, OnServer(game, s => s.State.Mails.Count(m => m.StateFor(Me(game).UserId) == 1)));
+            game.Until(() => OnServer(game, s => s.State.Mails.Count(m => m.StateFor(Me(game).UserId) == 1)) == 1);
 
             // Delete the mail open, after the confirmation; then one from its row.
             game.Input.Press("King7HopThu", "ConfirmDeleteEmailDetail");
@@ -179,26 +187,22 @@ namespace Tests
             game.Input.Press("btnDel[0]");
             game.Input.Press("ModalDialog", "OkClick");
             game.Until(() => HostCommands.Live().Count(g => g.name == "EmailEntity(Clone)") == 2);
-            Assert.Equal(3, updates);
+            Assert.True(MarkerShown(game));
 
+            // Reading all puts the marker out; new mail lights it, deleting all puts it out again.
             game.Input.Press("King7HopThu", "MarkAllEmailReadClick");
-            game.Until(() => updates == 4);
+            game.Until(() => !MarkerShown(game));
             Assert.Equal(2, OnServer(game, s => s.State.Mails.Count(m => m.StateFor(Me(game).UserId) == 1)));
-
+            lock (game.Server.State.Sync)
+            {
+                game.Server.DeliverMail(Me(game).UserId, "Thư 4", "Nội dung 4");
+            }
+            game.Until(() => MarkerShown(game));
             game.Input.Press("King7HopThu", "ConfirmDeleteAllEmail");
             game.UntilShown("Bạn có chắc chắn muốn xóa toàn bộ email?");
             game.Input.Press("ModalDialog", "OkClick");
-            game.Until(() => HostCommands.Live().Count(g => g.name == "EmailEntity(Clone)") == 0);
+            game.Until(() => HostCommands.Live().Count(g => g.name == "EmailEntity(Clone)") == 0 && !MarkerShown(game));
             Assert.Equal(0, OnServer(game, s => s.State.Mails.Count));
-
-            // A click outside the box closes it.
-            EngineHost.MousePosition = new Vector3(5000, 5000, 0);
-            game.Input.Press("King7HopThu", "Close_OnClick");
-            game.Until(() => !HostCommands.Open().Contains("PanelHolder"));
-
-            // Opened with unread mail, it starts on the inbox.
-            game.Input.Press("King7HopThu", "Show", "2");
-            Assert.Contains("txtTitle: HỘP THƯ", game.Screen);
         }
     
         [Fact]

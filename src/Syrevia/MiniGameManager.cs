@@ -257,6 +257,11 @@ namespace Syrevia
         public void btnMailBox()
         {
             mailBox.SetActive(true);
+            // The SmartFox mailbox reports read and deleted mail to the HUD's marker, and opens on
+            // the inbox while the marker is lit.
+            Game.King7HopThu hopThu = mailBox.GetComponent<Game.King7HopThu>();
+            hopThu.updateEmailCount = HUDCanvas.Instance.loadMailState;
+            hopThu.Show(HUDCanvas.Instance.red_icon_mail.activeSelf ? 1 : 0);
         }
 
         public void btnCSKH()

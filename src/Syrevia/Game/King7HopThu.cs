@@ -94,17 +94,18 @@ namespace Syrevia.Game
 
         public int selectedTabIndex = 1;
 
-        // Use this for initialization
-        void Awake()
+        // Called by Show, so the panel listens on the connection of the current login (a new one
+        // after a guest registers); removing first keeps a single handler. Without an initialized
+        // connection no listener is added and no server replies reach this panel.
+        void Listen()
         {
-            // Without an initialized connection no listener is added and no server replies reach
-            // this panel.
             if (Scripts.Network.ConnectionManager.IsInitialized == false)
             {
                 return;
             }
             sfs = Scripts.Network.ConnectionManager.Connection;
 
+            sfs.RemoveEventListener(Sfs2X.Core.SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
             sfs.AddEventListener(Sfs2X.Core.SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
         }
 
@@ -430,6 +431,7 @@ namespace Syrevia.Game
         /// </summary>
         public void Show(int countEmailUnread)
         {
+            Listen();
             modalPanel = ModalPanel.Instance();
             PanelHolder.SetActive(true);
 
