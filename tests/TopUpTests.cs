@@ -342,6 +342,15 @@ namespace Tests
             game.Input.Press("DaiLyItemController[0]", "call_phone");
             game.Input.Press("DaiLyItemController[1]", "open_fbLink");
             Assert.Equal(new[] { "tel://0901234567", "https://www.facebook.com/dailythantai" }, EngineHost.OpenedUrls.ToArray()[^2..]);
+
+            // The exchange dialog's agents tab lists them once, however often it is opened.
+            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
+            for (int i = 0; i < 2; i++)
+            {
+                game.Input.Press("btnTabDaiLy");
+                game.Input.Wait(0.5f);
+            }
+            Assert.Equal(2, Count(game.Screen, "DaiLyItem(Clone)/Name: "));
         }
 
         // ---- job 9: rows and helpers ----

@@ -237,8 +237,8 @@ namespace Syrevia.Game
                                 break;
 
                             case 5:
-                                // Reseller rows are never cleared first, so each visit to this tab
-                                // appends another copy of the list.
+                                foreach (Transform child in DaiLyItemPanel)
+                                    Destroy(child.gameObject);
                                 if (data != null)
                                 {
                                     for (int i = 0; i < data.Count; i++)
