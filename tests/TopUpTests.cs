@@ -212,6 +212,13 @@ namespace Tests
             Assert.Contains("txtMC_Code: Mã thẻ: " + card.Code, game.Screen);
             game.UntilShown("txtCash: 378,000");
             game.Input.Press("goMobileCardBackground/btnClose");
+            // A Bit card: the confirmation names it and the result shows its art (not the Viettel one of before).
+            game.Input.Press("tabBIT");
+            game.Input.Press("MobileCardEntity[0]");
+            game.UntilShown("txtContent: Bạn có chắc chắn muốn dùng 11,000 xu để đổi thẻ Bit mệnh giá 10,000 VND không?");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.UntilShown("imgMC_Provider: [image] ppup-napkrao-bit");
+            game.Input.Press("goMobileCardBackground/btnClose");
 
             game.Input.Press("tab1");
             game.UntilShown("ProductEntity(Clone)/txtName: Tai nghe Bluetooth");
@@ -219,12 +226,13 @@ namespace Tests
             game.Input.Press("ModalDialog", "OkClick");
             game.UntilShown("txtPCode: Mã đổi: ");
             Assert.Contains("txtPName: Tai nghe Bluetooth", game.Screen);
-            Assert.Equal(48000, Player(game).Balance);
+            Assert.Equal(37000, Player(game).Balance);
 
-            // The history lists the card trade, padded to six rows.
+            // The history lists the card trades, padded to six rows.
             game.Input.Press("tab2");
             game.UntilShown("TradeHistoryItem(Clone)/txtMaThe: " + card.Code);
             Assert.Contains("TradeHistoryItem(Clone)/txtLoaiThe: Viettel", game.Screen);
+            Assert.Contains("TradeHistoryItem(Clone)/txtLoaiThe: Bit", game.Screen);
             Assert.Contains("TradeHistoryItem(Clone)/txtKMKCash: 22,000", game.Screen);
         }
 

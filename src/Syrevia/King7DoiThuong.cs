@@ -169,6 +169,9 @@ namespace Syrevia {
 			case "MB":
 				providerName = "Mobifone";
 				break;
+			case "BIT":
+				providerName = "Bit";
+				break;
 			}
 
 			string message = string.Format ("Bạn có chắc chắn muốn dùng {2} xu để đổi thẻ {0} mệnh giá {1} VND không?", providerName, Commons.GetFriendlyNumber(vndCash), Commons.GetFriendlyNumber(kmkCash));
@@ -369,6 +372,9 @@ namespace Syrevia {
 				break;
 			case "MB":
 				imgMC_Provider.sprite = Resources.Load<Sprite> ("Sprites/NapTien/ppup-napkrao-mobi");
+				break;
+			case "BIT":
+				imgMC_Provider.sprite = Resources.Load<Sprite> ("Sprites/NapTien/ppup-napkrao-bit");
 				break;
 			}
 

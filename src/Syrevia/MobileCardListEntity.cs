@@ -39,6 +39,9 @@ namespace Syrevia
                 case "MB":
                     txtLoaiThe.text = "Mobifone";
                     break;
+                case "BIT":
+                    txtLoaiThe.text = "Bit";
+                    break;
                 default:
                     break;
             }
