@@ -402,6 +402,16 @@ namespace Tests
             Assert.Equal("0", UserData.GetString("auto_login"));
             Assert.Equal("1", UserData.GetString("is_login_play_now"));
             Assert.DoesNotContain("txtDisplayName: " + Name, game.Screen);
+
+            // Signed in again: one player card, with the name and balance.
+            game.Input.Press("HUDCanvas", "load_scene_login");
+            game.Input.Set("login.txtUserNameLogin", Name);
+            game.Input.Set("login.txtPasswordLogin", Pass);
+            game.Input.Press("login", "SignIn");
+            game.UntilShown("txtDisplayName: " + Name);
+            game.Input.Wait(1);
+            Assert.Equal(new[] { "HUDCanvas/Avatar/txtDisplayName: " + Name, "HUDCanvas/Avatar/txtCash: " + Syrevia.Commons.GetFriendlyNumber(game.Server.Settings.StartBalance) },
+                game.Screen.Split('\n').Where(l => l.Contains("/Avatar/")));
         }
 
         [Fact]

@@ -799,7 +799,7 @@ namespace Syrevia {
         }
 
         public void ShowPlayerCash() {
-            BasePlayer player = this.Avatar.GetComponentInChildren<BasePlayer>();
+            BasePlayer player = this.Avatar.GetComponentInChildren<BasePlayer>(true);
             // Guest sessions never show a balance.
             if (PlayerPrefs.GetInt("PlayNow") != 1) {
                 player.txtCash.gameObject.SetActive(true);

@@ -360,7 +360,7 @@ namespace TELRINIA.UI.Game
                             {
                                 StaticData.baseUser.balances.RUB = sfs.MySelf.GetVariable("UserCash").GetDoubleValue();
                             }
-                            Syrevia.BasePlayer basePlayer = Syrevia.HUDCanvas.Instance.Avatar.GetComponentInChildren<Syrevia.BasePlayer>();
+                            Syrevia.BasePlayer basePlayer = Syrevia.HUDCanvas.Instance.Avatar.GetComponentInChildren<Syrevia.BasePlayer>(true);
                             basePlayer.UserCash = StaticData.baseUser.balances.RUB;
                         }
                         break;
@@ -557,7 +557,7 @@ namespace TELRINIA.UI.Game
         {   
             BaseUserInfo svcUser = JsonUtility.FromJson<BaseUserInfo>(jsonUserData);
             StaticData.baseUser = svcUser;
-            Syrevia.BasePlayer basePlayer = Syrevia.HUDCanvas.Instance.Avatar.GetComponentInChildren<Syrevia.BasePlayer>();
+            Syrevia.BasePlayer basePlayer = Syrevia.HUDCanvas.Instance.Avatar.GetComponentInChildren<Syrevia.BasePlayer>(true);
              basePlayer.DisplayName = string.Format("{0}",svcUser.displayName, StaticData.user.userId);
              basePlayer.UserAvatar = svcUser.avatarUri;
              basePlayer.UserCash = svcUser.balances.RUB;
@@ -979,7 +979,7 @@ namespace TELRINIA.UI.Game
             {
                 if(Syrevia.HUDCanvas.Instance.gameObject.activeInHierarchy && Syrevia.HUDCanvas.Instance.ObjectHideOnPlayNow.activeInHierarchy)
                 {
-                Syrevia.BasePlayer basePlayer = Syrevia.HUDCanvas.Instance.Avatar.GetComponentInChildren<Syrevia.BasePlayer>();
+                Syrevia.BasePlayer basePlayer = Syrevia.HUDCanvas.Instance.Avatar.GetComponentInChildren<Syrevia.BasePlayer>(true);
                 basePlayer.DisplayName = string.Format("{0}", user.displayName, StaticData.user.userId);
                 basePlayer.UserAvatar = user.avatarUri;
                 basePlayer.UserCash = user.balances.RUB;
