@@ -181,7 +181,7 @@ namespace Tests
         [Fact]
         public void RegisterWithTheCaptchaOpensTheLobbySignedIn()
         {
-            using var game = new GameSession();
+            using var game = new GameSession(s => s.TaiXiuBetSeconds = s.TaiXiuResultSeconds = 1);
             game.UntilShown(Guest);
             OpenRegister(game);
             Assert.Matches("^[A-Z0-9]{4}$", HostCommands.TextOf("login.txtCaptcha"));
@@ -190,6 +190,15 @@ namespace Tests
             game.UntilShown("txtDisplayName: " + Name);
             Assert.DoesNotContain("panelDangKy", game.Screen);
             Account a = game.Server.State.ByUsername(Name);
+            // The guest's connection is closed: one zone session, the new player's.
+            game.Until(() => game.Server.Sessions().Count == 1, 5);
+            Assert.Same(a, game.Server.Sessions()[0].Account);
+            // On the operator's screen the closed lobby no longer answers a round's end.
+            int rounds = game.Server.TaiXiuHistory.Count;
+            game.Input.Run("scene " + TaiXiu.AdminScene);
+            game.Until(() => { lock (game.Server.State.Sync) { return game.Server.TaiXiuHistory.Count > rounds; } });
+            game.Input.Wait(0.5f);
+            Assert.Empty(EngineHost.Errors);
             Assert.Equal(GameServer.Md5(Pass), a.PasswordMd5);
             Assert.Equal(Name, UserData.GetString("uname"));
             Assert.Equal("1", UserData.GetString("auto_login"));

@@ -51,6 +51,10 @@ namespace Syrevia.Game
             if (ConnectionManager.IsInitialized)
             {
                 sfs = ConnectionManager.Connection;
+                // The lobby's listeners leave with its scene, as when a slot scene takes the
+                // connection over.
+                sfs.RemoveAllEventListeners();
+                ConnectionManager.AddListenerHandleGlobalMessage();
 
                 sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, OnResponse);
                 sfs.AddEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);

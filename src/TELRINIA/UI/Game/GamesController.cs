@@ -49,16 +49,13 @@ namespace TELRINIA.UI.Game
         {
             Debug.Log("awake game");
             StaticData.SOUND_IS_PLAYING = "Games";
-            ConnectionManager.Connection = null;
             if (ConnectionManager.IsInitialized)
             {
-                sfs.RemoveAllEventListeners();
-                sfs = ConnectionManager.Connection;
+                ConnectionManager.Connection.RemoveAllEventListeners();
+                ConnectionManager.Connection.Disconnect();
             }
-            else
-            {
-                sfs = new SmartFox();
-            }
+            ConnectionManager.Connection = null;
+            sfs = new SmartFox();
             StaticData.CheckChangeScene = true;
             CreateConnection();
              if(StaticData.SOUND_BACKGROUND_ON)
