@@ -125,6 +125,7 @@ namespace Tests
             using var game = new GameSession(s => { s.StartSpins = 0; s.HotLine = "18001234"; s.BrokersEnabled = false; s.IapEnabled = false; });
             SignIn(game);
             game.Until(() => Config.KW_CONTACT_PHONE == "18001234");
+            Assert.Contains("/Hotline: 18001234", game.Screen);
             Assert.Equal("18001234", StaticData.HOT_LINE);
             Assert.Equal("127.0.0.1", StaticData.IP_PING);
             Assert.Equal(game.Server.Settings.Email, StaticData.EMAIL);

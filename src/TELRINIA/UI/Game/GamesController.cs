@@ -1635,6 +1635,7 @@ namespace TELRINIA.UI.Game
                             if (dict.Contains("hotLine"))
                             {
                                 Config.KW_CONTACT_PHONE = dict["hotLine"].ToString();
+                                Syrevia.HUDCanvas.Instance.Hotline.text = Config.KW_CONTACT_PHONE;
                             }
                             if (dict.Contains("fanpage"))
                             {
