@@ -60,5 +60,6 @@ public class RoulleteButtoncontrol : MonoBehaviour
     public void ButtonBackClick()
     {
         gameObject.SetActive(false);
+        Syrevia.HUDCanvas.Instance.PanelReadNews.transform.localScale = Vector3.one;
     }
 }

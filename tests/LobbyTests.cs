@@ -457,10 +457,12 @@ namespace Tests
             game.UntilShown("icon_TaiXiu");
             game.Input.Wait(0.5f);
             Assert.False(Open("vongQuayDialog"));
-            var a = SignIn(game);
+            var a = SignIn(game, _ => game.Server.News.Add(new JsonObject { ["title"] = "Bảo trì", ["content"] = "23h tối nay" }));
             game.Until(() => Open("vongQuayDialog"));
             Assert.Contains("notiIconVongQuay: 2", game.Screen);
             game.Input.Press("vongQuayDialog", "ButtonBackClick");
+            // The news popup the wheel covered shows when it closes.
+            game.UntilShown("title: Bảo trì");
             lock (game.Server.State.Sync)
             {
                 a.Spins = 3;

@@ -435,7 +435,8 @@ namespace TELRINIA.UI.Game
                         {
                             Syrevia.HUDCanvas.Instance.vongQuayDialog.SetActive(true);
                             // The news panel is scaled to zero rather than disabled, so it is
-                            // hidden behind the wheel but keeps its state.
+                            // hidden behind the wheel but keeps its state; closing the wheel
+                            // scales it back.
                             Syrevia.HUDCanvas.Instance.PanelReadNews.transform.localScale = new Vector3(0, 0, 0);
                             StaticData.CHECK_ENABLE_VQMM = false; 
                         }
