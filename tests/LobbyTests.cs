@@ -414,14 +414,14 @@ namespace Tests
             lock (game.Server.State.Sync)
             {
                 long now = GameState.NowMs;
-                game.Server.JackpotEvents.Add(new JsonObject { ["jarID"] = "1", ["betCoin"] = 1000, ["zoneName"] = "Slot", ["roomName"] = "HoaQua", ["value"] = 3, ["startTime"] = now - 3600000, ["endTime"] = now + 3600000 });
+                game.Server.JackpotEvents.Add(new JsonObject { ["jarID"] = "1", ["betCoin"] = 100, ["zoneName"] = "Slot", ["roomName"] = "HoaQua", ["value"] = 4, ["startTime"] = now - 3600000, ["endTime"] = now + 3600000 });
                 game.Server.JackpotEvents.Add(new JsonObject { ["jarID"] = "2", ["betCoin"] = 100, ["zoneName"] = "Slot", ["roomName"] = "Diamond", ["value"] = 2, ["startTime"] = now - 7200000, ["endTime"] = now - 3600000 });
             }
             SignIn(game);
-            game.Until(() => Tile(1).imgJackPot[1].gameObject.activeSelf);
-            Assert.Equal("jackpot_x3", Tile(1).imgJackPot[1].sprite.name);
+            game.Until(() => Tile(1).imgJackPot[0].gameObject.activeSelf);
+            Assert.Equal("jackpot_x4", Tile(1).imgJackPot[0].sprite.name);
             Assert.False(Tile(0).imgJackPot[0].gameObject.activeSelf);
-            Assert.Equal(3, StaticData.checkJackpotEvent[1][1]);
+            Assert.Equal(4, StaticData.checkJackpotEvent[1][0]);
             Assert.Equal(0, StaticData.checkJackpotEvent[0][0]);
         }
 

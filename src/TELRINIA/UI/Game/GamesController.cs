@@ -1430,9 +1430,9 @@ namespace TELRINIA.UI.Game
                        case 100:
                          foreach(Transform child in PanelGameList)
                    {
-                        // The badge for bet level k goes on the k-th child of PanelGameList
-                        // (0-based), in slot k. Children follow creation order in OnLogin, so
-                        // reordering the game list moves the badges.
+                        // The badge goes on the room's child of PanelGameList (Diamond 0, HoaQua
+                        // 1, AiCap 2), in the bet level's slot. Children follow creation order in
+                        // OnLogin, so reordering the game list moves the badges.
                         if(j == 3)
                         {
                           break;
@@ -1457,7 +1457,7 @@ namespace TELRINIA.UI.Game
                         {
                           break;
                         }
-                    if(j==1)
+                    if(j==0)
                     {
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[1].sprite =  ListImgJackpot[jackpotEventInfo.value- 2];
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[1].gameObject.SetActive(true);
@@ -1474,7 +1474,7 @@ namespace TELRINIA.UI.Game
                         {
                           break;
                         }
-                     if(j==2)
+                     if(j==0)
                      {
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[2].sprite =  ListImgJackpot[jackpotEventInfo.value- 2];
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[2].gameObject.SetActive(true);
@@ -1498,7 +1498,7 @@ namespace TELRINIA.UI.Game
                         {
                           break;
                         }
-                        if(j==0)
+                        if(j==1)
                         {
                         child.gameObject.GetComponent<GameIcon>().imgJackPot[0].sprite =  ListImgJackpot[jackpotEventInfo.value- 2];
                         child.gameObject.GetComponent<GameIcon>().imgJackPot[0].gameObject.SetActive(true);
@@ -1532,7 +1532,7 @@ namespace TELRINIA.UI.Game
                         {
                           break;
                         }
-                     if(j==2)
+                     if(j==1)
                      {
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[2].sprite =  ListImgJackpot[jackpotEventInfo.value- 2];
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[2].gameObject.SetActive(true);
@@ -1556,7 +1556,7 @@ namespace TELRINIA.UI.Game
                         {
                           break;
                         }
-                        if(j==0)
+                        if(j==2)
                         {
                           child.gameObject.GetComponent<GameIcon>().imgJackPot[0].sprite =  ListImgJackpot[jackpotEventInfo.value- 2];
                           child.gameObject.GetComponent<GameIcon>().imgJackPot[0].gameObject.SetActive(true);
@@ -1573,7 +1573,7 @@ namespace TELRINIA.UI.Game
                         {
                           break;
                         }
-                       if(j==1)
+                       if(j==2)
                      {
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[1].sprite =  ListImgJackpot[jackpotEventInfo.value- 2];
                        child.gameObject.GetComponent<GameIcon>().imgJackPot[1].gameObject.SetActive(true);
