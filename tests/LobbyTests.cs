@@ -675,6 +675,11 @@ namespace Tests
             game.Input.Press("SettingDialog", "SoundFx_Changed", "false");
             Assert.Equal("0", PlayerPrefs.GetString("sound_fx"));
             Assert.False(StaticData.SOUND_EFFECT_ON);
+            // Opened again from the HUD, the toggles show what was saved.
+            game.Input.Press("SettingDialog", "Close");
+            game.Input.Press("HUD", "setting_Click");
+            Assert.True(game.Find<SettingDialog>().toggleSoundBg.isOn);
+            Assert.False(game.Find<SettingDialog>().toggleSoundFx.isOn);
         }
 
         [Fact]

@@ -620,7 +620,7 @@ namespace Syrevia {
         }
 
         public void setting_Click() {
-            this.settingDialog.SetActive(true);
+            GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>().Show();
         }
 
         public void NapTien_Click() {
