@@ -510,7 +510,7 @@ public class MiniTaiXiuController : MonoBehaviour
             for (int j = 0; j < ListBtnCuoc.Length; j++)
             {
                 ListMucCuoc.Add((double)m[j]);
-                ListBtnCuoc[j].GetComponentInChildren<Text>().text = Commons.GetFriendlyShortNumber(m[j]);
+                ListBtnCuoc[j].GetComponentInChildren<Text>(true).text = Commons.GetFriendlyShortNumber(m[j]);
             }
         }
         int taiTotalUser = pars.GetInt("taiTotalUser");
@@ -762,6 +762,8 @@ public class MiniTaiXiuController : MonoBehaviour
         if (StaticData.baseUser.balances.RUB < mucCuoc)
         {
             ModalDialogInstance.Init().Show("THÔNG BÁO", "Số Sao còn lại của bạn không đủ để thực hiện giao dịch, vui lòng nạp thêm!", null, null, null, null);
+            mucCuoc = 0;
+            soTienCuocThuong = "0";
             return;
         }
         if (mucCuoc < 1)
@@ -1345,8 +1347,8 @@ public class MiniTaiXiuController : MonoBehaviour
 
     #region Cuoc nhanh
     /// <summary>
-    /// Switches between chip stakes and typed-digit stakes. Returning to chips resets the running
-    /// amount to the confirmed total.
+    /// Switches between chip stakes and typed-digit stakes, clearing the stake not yet confirmed.
+    /// Returning to chips resets the running amount to the confirmed total.
     /// </summary>
     public void Btn_CuocNhanhOnClick()
     {
@@ -1360,6 +1362,8 @@ public class MiniTaiXiuController : MonoBehaviour
             checkDatCuocNhanh = true;
             soTienUserDatCuaTemp = totalBet;
         }
+        mucCuoc = 0;
+        soTienCuocThuong = "0";
         CHonDatCUocNhanhPanel.SetActive(checkDatCuocNhanh);
         ChonDatCUocThuongPanel.SetActive(!checkDatCuocNhanh);
     }

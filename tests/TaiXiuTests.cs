@@ -120,6 +120,8 @@ namespace Tests
             using var game = Start();
             var tx = Open(game);
             game.UntilShown("SoTienTatCaBetXiuTxt: 0");
+            // The keypad shown hides the chips, whose labels the snapshot still writes.
+            game.Input.Press("MiniTaiXiuController", "Btn_CuocNhanhOnClick");
             Bet(game, Other(game, "Bình"), 2, 3000);
             // The totals of other players come with the next snapshot.
             game.UntilShown("SoTienTatCaBetXiuTxt: 3,000", 6);
@@ -271,6 +273,11 @@ namespace Tests
             game.Input.Press("MiniTaiXiuController", "btn_XacNhanOnClick");
             game.UntilShown("Số Sao còn lại của bạn không đủ", 2);
             CloseDialog(game);
+            // Back to the chips: the refused stake is gone, the 100 chip stakes 100.
+            game.Input.Press("MiniTaiXiuController", "Btn_CuocNhanhOnClick");
+            game.Input.Press("MiniTaiXiuController", "DatCuoc_OnClick", "0");
+            game.Until(() => Text(tx.SoTienUserBetTaiTxt) == "100", 2);
+            game.Input.Press("MiniTaiXiuController", "Btn_CuocNhanhOnClick");
             game.Input.Press("MiniTaiXiuController", "Btn_Cuoc_Tai_Xiu", "2");
             game.Input.Press("MiniTaiXiuController", "Btn_CuocThuongOnCLick", "5");
             game.Input.Press("MiniTaiXiuController", "Btn_DelOnCLick");
@@ -609,6 +616,12 @@ namespace Tests
             Assert.Equal("1000,2000,5000,10000,20000,50000", game.Server.TaiXiuChips);
             Assert.Equal(30, game.Server.Settings.TaiXiuBetSeconds);
             Assert.Equal(10, game.Server.Settings.TaiXiuResultSeconds);
+
+            // Fewer values than the six chips: refused.
+            game.Input.Set("King7TaiXiuController.inputCashList", "1000,2000,3000");
+            game.Input.Press("King7TaiXiuController", "BtnSaveConfig_Click", "0");
+            game.UntilShown("alertText: Danh sách mức cược phải có ít nhất 6 mức!");
+            Assert.Equal("1000,2000,5000,10000,20000,50000", game.Server.TaiXiuChips);
 
             // Checked before sending.
             game.Input.Set("King7TaiXiuController.inputCashList", "1000,,5000");

@@ -432,6 +432,10 @@ namespace StandInServer
                     {
                         return "Cấu hình không hợp lệ!";
                     }
+                    if (chips.Length < 6)
+                    {
+                        return "Danh sách mức cược phải có ít nhất 6 mức!";
+                    }
                     TaiXiuChips = string.Join(",", chips);
                     Settings.TaiXiuBetSeconds = p.GetInt("betTime");
                     Settings.TaiXiuResultSeconds = p.GetInt("resultTime");
