@@ -31,7 +31,10 @@ namespace Host
                 go.AddComponent<Button>();
                 go.AddComponent<MiniGameItem>().bundleName = bundle;
             }
-            Child(canvas, "MiniBaCay").AddComponent<MiniBaCayManager>();
+            // The bare poker panel, closed by its own button.
+            var bare = Child(canvas, "MiniBaCay");
+            bare.AddComponent<MiniBaCayManager>();
+            Child(bare, "btnClose").AddComponent<Button>().onClick.AddListener(() => bare.SetActive(false));
         }
 
         // Poker: the manager on the bundle's root (closing hides its own object); 5 reels, each showing one card.

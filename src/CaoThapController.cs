@@ -768,8 +768,8 @@ public class CaoThapController : MonoBehaviour
         checkDangChay = false;
     }
     /// <summary>
-    /// Counts down once per second from _time seconds. Clearing checkCountTime from outside stops
-    /// the countdown and resets the display to "00:00".
+    /// Counts down once per second from _time seconds, then asks for the state. Clearing
+    /// checkCountTime from outside stops the countdown and resets the display to "00:00".
     /// </summary>
     public IEnumerator CountTime(int _time, bool _checkTime)
     {
@@ -794,6 +794,8 @@ public class CaoThapController : MonoBehaviour
             {
                 txtTime.text = "00:00";
                 txtTime.color = Color.white;
+                // The round's time is up: the state that answers brings the ended round.
+                GetState();
                 yield break;
             }
             if (giay == -1)

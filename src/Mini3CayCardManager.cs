@@ -529,13 +529,13 @@ using Facebook.MiniJSON;
         {
             Dictionary<string, string> dict = new Dictionary<string, string>();
 
-            // Each call adds new rows without clearing the old ones. ResetState is the only place
-            // that removes them.
+            // The rows of the list received replace the ones shown.
             StartCoroutine(Commons.GetDataAPI(Commons.URLEndpoint.Blaze, "leader-board/get-top-winners-bacay-mini", dict, (www) =>
             {
                 if (www.error == null)
                 {
                     Debug.Log(www.downloadHandler.text);
+                    ResetState();
                     IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
                     IList send_array = (IList)data["data"];
                     for (int i = 0; i < send_array.Count; i++)

@@ -36,6 +36,13 @@ public class MiniBaCayManager : MonoBehaviour {
 		}
 	}
 
+	// Closed or destroyed: the panel stops listening, so other games' replies are not shown here.
+	void OnDisable() {
+		if (sfs != null) {
+			sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, new EventListenerDelegate(ResponseReceived));
+		}
+	}
+
 	void ResponseReceived(BaseEvent evt) {
 		string cmdId = (string)evt.Params["cmd"];
 		ISFSObject param = (ISFSObject)evt.Params["params"];

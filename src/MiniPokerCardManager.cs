@@ -626,8 +626,7 @@ public class MiniPokerCardManager : MonoBehaviour
     float topBorder;
     float botBorder;
     /// <summary>
-    /// Each call adds new rows; ResetState destroys them, otherwise repeated opens stack duplicate
-    /// rows.
+    /// The rows of the list received replace the ones shown (ResetState destroys them).
     /// </summary>
     public void LoadThanhTich()
     {
@@ -638,6 +637,7 @@ public class MiniPokerCardManager : MonoBehaviour
                 if (www.error == null)
                 {
                     Debug.Log(www.downloadHandler.text);
+                    ResetState();
                     //nhan ket qua thanh cong
                     IDictionary dic_Json = Json.Deserialize(www.downloadHandler.text) as IDictionary;
                     IList data = (IList)dic_Json["data"];

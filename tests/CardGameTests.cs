@@ -211,6 +211,10 @@ namespace Tests
             Assert.Contains("User: " + Player(game).DisplayName, screen);
             Assert.Contains("Bet: 100 Xu", screen);
             Assert.Contains("Desc: Hai đôi", screen);
+            // Opened again: the rows are replaced, not stacked.
+            game.Input.Press("MiniPokerCardManager", "Btn_ThanhTichOnclick");
+            game.Input.Wait(1);
+            Assert.Single(poker.lsXepHang);
 
             game.Input.Press("MiniPokerCardManager", "Btn_HuongDanOnclick");
             Assert.Contains("HƯỚNG DẪN", game.Screen);
@@ -289,6 +293,10 @@ namespace Tests
             game.Input.Press("Mini3CayCardManager", "BtnThanhTich_OnCLick");
             game.UntilShown("Desc: Sáp - Nổ hũ");
             Assert.Contains("Won: 1,000,020 Xu", game.Screen);
+            int rows = bacay.lsXepHang.Count;
+            game.Input.Press("Mini3CayCardManager", "BtnThanhTich_OnCLick");
+            game.Input.Wait(1);
+            Assert.Equal(rows, bacay.lsXepHang.Count);
             game.Input.Press("Mini3CayCardManager", "BtnBack_Onclick", "ThanhTich");
             Assert.False(bacay.ThanhTich.activeSelf);
             Assert.Empty(bacay.lsXepHang);
@@ -342,6 +350,13 @@ namespace Tests
             game.Input.Press("MiniBaCayManager", "Quay_OnClick");
             game.UntilShown("Hai đôi / 0,2,48,49,27,");
             Assert.Equal(50000 - 200 + 1000, Player(game).Balance);
+            // Closed, it no longer shows Mini Poker's replies.
+            CloseDialog(game, "Hai đôi");
+            game.Input.Press("MiniBaCay/btnClose");
+            Open<MiniPokerCardManager>(game, "btnPokerOnClick", "btnMiniPoker");
+            game.UntilShown("HuTxt: 100,000");
+            game.Input.Wait(0.5f);
+            Assert.DoesNotContain("Số tiền trong hũ", game.Screen);
         }
 
         // ---- Cao Thấp (ids rank * 4 + suit, rank 2..14, 14 = ace) ----
@@ -511,10 +526,28 @@ namespace Tests
             // No stake change during a round.
             game.Input.Press("CaoThapController", "btnChonMucCuoc_Onclick", "50000");
             Assert.Equal(1000, PlayerPrefs.GetInt("MucCuocCaoThap"));
-            // The round's time (0 s here) is up: the server has taken the winnings, a guess is refused.
+            // The round's time (0 s here) is up: the server has paid the winnings, a guess gets the ended round.
             game.Input.Press("CaoThapController", "btnCao_Onclick");
-            game.UntilShown("Bạn chưa bắt đầu lượt chơi!");
+            game.Until(() => ct.btnPlay.activeSelf, 6);
+            Assert.DoesNotContain("Bạn chưa bắt đầu lượt chơi!", game.Screen);
             Assert.Equal(5000, Player(game).Balance);
+        }
+
+        [Fact]
+        public void CaoThapRoundWhoseTimeRunsOutIsPaidAndANewOneStarts()
+        {
+            using var game = Start(caoThapSeconds: 1);
+            var ct = Open<CaoThapController>(game, "btnCaoThapOnclick", "btnMiniCaoThap");
+            game.UntilShown("txtHuCaoThap: 1,000,000");
+            game.Input.Press("CaoThapController", "btnPlay_Onclick");
+            game.UntilShown("txtCash: 49,000");
+            // Past 00:00, with no press: the winnings so far (the stake) are paid and the round ends on screen.
+            game.UntilShown("txtCash: 50,000", 60);
+            game.Until(() => ct.btnPlay.activeSelf && ct.listLichSu.childCount == 0, 10);
+            game.Server.Settings.CaoThapSeconds = 120;
+            game.Input.Press("CaoThapController", "btnPlay_Onclick");
+            game.Until(() => ct.btnCao.interactable, 5);
+            Assert.Single(game.Server.CaoThapRounds);
         }
 
         // ---- helpers these files offer ----

@@ -219,9 +219,10 @@ namespace StandInServer
             CaoThapRounds.TryGetValue(a.UserId, out var round);
             if (round != null && GameState.NowMs >= round.Deadline)
             {
-                // Time is up: the winnings so far are taken.
+                // Time is up: the winnings so far are taken, and the request is answered with the ended round.
+                lastCaoThapMessage = "Hết giờ, bạn nhận được " + round.Earn.ToString("N0") + " Xu";
                 EndCaoThap(s, round, round.Earn);
-                round = null;
+                action = null;
             }
             string refusal = action?.Invoke(s, p, round);
             if (refusal != null)
@@ -236,7 +237,7 @@ namespace StandInServer
             r.PutBool("playing", now != null);
             r.PutDouble("jackpotBanker", stake > 0 ? Jackpot("caothap", stake) : 0);
             // A round that just ended shows its last card once.
-            r.PutInt("currentCard", now?.Current ?? (action != null && round != null ? round.Current : 0));
+            r.PutInt("currentCard", now?.Current ?? round?.Current ?? 0);
             r.PutDouble("jackpotAmount", lastCaoThapJackpot);
             if (now != null)
             {
