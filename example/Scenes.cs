@@ -183,7 +183,10 @@ namespace Host
             }
             SlotScenes.AddToTable(con);
             con.WinCashRecvTxt.gameObject.SetActive(false);
-            Closed(con.DaoVangPanel, con.napTienDialog);
+            // The top-up button opens the HUD's top-up form, with its tabs.
+            Unset(con.napTienDialog);
+            con.napTienDialog = HUDCanvas.Instance.panelNapDoiChuyen;
+            Closed(con.DaoVangPanel);
         }
 
         // ---- helpers ----

@@ -156,7 +156,7 @@ public class CowBoyAnim : MonoBehaviour
                     {
                         return;
                     }
-                    con.isSpining = false;
+                    con.isSpining = TELRINIA.Utility.StaticData.isSpining = false;
                     IEPlaySpinAnim = con.playAnim();
                     StartCoroutine(IEPlaySpinAnim);
                 });

@@ -132,6 +132,12 @@ public class CowBoyController : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // Leaving the table ends a spin still running, for the HUD's back button.
+        StaticData.isSpining = false;
+    }
+
     public void chonDong_OnClick()
     {
         if(isSpining == false)
@@ -526,7 +532,7 @@ public class CowBoyController : MonoBehaviour
     {
         if (isSpining == false || checkDaoVang == true)
         {
-            isSpining = true;
+            isSpining = StaticData.isSpining = true;
             if (myIE != null)
             {
                 StopCoroutine(myIE);
@@ -546,7 +552,8 @@ public class CowBoyController : MonoBehaviour
 
             spinSound.Play();
             StartCoroutine(NormalSpinSound());
-            User_Cash = User_Cash - double.Parse(txtDat.text);
+            // A free spin (SendPlayCommand counts them down) takes no stake.
+            User_Cash = User_Cash - (countfree > 0 ? 0 : double.Parse(txtDat.text));
             txtXu.text = Commons.GetFriendlyNumber(User_Cash);
             txtThang.text = "0";
             soLuotDaoVang = 0;

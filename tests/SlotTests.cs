@@ -187,6 +187,8 @@ namespace Tests
             }
             game.Input.Press("CowBoyController", "BtnSpinClick");
             Assert.Contains("txtXu: 48,000", game.Screen);
+            // The HUD's back button waits for the spin.
+            game.Input.Press("HUDCanvas", "LogoutClick");
             game.UntilShown("Line1: [image] line_1");
             string screen = game.Screen;
             for (int j = 0; j < 5; j++)
@@ -201,6 +203,8 @@ namespace Tests
             Assert.Contains("txtXu: 68,000", game.Screen);
             Assert.Equal(68000, Balance(game));
             Assert.Empty(EngineHost.Errors);
+            game.Input.Press("HUDCanvas", "LogoutClick");
+            game.UntilShown("scene: SlotLobby");
         }
 
         [Fact]
@@ -264,6 +268,7 @@ namespace Tests
 
             // Four gold miners: five digs (PLAY_GOLD_MINER), the miner panel, then the miner's cash is added once.
             game.Input.Press("CowBoyController", "BtnSpinClick");
+            Assert.Contains("txtXu: 48,000", game.Screen);
             game.UntilShown("DaoVangPanel");
             double balance = Balance(game);
             Assert.True(balance > 48000);
@@ -284,7 +289,8 @@ namespace Tests
             game.Input.Press("CowBoyController", "setting_Onclick");
             Assert.Contains("settingDialog", game.Screen.Split('\n').Last(l => l.StartsWith("open:")));
             game.Input.Press("CowBoyController", "napthe_Onclick");
-            Assert.Contains("napTienDialog", game.Screen.Split('\n').Last(l => l.StartsWith("open:")));
+            Assert.Contains("panelNapDoiChuyen, napTienDialog", Open(game));
+            Assert.Contains("Tab0/Text: NẠP SAO", game.Screen);
 
             lock (game.Server.State.Sync)
             {
@@ -665,6 +671,22 @@ namespace Tests
             // Only a simple image is reshaped.
             image.type = UnityEngine.UI.Image.Type.Sliced;
             Assert.Equal(4, image.GenerateMesh().currentVertCount);
+        }
+
+        [Fact]
+        public void FiveGoldMinersMultiplyTheWinBy8000Once()
+        {
+            using var game = AtTable();
+            Lines(game, "Btn_TatCa");
+            lock (game.Server.State.Sync)
+            {
+                // Top row five 7s (line 2 pays 200 stakes), middle row five gold miners.
+                game.Server.StackedReels.Enqueue(new[] { 7, 7, 7, 7, 7, 1, 1, 1, 1, 1, 2, 3, 4, 5, 0 });
+            }
+            game.Input.Press("CowBoyController", "BtnSpinClick");
+            game.UntilShown("txtThang: 160,000,000");
+            game.UntilShown("txtXu: 160,048,000", 10);
+            Assert.Equal(160048000, Balance(game));
         }
     }
 }

@@ -382,10 +382,10 @@ namespace StandInServer
                     jackpots += n == 5 ? 1 : 0;
                 }
             }
-            // Five gold miners multiply the whole win by 8000, as the client counts it.
-            win *= Math.Pow(8000, jackpots);
-            a.Balance += win;
-            pl.LastWin = win;
+            // Five gold miners multiply the whole win by 8000: the balance takes the product, Win_Cash is sent
+            // before it, as the client multiplies it itself.
+            pl.LastWin = win * Math.Pow(8000, jackpots);
+            a.Balance += pl.LastWin;
             var r = new SFSObject();
             r.PutBool("status", true);
             r.PutDouble("Win_Cash", win);
