@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using StandInServer;
 using TELRINIA.UI.Prefaps;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,6 +30,9 @@ namespace Host
             "  wait <seconds>                              let the game run\n" +
             "  show                                        print what the screen shows\n" +
             "  scene <name>                                open a scene of the host's table (TaiXiuAdmin: the operator's)\n" +
+            "  server notice <text>                        the operator: a notice to everyone in the zone\n" +
+            "  server credit|spins <user> <n> [message]    stars (with a message) or lucky-wheel spins to a player\n" +
+            "  server room <user> <roomId> [password]      send a player to a lobby table (made if new)\n" +
             "  help, quit";
 
         // ---- input ----
@@ -340,6 +344,46 @@ namespace Host
             return list;
         }
 
+        // ---- the operator ----
+        // The server stand-in the host started; "server ..." lines call its methods.
+        public GameServer Server;
+
+        string Operator(string line)
+        {
+            string[] a = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
+            Account p;
+            lock (Server.State.Sync)
+            {
+                p = a.Length > 2 ? Server.State.ByNameOrId(a[1]) : null;
+            }
+            switch (a.Length > 1 && (p != null || a[0] == "notice") ? a[0] : "")
+            {
+                case "notice":
+                    Server.Notice(line.Substring(6).Trim());
+                    return "";
+                case "credit":
+                    Server.Credit(p, double.Parse(a[2], CultureInfo.InvariantCulture), a.Length > 3 ? a[3] : null);
+                    return "";
+                case "spins":
+                    lock (Server.State.Sync)
+                    {
+                        p.Spins += int.Parse(a[2]);
+                    }
+                    Server.PushSpins(p);
+                    return "";
+                case "room":
+                    int id = int.Parse(a[2]);
+                    lock (Server.State.Sync)
+                    {
+                        Server.LobbyRooms.TryAdd(id, ("Bàn " + id, a.Length > 3 ? a[3] : "", 0));
+                    }
+                    Server.SendToRoom(p, id, a.Length > 3 ? a[3] : null);
+                    return "";
+                default:
+                    throw new ArgumentException("server notice <text> | credit|spins|room <existing user> ... (help lists them)");
+            }
+        }
+
         // ---- one typed line ----
         // Runs one command line (as Program reads them); returns what it prints.
         public string Run(string line)
@@ -372,6 +416,8 @@ namespace Host
                 case "scene":
                     SceneManager.LoadScene(rest);
                     return "";
+                case "server":
+                    return Operator(rest);
                 case "help":
                     return Help + "\n";
                 default:

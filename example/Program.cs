@@ -20,6 +20,11 @@ namespace Host
         {
             // The client signs its requests with its build constant.
             settings.SecretKey = Config.SECRET_KEY;
+            // The accounts are kept in the engine stand-in's data directory unless a setting names another.
+            if (settings.DataDir == "")
+            {
+                settings.DataDir = EngineHost.DataPath;
+            }
             var server = new GameServer(settings);
             server.Start(settings.HttpPort, settings.SfsPort);
             Config.WEB_API_MAIN = Config.WEB_API_BLAZE = server.ApiUrl;
@@ -53,8 +58,14 @@ namespace Host
                 input.Add("quit");
             }) { IsBackground = true };
             reader.Start();
+            // Ctrl+C quits as "quit" does, so the server stand-in keeps its accounts.
+            Console.CancelKeyPress += (o, e) =>
+            {
+                e.Cancel = true;
+                input.Add("quit");
+            };
 
-            var host = new HostCommands();
+            var host = new HostCommands { Server = server };
             var clock = Stopwatch.StartNew();
             double last = 0, holdUntil = 0;
             bool quit = false;

@@ -636,5 +636,32 @@ namespace Tests
                 Assert.Equal(me.UserId, (string)game.Server.SocialMessages.Single()["fromUser"]);
             }
         }
+
+        // ---- history written by play ----
+
+        [Fact]
+        public void ARoundPlayedShowsInTheLastRoundsAndTheHistoryAndEarnsVipPoints()
+        {
+            using var game = Lobby();
+            game.UntilShown("icon_TaiXiu");
+            game.Input.Press("HUD", "Menu_OnClick");
+            game.Input.Press("HUD", "btnPokerOnClick", "btnMiniPoker");
+            game.UntilShown("HuTxt: 100,000");
+            game.Input.Press("PokerPriceButton", "BtnMucTien", "2");
+            // A losing hand: A♠ 3♣ 5♥ 7♦ 9♠.
+            foreach (int c in new[] { 0, 9, 18, 27, 32 })
+            {
+                game.Server.StackedCards.Enqueue(c);
+            }
+            game.Input.Press("MiniPokerCardManager", "Quay");
+            game.UntilShown("txtCash: 40,000");
+            game.Input.Press("MiniPokerCardManager", "BtnCloseClick");
+            OpenProfile(game);
+            game.UntilShown("Presonal/List/HistoryItem(Clone)/txtMoney: -10,000 Sao");
+            game.Input.Press("PlayerInfoController", "open_LichSuGiaoDich");
+            game.UntilShown("LichSuGiaoDichPanel/List/HistoryItem(Clone)/txtName: Mini Game Poker");
+            game.Input.Press("PlayerInfoController", "ChiTietVip_Click");
+            game.UntilShown("vipDetails: (10/100)");
+        }
     }
 }

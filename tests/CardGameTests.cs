@@ -401,6 +401,7 @@ namespace Tests
 
             game.Input.Press("CaoThapController", "btnChoiMoi_Onclick");
             game.UntilShown("txtCash: 50,857");
+            Assert.Equal(new[] { 857.0 }, game.Recorded("MPS_CaoThapMini"));
             game.Until(() => ct.listLichSu.childCount == 0, 5);
             Assert.True(ct.btnPlay.activeSelf);
             Assert.Contains("txtTienDat: 1000", game.Screen);

@@ -17,9 +17,10 @@ namespace Tests
 {
     public sealed class GameSession : IDisposable
     {
-        public readonly GameServer Server;
+        public GameServer Server;
         public readonly HostCommands Input = new HostCommands();
         readonly string dataDir;
+        readonly ServerSettings settings;
 
         public GameSession(Action<ServerSettings> settings = null, bool start = true)
         {
@@ -29,14 +30,24 @@ namespace Tests
             dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             EngineHost.DataPath = dataDir;
-            var s = new ServerSettings { Quiet = true, HttpPort = 0, SfsPort = 0 };
+            var s = this.settings = new ServerSettings { Quiet = true, HttpPort = 0, SfsPort = 0 };
             settings?.Invoke(s);
-            Server = Host.Program.StartServer(s);
+            Input.Server = Server = Host.Program.StartServer(s);
             Scenes.Register();
             if (start)
             {
                 EngineHost.LoadFirstScene(Scenes.First);
             }
+        }
+
+        // Quits and starts the program again (the server stand-in too) on the same data directory.
+        public void Restart()
+        {
+            Server.Stop();
+            EngineHost.Reset();
+            Statics.Restore();
+            Input.Server = Server = Host.Program.StartServer(settings);
+            EngineHost.LoadFirstScene(Scenes.First);
         }
 
         public string Screen => Input.Screen();
@@ -69,6 +80,16 @@ namespace Tests
             EngineHost.LoadFirstScene(Scenes.First);
             game.UntilShown("txtDisplayName: " + name);
             return game;
+        }
+
+        // The amounts of the history rows the server recorded for a game type or a kind ("withdraw", "ex"), oldest first.
+        public double[] Recorded(string typeOrKind)
+        {
+            lock (Server.State.Sync)
+            {
+                return Server.History.Where(t => (t.Kind == "game" && t.GameType == typeOrKind) || t.Kind == typeOrKind)
+                    .Select(t => (double)(t.Row["amt"] ?? t.Row["paidAmt"])).ToArray();
+            }
         }
 
         public T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();

@@ -587,5 +587,28 @@ namespace Tests
             game.UntilShown("txtContent: Bạn đã đăng nhập rồi.");
             Assert.Contains("txtTitle: LỖI KẾT NỐI", game.Screen);
         }
+
+        // ---- 11. accounts kept across a restart ----
+
+        [Fact]
+        public void AfterARestartTheRegisteredPlayerIsSignedInAgainWithBalanceMailAndHistory()
+        {
+            using var game = new GameSession();
+            game.UntilShown(Guest);
+            OpenRegister(game);
+            FillRegister(game, Name, Pass, Pass);
+            game.Input.Press("login", "SignUp");
+            game.UntilShown("txtDisplayName: " + Name);
+            lock (game.Server.State.Sync)
+            {
+                game.Server.State.ByUsername(Name).Balance = 12345;
+                game.Server.RecordEx(game.Server.State.ByUsername(Name), -37655, "Chơi");
+            }
+            game.Restart();
+            game.UntilShown("txtDisplayName: " + Name);
+            game.UntilShown("txtCash: 12,345");
+            Assert.Single(game.Server.State.Inbox(StaticData.user.userId));
+            Assert.Single(game.Server.History, t => t.UserId == StaticData.user.userId);
+        }
     }
 }

@@ -202,6 +202,7 @@ namespace Tests
             game.Input.Wait(3);
             Assert.Contains("txtXu: 68,000", game.Screen);
             Assert.Equal(68000, Balance(game));
+            Assert.Equal(new[] { 18000.0 }, game.Recorded("MPS_Slot"));
             Assert.Empty(EngineHost.Errors);
             game.Input.Press("HUDCanvas", "LogoutClick");
             game.UntilShown("scene: SlotLobby");
@@ -339,6 +340,7 @@ namespace Tests
             }
             Assert.Contains("Reel2/Strip/Cell6/imgIcon: [image] trung_1", screen);
             Assert.Equal(51900, Balance(game));
+            Assert.Equal(new[] { 1900.0 }, game.Recorded("MPS_SlotMini3x3"));
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -402,6 +404,7 @@ namespace Tests
             Assert.Contains("panelTB", Open(game));
             Assert.Equal(90f, RoulleteGamecontrol.instance.loop.transform.localEulerAngles.z, 1);
             Assert.Equal(70000, Balance(game));
+            Assert.Equal(new[] { 20000.0 }, game.Recorded("MPS_VQMM"));
             Assert.DoesNotContain("notiIconVongQuay", game.Screen);
 
             game.Input.Press("RoulleteButtoncontrol", "ButtonNext");
@@ -457,6 +460,7 @@ namespace Tests
             game.UntilShown("Result9/txtTitle: Chúc may mắn", 60);
             game.UntilShown("txtPlayerCash: 141,000");
             Assert.Equal(141000, Balance(game));
+            Assert.Equal(new[] { 100000.0, -9000 }, game.Recorded("MPS_QuaySo"));
 
             // Siling: no coin, no free roll.
             game.Input.Press("QuaySoManager", "LoadConfig", "KMS");
@@ -512,6 +516,7 @@ namespace Tests
             game.UntilShown("txtAward: Cao Bồi đã trúng Hũ vàng 1,000 xu!");
             Assert.True(game.Find<Syrevia.JackPot>().btnThamGia.interactable);
             Assert.Equal(50000, Balance(game));
+            Assert.Equal(new[] { 0.0 }, game.Recorded("MPS_HuVang"));
             game.Input.Wait(4);
             Assert.DoesNotContain("txtAward", game.Screen);
 

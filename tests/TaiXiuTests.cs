@@ -175,6 +175,7 @@ namespace Tests
             game.UntilShown("txtCash: 50,490", 5);
             Assert.Equal(50490, me.Balance);
             Assert.Equal(49500, other.Balance);
+            Assert.Equal(new[] { -500.0, 490 }, game.Recorded("MPS_TaiXiuMini"));
             game.Until(() => tx.ListHistory[0].gameObject.activeSelf, 5);
             Assert.Equal("tai", Sprite(tx.ListHistory[0]));
             Assert.Contains("TaiXiuImgShow: [image] taiShowImg", game.Screen);

@@ -155,6 +155,8 @@ namespace Tests
             game.UntilShown("txtCash: 28,000");
             var e = game.Server.Exchanges.Single();
             Assert.Equal(("VT20", 28000.0), (e.Commodity, Player(game).Balance));
+            // The profile's withdraw row carries the card's face value.
+            Assert.Equal(new[] { 20000.0 }, game.Recorded("withdraw"));
             game.UntilShown("txtContent: Bạn đã đổi Thẻ Viettel 20,000 VND. Mã thẻ: " + e.Code + ", Serial: " + e.Serial);
         }
 
@@ -285,6 +287,7 @@ namespace Tests
             Assert.Contains("txtCash: 30,000", game.Screen);
             Assert.Contains("ChuyenKhoan/txtSoDuSao: 30,000", game.Screen);
             Assert.Equal((30000.0, 69600.0), (Player(game).Balance, friend.Balance));
+            Assert.Equal(new[] { -20000.0, 19600 }, game.Recorded("ex"));
         }
 
         [Theory]

@@ -42,8 +42,16 @@ namespace StandInServer
             return t;
         }
 
+        // Game names of the big-win line and the jackpot notice, by history game type.
+        static readonly Dictionary<string, string> GameNames = new Dictionary<string, string>
+        {
+            ["MPS_TaiXiuMini"] = "Tài Xỉu", ["MPS_PokerMini"] = "Mini Poker", ["MPS_BaCayMini"] = "Mini 3 Cây", ["MPS_CaoThapMini"] = "Cao Thấp",
+            ["MPS_Slot"] = "Slot", ["MPS_SlotMini3x3"] = "Trứng Phát Lộc", ["MPS_VQMM"] = "Vòng quay may mắn", ["MPS_QuaySo"] = "Quay số", ["MPS_HuVang"] = "Hũ vàng",
+        };
+
         // A game round: amt = won minus stake; exInfo is the game's detail (LoadHistory reads it for one game type).
-        // The stake earns VIP points; a jackpot, or a win of ten stakes or more, goes on the jackpot winners list.
+        // The stake earns VIP points; a jackpot, or a win of ten stakes or more, goes on the jackpot winners list and
+        // everyone's ticker (broadCast); a jackpot is also told to everyone as a jackpot notice.
         public void RecordGame(Account a, string gameType, string roomId, string reason, double amt, double stake, JsonObject exInfo = null, bool jackpot = false)
         {
             var row = new JsonObject { ["gameType"] = gameType, ["roomId"] = roomId, ["reason"] = reason, ["amt"] = amt };
@@ -59,6 +67,12 @@ namespace StandInServer
                 {
                     ["username"] = a.DisplayName, ["betAmt"] = stake, ["roomName"] = roomId, ["wonAmt"] = amt + stake, ["isJackpot"] = jackpot,
                 }, gameType);
+                string game = GameNames.GetValueOrDefault(gameType, gameType);
+                BroadcastWin(a, amt + stake, game);
+                if (jackpot)
+                {
+                    Notice(a.DisplayName + " nổ hũ " + Money(amt + stake) + " Sao tại " + game + "!", true, true);
+                }
             }
         }
 

@@ -160,6 +160,8 @@ namespace StandInServer
                 }
                 list.Add(new JsonObject { ["username"] = a.DisplayName, ["betAmt"] = stake, ["wonAmt"] = win, ["desc"] = name, ["time"] = GameState.NowMs });
             }
+            RecordGame(a, n == 5 ? "MPS_PokerMini" : "MPS_BaCayMini", stake.ToString(), name, win - stake, stake,
+                new JsonObject { ["bet"] = stake, ["cards"] = new JsonArray(hand.Select(c => (JsonNode)c).ToArray()) }, pays < 0);
             var r = MiniReply(true, name);
             r.PutIntArray(cardsKey, hand.ToArray());
             r.PutInt("Mini3CayScore", score);
@@ -342,6 +344,8 @@ namespace StandInServer
         void EndCaoThap(SfsSession s, CaoThapRound round, double pay)
         {
             CaoThapRounds.Remove(s.Account.UserId);
+            RecordGame(s.Account, "MPS_CaoThapMini", round.Stake.ToString(), lastCaoThapMessage ?? "Hết thời gian", pay - round.Stake, round.Stake,
+                new JsonObject { ["bet"] = round.Stake }, lastCaoThapJackpot > 0);
             if (pay > 0)
             {
                 s.Account.Balance += pay;

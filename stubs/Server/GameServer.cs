@@ -95,6 +95,7 @@ namespace StandInServer
         // 0 = any free port. Binds 127.0.0.1 only.
         public void Start(int httpPort, int sfsPort)
         {
+            LoadKept();
             listener = new TcpListener(IPAddress.Loopback, sfsPort);
             listener.Start();
             SfsPort = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -123,6 +124,7 @@ namespace StandInServer
 
         public void Stop()
         {
+            SaveKept();
             listener?.Stop();
             txTimer?.Dispose();
             foreach (var s in Sessions())

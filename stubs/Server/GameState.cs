@@ -80,6 +80,7 @@ namespace StandInServer
         public Account ByToken(string token) => string.IsNullOrEmpty(token) ? null : Accounts.Values.FirstOrDefault(a => a.AccessToken == token);
         public Account ByLoginCode(string code) => string.IsNullOrEmpty(code) ? null : Accounts.Values.FirstOrDefault(a => a.GameLoginCode == code);
         public Account ById(string id) => id != null && Accounts.TryGetValue(id, out var a) ? a : null;
+        public Account ByNameOrId(string name) => Accounts.Values.FirstOrDefault(a => string.Equals(a.Username, name, StringComparison.OrdinalIgnoreCase)) ?? ById(name);
 
         // A sign-in: a new access token and game login code (the old ones stop working).
         public void NewSession(Account a)
@@ -99,6 +100,19 @@ namespace StandInServer
 
         // The user's own mail and mail to everyone, newest first.
         public List<Mail> Inbox(string userId) => Mails.Where(m => m.UserId == userId || m.UserId == "[all]").OrderByDescending(m => m.Time).ToList();
+
+        // Accounts and mail kept across a restart (GameServer.LoadKept); new ids follow the highest kept.
+        public void Restore(List<Account> accounts, List<Mail> mails)
+        {
+            foreach (var a in accounts)
+            {
+                a.OnlineSince = 0;
+                Accounts[a.UserId] = a;
+            }
+            Mails.AddRange(mails);
+            nextUserId = accounts.Select(a => int.Parse(a.UserId) + 1).Append(nextUserId).Max();
+            nextMailId = mails.Select(m => int.Parse(m.Id) + 1).Append(nextMailId).Max();
+        }
 
         public long PlayedTime(Account a) => a.PlayedMs + (a.OnlineSince > 0 ? NowMs - a.OnlineSince : 0);
     }

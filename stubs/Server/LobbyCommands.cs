@@ -130,6 +130,27 @@ namespace StandInServer
 
         void RegisterLobby()
         {
+            // The settings' lists: ticker lines ("title|repeat"), news events and jackpot events ("room:betCoin:value"), for a year.
+            foreach (var t in Settings.Tickers.Select(t => t.Split('|')))
+            {
+                Tickers.Add(new JsonObject { ["target"] = "0", ["repeat"] = t.Length > 1 ? t[1] : "1", ["targetUsers"] = new JsonArray(), ["title"] = t[0], ["eventId"] = "", ["priority"] = "0" });
+            }
+            foreach (var e in Settings.Events.Select(e => e.Split('|', 2)))
+            {
+                Events.Add(new JsonObject
+                {
+                    ["id"] = "e" + Events.Count, ["title"] = e[0], ["content"] = e.Length > 1 ? e[1] : "", ["eventType"] = "news", ["image"] = "", ["url"] = "",
+                    ["type"] = 1, ["priority"] = 1, ["status"] = 1,
+                });
+            }
+            foreach (var j in Settings.JackpotEvents.Select(j => j.Split(':')))
+            {
+                JackpotEvents.Add(new JsonObject
+                {
+                    ["jarID"] = JackpotEvents.Count.ToString(), ["betCoin"] = double.Parse(j[1]), ["zoneName"] = SlotZone, ["roomName"] = j[0],
+                    ["value"] = int.Parse(j[2]), ["startTime"] = GameState.NowMs, ["endTime"] = GameState.NowMs + 365L * 86400000,
+                });
+            }
             if (Settings.IdleSeconds > 0)
             {
                 _ = IdleWatch();

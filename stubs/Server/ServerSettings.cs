@@ -63,6 +63,12 @@ namespace StandInServer
         public double JackpotFee = 1000;
         public int JackpotPlayers = 5;
         public bool Quiet = false;
+        // Lists sent with the zone login: ticker lines ("title|repeat;..."), events ("title|content;...") and jackpot events
+        // ("room:betCoin:value;...", e.g. "HoaQua:1000:3": the tile's badge x3 for a year).
+        public string[] Tickers = { }, Events = { }, JackpotEvents = { };
+        // Where the accounts (balances, mail, history) are kept across a restart, one JSON file; empty = in memory only.
+        // The host uses the engine stand-in's data directory (GAME_DATA_DIR) when none is given.
+        public string DataDir = "";
 
         // One entry per setting: name (arg --name, env GAME_NAME with '-' as '_'), and how to apply a value.
         static readonly (string name, Action<ServerSettings, string> set)[] Table =
@@ -75,14 +81,38 @@ namespace StandInServer
             ("start-spins", (s, v) => s.StartSpins = int.Parse(v)),
             ("tx-bet-seconds", (s, v) => s.TaiXiuBetSeconds = Num(v)),
             ("tx-result-seconds", (s, v) => s.TaiXiuResultSeconds = Num(v)),
-            ("tx-operators", (s, v) => s.TaiXiuOperators = v.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)),
+            ("tx-operators", (s, v) => s.TaiXiuOperators = List(v, ',')),
             ("idle-seconds", (s, v) => s.IdleSeconds = Num(v)),
             ("caothap-seconds", (s, v) => s.CaoThapSeconds = Num(v)),
             ("gift-codes", (s, v) => s.GiftCodes = ParseCodes(v)),
             ("gold-time", (s, v) => s.GoldTime = v),
             ("gold-time-bonus", (s, v) => s.GoldTimeBonus = Num(v)),
-            ("news", (s, v) => s.News = v.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)),
+            ("news", (s, v) => s.News = List(v, ';')),
+            ("welcome-subject", (s, v) => s.WelcomeSubject = v),
+            ("welcome-body", (s, v) => s.WelcomeBody = v),
             ("hot-line", (s, v) => s.HotLine = v),
+            ("email", (s, v) => s.Email = v),
+            ("fanpage", (s, v) => s.Fanpage = v),
+            ("card-enabled", (s, v) => s.CardEnabled = bool.Parse(v)),
+            ("iap-enabled", (s, v) => s.IapEnabled = bool.Parse(v)),
+            ("brokers-enabled", (s, v) => s.BrokersEnabled = bool.Parse(v)),
+            ("sms-number", (s, v) => s.SmsNumber = v),
+            ("trade-min-cash", (s, v) => s.TradeMinCash = Num(v)),
+            ("transfer-enabled", (s, v) => s.TransferEnabled = bool.Parse(v)),
+            ("transfer-min", (s, v) => s.TransferMin = Num(v)),
+            ("transfer-max", (s, v) => s.TransferMax = Num(v)),
+            ("transfer-fee", (s, v) => s.TransferFee = Num(v)),
+            ("partner", (s, v) => s.Partner = v),
+            ("ping-host", (s, v) => s.PingHost = v),
+            ("maintenance", (s, v) => s.Maintenance = List(v, ',')),
+            ("online-gifts", (s, v) => s.OnlineGifts = ParseCodes(v).Select(g => (int.Parse(g.Key), g.Value)).ToArray()),
+            ("games", (s, v) => s.Games = List(v, ',')),
+            ("jackpot-fee", (s, v) => s.JackpotFee = Num(v)),
+            ("jackpot-players", (s, v) => s.JackpotPlayers = int.Parse(v)),
+            ("tickers", (s, v) => s.Tickers = List(v, ';')),
+            ("events", (s, v) => s.Events = List(v, ';')),
+            ("jackpot-events", (s, v) => s.JackpotEvents = List(v, ';')),
+            ("data-dir", (s, v) => s.DataDir = v),
             ("jackpot-push-seconds", (s, v) => s.JackpotPushSeconds = Num(v)),
             ("app-in-review", (s, v) => s.AppInReview = bool.Parse(v)),
             ("quiet", (s, v) => s.Quiet = v == "" || bool.Parse(v)),
@@ -90,7 +120,9 @@ namespace StandInServer
 
         static double Num(string v) => double.Parse(v, CultureInfo.InvariantCulture);
 
-        // "CODE1=10000,CODE2=5000"
+        static string[] List(string v, char sep) => v.Split(sep, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+
+        // "CODE1=10000,CODE2=5000" (online gifts: "600=1000,1800=2000")
         static Dictionary<string, double> ParseCodes(string v)
         {
             return v.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
@@ -128,6 +160,12 @@ namespace StandInServer
                     set(s, v);
                 }
             }
+            return s.Set(args);
+        }
+
+        // Applies "--name value" / "--name=value" arguments.
+        public ServerSettings Set(params string[] args)
+        {
             for (int i = 0; i < args.Length; i++)
             {
                 string a = args[i].TrimStart('-');
@@ -139,9 +177,9 @@ namespace StandInServer
                     throw new ArgumentException("unknown setting " + args[i] + "; " + Usage);
                 }
                 string value = eq >= 0 ? a.Substring(eq + 1) : (i + 1 < args.Length && !args[i + 1].StartsWith("--") ? args[++i] : "");
-                entry.set(s, value);
+                entry.set(this, value);
             }
-            return s;
+            return this;
         }
     }
 }

@@ -100,6 +100,7 @@ namespace StandInServer
                 }
                 pl.MinerTurns = 0;
                 Cash(s, cash);
+                RecordGame(s.Account, "MPS_Slot", bet.ToString(), "Đào vàng", cash, 0, new JsonObject { ["bet"] = 0, ["betLines"] = 0, ["gameType"] = "MPS_SLOT_DIAMOND" });
                 var r = new SFSObject();
                 r.PutBool("status", true);
                 r.PutDouble("Miner_Cash", cash);
@@ -150,6 +151,7 @@ namespace StandInServer
                 r.PutDouble("cash", win);
                 s.SendExt("MINI_SLOT_KQ", r);
                 Cash(s, win - bet);
+                RecordGame(s.Account, "MPS_SlotMini3x3", bet.ToString(), win > 0 ? "Thắng" : "Thua", win - bet, bet, new JsonObject { ["bet"] = bet, ["betLines"] = 1 });
             };
 
             commands["VQMM_QUAY"] = (s, p) =>
@@ -168,6 +170,7 @@ namespace StandInServer
                 r.PutInt("soLuotQuay", a.Spins);
                 s.SendExt("VQMM_KQ", r);
                 Cash(s, WheelPrizes[slot]);
+                RecordGame(a, "MPS_VQMM", "VQMM", "Ô " + slot, WheelPrizes[slot], 0);
             };
 
             commands["QUAY_SO_CONFIG"] = (s, p) =>
@@ -241,6 +244,7 @@ namespace StandInServer
                     pl.RollFreeK -= used;
                     a.Balance += won - cost;
                     PushCash(s, won - cost);
+                    RecordGame(a, "MPS_QuaySo", code, n + " lượt", won - cost, cost);
                 }
                 else
                 {
@@ -312,9 +316,11 @@ namespace StandInServer
             r.PutUtfString("message", w.DisplayName + " đã trúng Hũ vàng " + JackpotTotal.ToString("N0") + " xu!");
             JackpotHistory.Insert(0, r);
             JackpotTotal = 0;
-            foreach (var pl in SlotPlayers.Values)
+            foreach (var (id, pl) in SlotPlayers.Where(x => x.Value.InJackpot))
             {
                 pl.InJackpot = false;
+                var a = State.ById(id);
+                RecordGame(a, "MPS_HuVang", "HuVang", a == w ? "Trúng Hũ vàng" : "Không trúng", (a == w ? pot : 0) - Settings.JackpotFee, Settings.JackpotFee, null, a == w);
             }
             Broadcast("JACK_POT_AWARD", r);
             var ws = SessionOf(w);
@@ -391,6 +397,9 @@ namespace StandInServer
             r.PutDouble("Win_Cash", win);
             r.PutUtfString("Lines_Result", won.ToJsonString());
             r.PutIntArray("Result", grid);
+            double stake = free ? 0 : bet * lines.Length;
+            RecordGame(a, "MPS_Slot", bet.ToString(), won.Count + " dòng thắng", win - stake, stake,
+                new JsonObject { ["bet"] = stake, ["betLines"] = lines.Length, ["gameType"] = "MPS_SLOT_DIAMOND" }, jackpots > 0);
             return r;
         }
 

@@ -314,6 +314,15 @@ namespace StandInServer
             {
                 a.Plays++;
             }
+            foreach (var g in r.Bets.GroupBy(b => b.Account))
+            {
+                double stake = g.Sum(b => b.Accepted);
+                RecordGame(g.Key, "MPS_TaiXiuMini", r.Session.ToString(), win == 1 ? "TÀI" : "XỈU", paid.GetValueOrDefault(g.Key) - stake, stake, new JsonObject
+                {
+                    ["dicePoints"] = new JsonArray(r.Dice.Select(d => (JsonNode)d).ToArray()), ["sessionId"] = r.Session.ToString(),
+                    ["initBetAmt"] = g.Sum(b => b.Amount), ["returnAmt"] = g.Sum(b => b.Refund), ["txSide"] = g.First().Side,
+                });
+            }
             TaiXiuHistory.Add(r);
             if (TaiXiuHistory.Count > 100)
             {

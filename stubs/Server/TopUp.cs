@@ -64,6 +64,11 @@ namespace StandInServer
                 Serial = c.provider == "" ? "" : Digits(11), Expiry = DateTime.Now.AddYears(2).ToString("dd/MM/yyyy"),
             };
             Exchanges.Add(e);
+            // A card is the profile's withdraw row too, with its face value (the client shows paidAmt as "Mệnh giá").
+            if (c.provider != "")
+            {
+                RecordWithdraw(a, c.value, c.provider, e.Status, e.Serial, e.Code, e.Expiry);
+            }
             var s = SessionOf(a);
             if (s != null)
             {
@@ -177,7 +182,7 @@ namespace StandInServer
                     return Expired();
                 }
                 string to = r.Text("toUserId");
-                var b = State.Accounts.Values.FirstOrDefault(x => string.Equals(x.Username, to, StringComparison.OrdinalIgnoreCase)) ?? State.ById(to);
+                var b = State.ByNameOrId(to);
                 double amt = r.Body?["amt"]?.GetValue<double>() ?? 0;
                 string fail = !Settings.TransferEnabled ? "Chức năng chuyển sao đang tạm khóa, mời bạn quay lại sau!"
                     : b == null ? "Tài khoản nhận không tồn tại!"
@@ -191,19 +196,15 @@ namespace StandInServer
                 }
                 double got = Math.Round(amt * (1 - Settings.TransferFee));
                 a.Balance -= amt;
-                b.Balance += got;
+                RecordEx(a, -amt, "Chuyển sao cho " + b.DisplayName);
+                RecordEx(b, got, "Nhận sao từ " + a.DisplayName);
                 // The sender's client takes the amount off itself; the receiver is told.
                 var sa = SessionOf(a);
                 if (sa != null)
                 {
                     SendUserVars(sa);
                 }
-                var sb = SessionOf(b);
-                if (sb != null)
-                {
-                    SendUserVars(sb);
-                    PushBalance(sb, "Bạn nhận được " + got.ToString("N0", CultureInfo.InvariantCulture) + " sao từ " + a.DisplayName);
-                }
+                Credit(b, got, "Bạn nhận được " + got.ToString("N0", CultureInfo.InvariantCulture) + " sao từ " + a.DisplayName);
                 return Ok(new JsonObject { ["amt"] = amt, ["received"] = got, ["balance"] = a.Balance });
             };
 
