@@ -344,7 +344,7 @@ namespace StandInServer
         void EndCaoThap(SfsSession s, CaoThapRound round, double pay)
         {
             CaoThapRounds.Remove(s.Account.UserId);
-            RecordGame(s.Account, "MPS_CaoThapMini", round.Stake.ToString(), lastCaoThapMessage ?? "Hết thời gian", pay - round.Stake, round.Stake,
+            RecordGame(s.Account, "MPS_CaoThapMini", round.Stake.ToString(), lastCaoThapMessage, pay - round.Stake, round.Stake,
                 new JsonObject { ["bet"] = round.Stake }, lastCaoThapJackpot > 0);
             if (pay > 0)
             {

@@ -398,7 +398,7 @@ namespace StandInServer
             r.PutUtfString("Lines_Result", won.ToJsonString());
             r.PutIntArray("Result", grid);
             double stake = free ? 0 : bet * lines.Length;
-            RecordGame(a, "MPS_Slot", bet.ToString(), won.Count + " dòng thắng", win - stake, stake,
+            RecordGame(a, "MPS_Slot", bet.ToString(), won.Count + " dòng thắng", pl.LastWin - stake, stake,
                 new JsonObject { ["bet"] = stake, ["betLines"] = lines.Length, ["gameType"] = "MPS_SLOT_DIAMOND" }, jackpots > 0);
             return r;
         }
