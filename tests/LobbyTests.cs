@@ -752,5 +752,46 @@ namespace Tests
             game.UntilShown("scene: Games", 8);
             Assert.False(sfs.IsConnected);
         }
+
+        // ---- 13. what play, the settings and the operator send ----
+
+        static bool OnTicker(string start) => StaticData.BroadCastListItem.Any(i => i.msg.StartsWith(start))
+            || UnityEngine.Object.FindObjectsOfType<TextRunItem>().Any(i => (i.message ?? "").StartsWith(start));
+
+        [Fact]
+        public void AJackpotHitIsToldToEveryoneAndTheOperatorCreditsAPlayerWithAMessage()
+        {
+            using var game = new GameSession(s => s.StartSpins = 0);
+            SignIn(game);
+            game.Input.Press("HUD", "Menu_OnClick");
+            game.Input.Press("HUD", "btnBaCayOnClick", "btnMini3Cay");
+            game.UntilShown("HuTxt: 100,000");
+            // Three aces: the jackpot.
+            foreach (int c in new[] { 0, 1, 2 })
+            {
+                game.Server.StackedCards.Enqueue(c);
+            }
+            game.Input.Press("Mini3CayCardManager", "Quay");
+            game.Until(() => OnTicker("player01 nổ hũ 100,002 Sao tại Mini 3 Cây!"));
+            game.Until(() => OnTicker("Người chơi player01 thắng 100,002 tại game Mini 3 Cây"), 60);
+
+            game.Input.Run("server credit player01 5000 Quà của ban quản trị");
+            game.UntilShown("txtContent: Quà của ban quản trị");
+        }
+
+        [Fact]
+        public void TheSettingsArgumentsSetMaintenanceTickerLinesEventsAndJackpotEvents()
+        {
+            using var game = new GameSession(s => s.Set("--start-spins", "0", "--maintenance", "HoaQua", "--tickers", "Khai trương|2",
+                "--events", "Nạp lần đầu|Tặng 50%", "--jackpot-events", "HoaQua:1000:3"));
+            SignIn(game);
+            game.Until(() => Tile(1).imgJackPot[1].gameObject.activeSelf);
+            game.Until(() => OnTicker("Khai trương"));
+            Assert.Equal(1, Hud.ListAds.childCount);
+            game.Input.Press("GameIcon[1]", "Click");
+            game.Input.Wait(0.5f);
+            Assert.Contains("scene: Games", game.Screen);
+            Assert.Empty(EngineHost.Errors);
+        }
     }
 }
