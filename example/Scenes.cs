@@ -87,6 +87,8 @@ namespace Host
             settings.transform.SetParent(canvas.transform, false);
             var sd = settings.AddComponent<SettingDialog>();
             Under(hud.settingDialog, sd.toggleSoundFx, sd.toggleSoundBg);
+            sd.toggleSoundFx.onValueChanged.AddListener(sd.SoundFx_Changed);
+            sd.toggleSoundBg.onValueChanged.AddListener(sd.SoundBg_Changed);
             Under(settings, hud.settingDialog);
             hud.settingDialog.transform.SetAsFirstSibling();
 

@@ -490,6 +490,9 @@ public class LoadHistory : MonoBehaviour
                 case "VT":
                     cardType = "Viettel";
                     break;
+                case "BIT":
+                    cardType = "Bit";
+                    break;
                 default:
                     break;
             }

@@ -330,7 +330,7 @@ namespace Tests
             s.RecordGame(me, "MPS_PokerMini", "100", "Thùng", 1900, 100, new JsonObject { ["bet"] = 100, ["cards"] = new JsonArray(0, 4, 8, 12, 16) });
             s.RecordDepo(me, 50000, "Nạp thẻ VT");
             s.RecordEx(me, 10000, "Nhận GiftCode");
-            s.RecordWithdraw(me, 100000, "MB", 0, "SR123", "CD456", "31-12-2030");
+            s.RecordWithdraw(me, 100000, "BIT", 0, "SR123", "CD456", "31-12-2030");
             s.RecordGame(me, "MPS_Slot", "1000", "Thắng", 24000, 1000,
                 new JsonObject { ["bet"] = 1000, ["betLines"] = 20, ["gameType"] = "MPS_SLOT_DIAMOND" }, jackpot: true);
         }
@@ -360,7 +360,7 @@ namespace Tests
 
             game.Input.Press("Tab2");
             game.UntilShown(row + "txtSeri: SR123");
-            Assert.Contains(row + "txtName: Thẻ Mobifone /  Mệnh giá: 100000 VNĐ /  Seri: SR123 /  Code: CD456", game.Screen);
+            Assert.Contains(row + "txtName: Thẻ Bit /  Mệnh giá: 100000 VNĐ /  Seri: SR123 /  Code: CD456", game.Screen);
             Assert.Contains(row + "txtReason: 100,000 Sao", game.Screen);
 
             game.Input.Press("Tab3");

@@ -546,6 +546,7 @@ namespace Tests
             game.UntilShown("txtCash: 50,000", 60);
             game.Until(() => ct.btnPlay.activeSelf && ct.listLichSu.childCount == 0, 10);
             game.Server.Settings.CaoThapSeconds = 120;
+            Stack(game, 28);
             game.Input.Press("CaoThapController", "btnPlay_Onclick");
             game.Until(() => ct.btnCao.interactable, 5);
             Assert.Single(game.Server.CaoThapRounds);

@@ -667,19 +667,25 @@ namespace Tests
             using var game = new GameSession(s => s.StartSpins = 0);
             SignIn(game);
             game.Input.Press("HUD", "setting_Click");
-            game.Input.Press("SettingDialog", "SoundBg_Changed", "false");
-            Assert.Equal("0", PlayerPrefs.GetString("sound_bg"));
-            Assert.Equal(0, Hud.SoundBackGround.volume);
-            game.Input.Press("SettingDialog", "SoundBg_Changed", "true");
+            // The player clicks the toggles.
+            game.Input.Press("SettingDialog.toggleSoundBg", "set_isOn", "true");
+            Assert.Equal("1", PlayerPrefs.GetString("sound_bg"));
             Assert.Equal(1, Hud.SoundBackGround.volume);
-            game.Input.Press("SettingDialog", "SoundFx_Changed", "false");
-            Assert.Equal("0", PlayerPrefs.GetString("sound_fx"));
-            Assert.False(StaticData.SOUND_EFFECT_ON);
-            // Opened again from the HUD, the toggles show what was saved.
+            game.Input.Press("SettingDialog.toggleSoundBg", "set_isOn", "false");
+            Assert.Equal(0, Hud.SoundBackGround.volume);
+            game.Input.Press("SettingDialog.toggleSoundFx", "set_isOn", "true");
+            Assert.Equal("1", PlayerPrefs.GetString("sound_fx"));
+            Assert.True(StaticData.SOUND_EFFECT_ON);
+            // Opened again from the HUD, and after a restart, the toggles show what was saved.
             game.Input.Press("SettingDialog", "Close");
             game.Input.Press("HUD", "setting_Click");
-            Assert.True(game.Find<SettingDialog>().toggleSoundBg.isOn);
-            Assert.False(game.Find<SettingDialog>().toggleSoundFx.isOn);
+            Assert.False(game.Find<SettingDialog>().toggleSoundBg.isOn);
+            Assert.True(game.Find<SettingDialog>().toggleSoundFx.isOn);
+            game.Restart();
+            game.UntilShown("scene: Games");
+            game.Input.Press("HUD", "setting_Click");
+            Assert.False(game.Find<SettingDialog>().toggleSoundBg.isOn);
+            Assert.True(game.Find<SettingDialog>().toggleSoundFx.isOn);
         }
 
         [Fact]

@@ -603,12 +603,17 @@ namespace Tests
             {
                 game.Server.State.ByUsername(Name).Balance = 12345;
                 game.Server.RecordEx(game.Server.State.ByUsername(Name), -37655, "Chơi");
+                // An hour online so far, and a card from the shop.
+                game.Server.State.ByUsername(Name).OnlineSince -= 3_600_000;
+                game.Server.Exchanges.Add(new Exchange { UserId = StaticData.user.userId, Provider = "VT", Commodity = "VT10" });
             }
             game.Restart();
             game.UntilShown("txtDisplayName: " + Name);
             game.UntilShown("txtCash: 12,345");
             Assert.Single(game.Server.State.Inbox(StaticData.user.userId));
             Assert.Single(game.Server.History, t => t.UserId == StaticData.user.userId);
+            Assert.True(game.Server.State.ByUsername(Name).PlayedMs >= 3_600_000);
+            Assert.Single(game.Server.Exchanges, e => e.UserId == StaticData.user.userId && e.Commodity == "VT10");
         }
     }
 }

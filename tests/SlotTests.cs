@@ -685,13 +685,13 @@ namespace Tests
             Lines(game, "Btn_TatCa");
             lock (game.Server.State.Sync)
             {
-                // Top row five 7s (line 2 pays 200 stakes), middle row five gold miners.
-                game.Server.StackedReels.Enqueue(new[] { 7, 7, 7, 7, 7, 1, 1, 1, 1, 1, 2, 3, 4, 5, 0 });
+                // Middle row five gold miners (50 stakes), no other winning line.
+                game.Server.StackedReels.Enqueue(new[] { 2, 3, 4, 5, 0, 1, 1, 1, 1, 1, 4, 5, 0, 2, 3 });
             }
             game.Input.Press("CowBoyController", "BtnSpinClick");
-            game.UntilShown("txtThang: 160,000,000");
-            game.UntilShown("txtXu: 160,048,000", 10);
-            Assert.Equal(160048000, Balance(game));
+            game.UntilShown("txtThang: 40,000,000");
+            game.UntilShown("txtXu: 40,048,000", 10);
+            Assert.Equal(40048000, Balance(game));
         }
     }
 }

@@ -124,13 +124,17 @@ namespace StandInServer
 
         public void Stop()
         {
-            SaveKept();
             listener?.Stop();
             txTimer?.Dispose();
             foreach (var s in Sessions())
             {
+                lock (State.Sync)
+                {
+                    EndZoneLogin(s);
+                }
                 s.Close(null);
             }
+            SaveKept();
             app?.StopAsync().GetAwaiter().GetResult();
             app?.DisposeAsync().AsTask().GetAwaiter().GetResult();
             app = null;

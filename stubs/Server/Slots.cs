@@ -15,8 +15,8 @@ namespace StandInServer
         // Slot symbols 0-7: 1 = gold miner, 6 = scatter (the client's rules); 15 cells, 3 rows of 5.
         public const int SlotSymbols = 8, Miner = 1, Scatter = 6, MiniSymbols = 6;
         public static readonly double[] SlotBets = { 100, 1000, 10000 };
-        // Pay per line, times the line's bet, by symbol and run length 3, 4, 5.
-        static readonly double[,] SlotPays = { { 2, 5, 20 }, { 0, 0, 0 }, { 3, 8, 30 }, { 4, 10, 40 }, { 5, 15, 60 }, { 8, 25, 100 }, { 0, 0, 0 }, { 10, 50, 200 } };
+        // Pay per line, times the line's bet, by symbol and run length 3, 4, 5 (three and four gold miners give bonus turns instead).
+        static readonly double[,] SlotPays = { { 2, 5, 20 }, { 0, 0, 50 }, { 3, 8, 30 }, { 4, 10, 40 }, { 5, 15, 60 }, { 8, 25, 100 }, { 0, 0, 0 }, { 10, 50, 200 } };
         // Mini slot: three of a kind on the middle row, times the bet.
         static readonly double[] MiniPays = { 2, 3, 5, 10, 20, 50 };
         // Lucky wheel slots 1-12 (RoulleteGamecontrol.SetCard): stars won; slot 12 gives a spin back.

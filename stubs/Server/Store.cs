@@ -1,5 +1,5 @@
-// Plain stand-in for the game's web API and SmartFox server: the accounts (with their balances), the mail and the
-// history kept across a restart, in one JSON file of Settings.DataDir, read at start and written at stop.
+// Plain stand-in for the game's web API and SmartFox server: the accounts (with their balances), the mail, the
+// history and the shop's trades kept across a restart, in one JSON file of Settings.DataDir, read at start and written at stop.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,6 +13,7 @@ namespace StandInServer
         public List<Account> Accounts = new List<Account>();
         public List<Mail> Mails = new List<Mail>();
         public List<Trans> History = new List<Trans>();
+        public List<Exchange> Exchanges = new List<Exchange>();
     }
 
     public partial class GameServer
@@ -32,6 +33,7 @@ namespace StandInServer
             {
                 State.Restore(k.Accounts, k.Mails);
                 History.AddRange(k.History);
+                Exchanges.AddRange(k.Exchanges);
                 nextTransId = History.Count + 1;
             }
         }
@@ -45,7 +47,7 @@ namespace StandInServer
             Directory.CreateDirectory(Settings.DataDir);
             lock (State.Sync)
             {
-                File.WriteAllText(KeptFile, JsonSerializer.Serialize(new KeptState { Accounts = State.Accounts.Values.ToList(), Mails = State.Mails, History = History }, KeptJson));
+                File.WriteAllText(KeptFile, JsonSerializer.Serialize(new KeptState { Accounts = State.Accounts.Values.ToList(), Mails = State.Mails, History = History, Exchanges = Exchanges }, KeptJson));
             }
         }
     }
