@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Body of a transfer from userId to toUserId for amt.
 /// </summary>
-[SerializeField]
+[System.Serializable]
 public class ChuyenKhoanJson {
     public string userId;
     public string toUserId;

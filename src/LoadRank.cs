@@ -58,7 +58,7 @@ public class LoadRank : UnityEngine.MonoBehaviour
     }
 }
 
-[SerializeField]
+[System.Serializable]
 public class ChanePassJsonBody
 {
     public string userId;
@@ -76,7 +76,7 @@ public class UpdateJsonBody
     public string dob;
     public int sex;
 }
-[SerializeField]
+[System.Serializable]
 public class GiftCodeJson
 {
     public string userId;
