@@ -44,6 +44,14 @@ namespace Syrevia.Game
             sfs.AddEventListener(Sfs2X.Core.SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
         }
 
+        void OnDestroy()
+        {
+            if (sfs != null)
+            {
+                sfs.RemoveEventListener(Sfs2X.Core.SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+            }
+        }
+
         void ResponseReceived(Sfs2X.Core.BaseEvent evt)
         {
             // Any extension response stops the spinner, including responses meant for other panels
