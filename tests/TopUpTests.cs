@@ -259,6 +259,46 @@ namespace Tests
             Assert.Empty(game.Server.Exchanges);
         }
 
+        [Fact]
+        public void ShopSaysATradeFailedWhenItsServiceDoesNotAnswer()
+        {
+            using var game = Lobby(s => s.StartBalance = 400000);
+            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
+            game.Input.Wait(0.5f);
+            game.Input.Press("btnShop");
+            game.UntilShown("MobileCardEntity(Clone)/txtKrao: 55,000 KRAO");
+            // The shop's web service goes down (the game server stays up): neither trade gets a reply.
+            game.Server.StopWeb();
+            game.Input.Press("MobileCardEntity[0]");
+            game.UntilShown("txtContent: Bạn có chắc chắn muốn dùng 11,000 xu để đổi thẻ Mobifone");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.UntilShown("txtContent: Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.Input.Press("tab1");
+            game.Input.Press("ProductEntity[0]");
+            game.UntilShown("txtContent: Bạn có chắc chắn muốn dùng 330,000 xu để đổi vật phẩm 'Tai nghe Bluetooth' không?");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.UntilShown("txtContent: Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
+            Assert.Empty(game.Server.Exchanges);
+        }
+
+        [Fact]
+        public void ShopOpenedBeforeItsSettingsArriveLoadsItsListsWhenOpenedAgain()
+        {
+            using var game = Lobby();
+            // The shop's button pressed at once, before the reply to the dialog's config request: the lists fail.
+            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
+            game.Input.Press("btnShop");
+            game.UntilShown("txtContent: Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
+            game.Input.Press("ModalDialog", "OkClick");
+            game.Input.Press("goMainBackground/btnClose");
+            game.Input.Wait(0.5f);
+            game.Input.Press("btnShop");
+            game.UntilShown("MobileCardEntity(Clone)/txtKrao: 55,000 KRAO");
+            game.Input.Press("tab1");
+            game.UntilShown("ProductEntity(Clone)/txtName: Tai nghe Bluetooth");
+        }
+
         // ---- job 7: star transfer ----
 
         [Fact]

@@ -3,9 +3,9 @@
  * SmartFox GET_TRADE_CARD_TOKEN request is sent with an actionType. OnResponse receives the echoed
  * actionType and starts a coroutine that calls the shop URL with the returned bearer token. Shop
  * URLs and the minimum balance come from the DOI_THUONG config group, which Awake requests before
- * anything else. Card and product lists download once, on the first Show. Later item clicks and
- * the history tab all depend on those URLs being set. The _data field is shared and overwritten by
- * whichever download parsed last.
+ * anything else. Card and product lists download on the first Show, and again on the next one
+ * after a failed download. Later item clicks and the history tab all depend on those URLs being
+ * set. The _data field is shared and overwritten by whichever download parsed last.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -341,7 +341,9 @@ namespace Syrevia {
 				// The status code is read from the STATUS response header. For 500, 401 and 403
 				// the server's body text is shown as is; any other failure gets the generic
 				// message.
-				int errorCode = Commons.parseResponseCode(data.responseHeaders["STATUS"]);
+				string statusLine;
+				data.responseHeaders.TryGetValue("STATUS", out statusLine);
+				int errorCode = Commons.parseResponseCode(statusLine);
 				if (errorCode == 500 || errorCode == 401 || errorCode == 403) {
 					TELRINIA.UI.Prefaps.ModalDialogInstance.Instance.Show(data.text);
 				} else {
@@ -415,7 +417,9 @@ namespace Syrevia {
 			WWW data = new WWW(url, formData, postHeader);
 			yield return data;
 			if (data.error != null) {
-				int errorCode = Commons.parseResponseCode(data.responseHeaders["STATUS"]);
+				string statusLine;
+				data.responseHeaders.TryGetValue("STATUS", out statusLine);
+				int errorCode = Commons.parseResponseCode(statusLine);
 				if (errorCode == 500 || errorCode == 401 || errorCode == 403) {
 					TELRINIA.UI.Prefaps.ModalDialogInstance.Instance.Show(data.text);
 				} else {
@@ -524,6 +528,9 @@ namespace Syrevia {
 			StartCoroutine (Commons.MoveObjectToPos (goMainBackground, goMainBackground.transform.position, Vector3.one, 0.3f));
 
 			if (!isLoaded) {
+				// Set before the downloads and cleared by a failed one, so later opens skip both
+				// downloads only once they have loaded.
+				isLoaded = true;
 				Waiting.Start ();
 				// Products load before cards, one after the other, under a single waiting
 				// indicator.
@@ -531,9 +538,6 @@ namespace Syrevia {
 				yield return StartCoroutine (BindCardMobile());
 				Waiting.Stop ();
 			}
-			// Set after the first attempt whatever its outcome, so later opens skip both
-			// downloads.
-			isLoaded = true;
 
 			// Always opens on the card tab, filtered to the MB provider.
 			OnTabChange (0);
@@ -596,6 +600,7 @@ namespace Syrevia {
 				TELRINIA.UI.Prefaps.ModalDialogInstance.Instance.Show("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
 				Debug.Log(www.error);
 				Waiting.Stop ();
+				isLoaded = false;
 				yield break;
 			}
 
@@ -628,6 +633,7 @@ namespace Syrevia {
 				TELRINIA.UI.Prefaps.ModalDialogInstance.Instance.Show("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
 				Debug.Log(www.error);
 				Waiting.Stop ();
+				isLoaded = false;
 				yield break;
 			}
 

@@ -142,6 +142,9 @@ namespace StandInServer
 
         public void Dispose() => Stop();
 
+        // The web API alone goes down (SmartFox stays up): its requests then get no reply at all.
+        public void StopWeb() => app?.StopAsync().GetAwaiter().GetResult();
+
         // ---- web API ----
 
         async Task HandleHttp(HttpContext ctx)
