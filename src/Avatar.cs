@@ -65,13 +65,13 @@ public class Avatar : MonoBehaviour
 
     public void SelectAvatar(int index)
     {
-        // Clicking the selected avatar again deselects it, and _index moves off it so a third
-        // click selects it again.
+        // Clicking the selected avatar again deselects it, and _index moves to 0, which no button
+        // holds, so a third click selects it again.
         if (_index == index)
         {
             resetAvatar();
             chekSelectAva = false;
-            _index = index+1;
+            _index = 0;
         }
         else
         {

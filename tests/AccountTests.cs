@@ -276,6 +276,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AvatarPickerSelectsTheNextAvatarAfterOneIsDeselected()
+        {
+            using var game = Lobby();
+            OpenProfile(game);
+            game.Input.Press("PlayerInfoController", "ChangeAvaOnClick");
+            game.Until(() => game.Screen.Split('\n').Count(l => l.Contains("AvatarItem(Clone)/ImaAvatar: [image] avatar_")) == 21);
+            // The fifth is picked and unpicked, then the sixth (sprite 6, avatar_07) is picked.
+            game.Input.Press("AvatarItem(Clone)[4]");
+            game.Input.Press("AvatarItem(Clone)[4]");
+            game.Input.Press("AvatarItem(Clone)[5]");
+            game.Input.Press("ListAvatar", "SwapOnClick");
+            Ok(game, "Đổi Avatar thành công !!!");
+            Assert.Equal("res://7", OnServer(game, me => me.AvatarUri));
+        }
+
+        [Fact]
         public void FixedImagesPickerSendsTheSpriteNameAndTheNextSignInLoadsIt()
         {
             using var game = Member();
