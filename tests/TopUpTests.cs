@@ -158,6 +158,24 @@ namespace Tests
             // The profile's withdraw row carries the card's face value.
             Assert.Equal(new[] { 20000.0 }, game.Recorded("withdraw"));
             game.UntilShown("txtContent: Bạn đã đổi Thẻ Viettel 20,000 VND. Mã thẻ: " + e.Code + ", Serial: " + e.Serial);
+            // The reply's card is shown too.
+            Assert.Contains("txtContent: Đổi thẻ thành công! / Mệnh giá: 20,000 VND / Seri: " + e.Serial + " / Mã thẻ: " + e.Code + " / Hạn sử dụng: " + e.Expiry, game.Screen);
+        }
+
+        [Fact]
+        public void ProviderPickedBeforeTheCardListReloadsShowsTheCardPrices()
+        {
+            using var game = Lobby();
+            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
+            game.Input.Wait(0.5f);
+            game.Input.Press("btnDoiQua");
+            game.UntilShown("DoiQuaItem(Clone)/LoaiQuaTxt: Tai nghe Bluetooth");
+            // Back to the cards, and Viettel picked before their list comes back.
+            game.Input.Press("btnDoiThe");
+            game.Input.Press("DoiThuongController", "open_chon_nhamang");
+            game.Input.Press("PanelNhaMang/btnVT");
+            game.UntilShown("list/PrefabItem(Clone)/txtTongSao: 55,000 SAO");
+            Assert.Contains("list/PrefabItem(Clone)/txtMenhGia: 20,000 VNĐ", game.Screen);
         }
 
         [Fact]

@@ -68,8 +68,8 @@ namespace Syrevia.Game
 
         private GameObject card; //gameobject card
         /// <summary>
-        /// Static arrays are resized on every non-empty load of any tab. Loading items or resellers
-        /// overwrites the card prices that CheckLoaiThe reads by card index.
+        /// Static arrays are resized on every non-empty card-tab load and hold the card prices that
+        /// CheckLoaiThe reads by card index.
         /// </summary>
         private static double[] list_menhgia; //list menh gia the
         private static double[] list_Sao; //list so sao
@@ -165,11 +165,11 @@ namespace Syrevia.Game
                     if (data.Count > 0)
                     {
                         cout = data.Count;
-                        list_menhgia = new double[cout];
-                        list_Sao = new double[cout];
                         switch (index)
                         {
                             case 1:
+                                list_menhgia = new double[cout];
+                                list_Sao = new double[cout];
                                 // Destroyed in reverse, then the list is cleared, so no destroyed
                                 // references are left behind.
                                 for (int i = ListDoiTheInfo.Count - 1; i >= 0; i--)
@@ -356,8 +356,8 @@ namespace Syrevia.Game
                                         ModalDialogInstance.Init().Show("THÔNG BÁO", msg, null, null, null, null);
                                     }
                                 }
-                                // Only the last card's fields are read, and they are not used or
-                                // shown afterward.
+                                // Only the last card's fields are read, and they are shown to the
+                                // buyer.
                                 IList cards = (IList)dataBuyCard["cards"];
                                 if (cards.Count > 0)
                                 {
@@ -366,6 +366,7 @@ namespace Syrevia.Game
                                     string serial = f["serial"].ToString();
                                     string code = f["code"].ToString();
                                     string expired = f["expired"].ToString();
+                                    ModalDialogInstance.Init().Show("THÔNG BÁO", "Đổi thẻ thành công!\nMệnh giá: " + Commons.GetFriendlyNumber(double.Parse(value)) + " VND\nSeri: " + serial + "\nMã thẻ: " + code + "\nHạn sử dụng: " + expired, null, null, null, null);
                                 }
                                 break;
 
