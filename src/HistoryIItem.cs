@@ -43,8 +43,7 @@ public class HistoryIItem : MonoBehaviour
         txtName.fontSize = 20;
     }
     /// <summary>
-    /// Reads the status field before storing stt, so the text branch depends on the status this row
-    /// held before this call.
+    /// The text branch follows the new status stt; status keeps it for open_panel_option.
     /// </summary>
     public void SetUpDoiThuong(double time, double price, string hsd, string detail, string seri,string code,string type,int stt)
     {
@@ -55,8 +54,9 @@ public class HistoryIItem : MonoBehaviour
         txtReason.text = Commons.GetFriendlyNumber(price) + " Sao";
         txtMoney.text = hsd;
 
-        // A fresh row has status 0; a row set up again uses the controller Start found.
-        if (status != 0)
+        // A non-zero status takes the controller's label once Start has found one; otherwise the
+        // caller's detail is shown.
+        if (stt != 0 && doiThuong != null)
         {
             doiThuong.SetTrangThaiGiaoDich(stt,txtName);
 
@@ -263,13 +263,12 @@ public class HistoryIItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Expects a bracketed triple of single digits such as "[3,4,5]"; Substring(1, 6) gives "3,4,5"
-    /// plus the closing bracket, and int.Parse tolerates that trailing "]" only because it splits
-    /// into separate elements, otherwise it throws. A total above 10 is Tài, e.g. 3+4+5 = 12.
+    /// Expects a bracketed triple of single digits such as "[3,4,5]"; Substring(1, 5) gives "3,4,5"
+    /// without the brackets. A total above 10 is Tài, e.g. 3+4+5 = 12.
     /// </summary>
     string nameTaiXiu(string kq)
     {
-        string s = kq.Substring(1, 6);
+        string s = kq.Substring(1, 5);
         string[] ss = s.Split(',');
 
         int x1 = int.Parse(ss[0]);
