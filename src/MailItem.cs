@@ -92,6 +92,9 @@ public class MailItem : MonoBehaviour {
 	        IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
            // The row is removed only after the server confirms; on error it stays.
            Destroy(this.gameObject);
+           maildialog.idMail.Remove(idMail);
+           // Refreshed once the server has deleted the mail, so the indicator no longer counts it.
+           Syrevia.HUDCanvas.Instance.loadMailState();
       
       }else{
           
@@ -99,9 +102,6 @@ public class MailItem : MonoBehaviour {
         return;
       }
       }));
-        // This runs as soon as the request starts, not after it finishes, so the indicator may
-        // still count the deleted mail.
-        Syrevia.HUDCanvas.Instance.loadMailState();
 		}
         public	 void DeleteAllMail(){
         DeleteJsonBody deleteAllJson = new DeleteJsonBody { 
@@ -115,6 +115,8 @@ public class MailItem : MonoBehaviour {
 	            Debug.Log(www.downloadHandler.text);
 	            IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
                 foreach (Transform item in transform.parent) { item.gameObject.SetActive(false); }
+                // Like single delete, this refresh waits for the server reply.
+                Syrevia.HUDCanvas.Instance.loadMailState();
       
         }else{
           
@@ -122,8 +124,6 @@ public class MailItem : MonoBehaviour {
             return;
       }
       }));
-      // Like single delete, this refresh does not wait for the server reply.
-      Syrevia.HUDCanvas.Instance.loadMailState();
       }
 
 }
