@@ -43,7 +43,7 @@ namespace Syrevia
                 yield break;
             }
 
-            WWW www = new WWW(_avatarUrl);
+            using WWW www = new WWW(_avatarUrl);
             yield return www;
             // If the download fails, the placeholder sprite stays.
             if (www.error != null)
