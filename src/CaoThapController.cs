@@ -45,9 +45,11 @@ public class CaoThapController : MonoBehaviour
     bool isPointerDown;
     public GameObject card;
     public Image hinhDaiDien, chat, giaTri;
+    float lichSuX;
     void Start()
     {
         CaoThapCard = Resources.LoadAll<Sprite>("Sprites/quanbai");
+        lichSuX = listLichSu.localPosition.x;
         RectTransform rt = (RectTransform)transform;
         // These borders are computed from the panel size and screen size but are not applied to
         // the drag.
@@ -85,6 +87,14 @@ public class CaoThapController : MonoBehaviour
             listMucCuoc[i].GetComponent<Button>().interactable = true;
         }
         checkDangChay = false;
+    }
+    // Closed or destroyed: the panel stops listening; OnEnable's GetState listens again.
+    private void OnDisable()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+        }
     }
     private void FixedUpdate()
     {
@@ -329,6 +339,8 @@ public class CaoThapController : MonoBehaviour
     {
         if (_listCard == null || _listCard.Count < 1)
             return;
+        // The list is built again from its first card, so the row starts from where it was.
+        listLichSu.localPosition = new Vector3(lichSuX, listLichSu.localPosition.y, listLichSu.localPosition.z);
         for (int i = 0; i < _listCard.Count; i++)
         {
             GameObject g = Instantiate(itemLichSu, transform, false);
@@ -814,7 +826,8 @@ public class CaoThapController : MonoBehaviour
     }
     void LoadLayoutGroup(Transform hg)
     {
-        // Each call shifts the history row 10 units to the left, once per card added.
+        // Each call shifts the history row 10 units to the left, once per card added since
+        // setListCard put it back.
         hg.GetComponent<RectTransform>().localPosition = new Vector3(hg.GetComponent<RectTransform>().localPosition.x - 10,
                                                                         hg.GetComponent<RectTransform>().localPosition.y,
                                                                         hg.GetComponent<RectTransform>().localPosition.z);

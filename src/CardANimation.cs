@@ -142,7 +142,8 @@ public class CardANimation : MonoBehaviour
         CardMove(pos1);
         CardMove(pos2);
         CardMove(pos3);
-        RectTransform tempRect = pos2;
+        // SwapCard 1, 2, 3 has pos2, pos3, pos1 in the middle.
+        RectTransform tempRect = SwapCard == 1 ? pos2 : (SwapCard == 2 ? pos3 : pos1);
         // When the middle card has dropped one offset below its start, one card is moved above
         // another to keep the reel looping. Each such move uses up one from time.
         if (tempRect.localPosition.y < (pos.y - offset))

@@ -131,8 +131,9 @@ public class Mini3CayCardAnimation : MonoBehaviour
 
         RectTransform temp;
         // Each time the middle card has fallen one offset below its start, one card moves above
-        // another and `time` drops by one; SwapCard cycles 1→2→3 so each card is recycled in turn.
-        if (pos2.localPosition.y < pos.y - offset)
+        // another and `time` drops by one; SwapCard cycles 1→2→3 so each card is recycled in turn,
+        // with pos2, pos3, pos1 in the middle.
+        if ((SwapCard == 1 ? pos2 : (SwapCard == 2 ? pos3 : pos1)).localPosition.y < pos.y - offset)
         {
 
             switch (SwapCard)

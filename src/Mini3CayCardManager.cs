@@ -47,6 +47,7 @@ using Facebook.MiniJSON;
         public Text HuTxt;
         bool isShowCashAnim;
         bool choKetQua;
+        Vector3 coinReceivedPos;
         IEnumerator ie;
         public GameObject LichSuBacayPopup;
         public GameObject spinIcon;
@@ -60,6 +61,7 @@ using Facebook.MiniJSON;
             HuTxt.text = "0";
             ie = AutoSpin();
             PokerCard = Resources.LoadAll<Sprite>("Sprites/quanbai");
+            coinReceivedPos = coinReceived.transform.localPosition;
         }
         public void btnLichSu()
         {
@@ -468,9 +470,10 @@ using Facebook.MiniJSON;
             coinReceived.color = c0;
             coinReceived.text = Commons.GetFriendlyNumber(cashReceiv);
             coinReceived.gameObject.SetActive(true);
-            float x = coinReceived.transform.localPosition.x;
-            float y = coinReceived.transform.localPosition.y;
-            float z = coinReceived.transform.localPosition.z;
+            // The label rises from its place at Start, even after a rise cut short by closing.
+            float x = coinReceivedPos.x;
+            float y = coinReceivedPos.y;
+            float z = coinReceivedPos.z;
             float newY = y + UpPixel;
             // t runs to 1.5 while Lerp clamps at 1. The label therefore rises 20 units and fades
             // to 0.3 alpha over about one second, then holds for about half a second before it is

@@ -47,6 +47,7 @@ public class MiniPokerCardManager : MonoBehaviour
     public Text HuTxt;
     bool isShowCashAnim;
     bool choKetQua;
+    Vector3 coinReceivedPos;
     double jackpotBanker = 0;
     public GameObject LichSuPopup;
     private bool checkOn;
@@ -73,6 +74,7 @@ public class MiniPokerCardManager : MonoBehaviour
         ShowPopup();
 
         PokerCard = Resources.LoadAll<Sprite>("Sprites/quanbai");
+        coinReceivedPos = coinReceived.transform.localPosition;
 
         var _rectTransform = (RectTransform)transform;
         leftBorder = _rectTransform.rect.width / 2;
@@ -161,10 +163,11 @@ public class MiniPokerCardManager : MonoBehaviour
         coinReceived.text = Syrevia.Commons.GetFriendlyNumber(cashReceiv);
         coinReceived.gameObject.SetActive(true);
 
-        var v = coinReceived.transform.localPosition;
+        // The prize rises from the label's place at Start, even after a rise cut short by closing.
+        var v = coinReceivedPos;
         var x = v.x;
-        var y = coinReceived.transform.localPosition.y;
-        var z = coinReceived.transform.localPosition.z;
+        var y = v.y;
+        var z = v.z;
         var newY = y + UpPixel;
         // With duration 1 the loop runs for about 1.5 seconds, but the lerps clamp t at 1, so the
         // text reaches its end position and 0.3 alpha after one second and holds.

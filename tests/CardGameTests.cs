@@ -75,6 +75,13 @@ namespace Tests
                 game.Input.Press("MiniPokerCardManager", "Quay");
             }
             game.Until(() => poker.CardAniQuay[4].time > 0, 5);
+            // A reel loops its three cards: on every frame of the spin one of them is in the middle.
+            var reel = poker.CardAniQuay[0];
+            while (reel.time > 0)
+            {
+                game.Input.Wait(1 / 30f);
+                Assert.Contains(reel.ListCard, c => Mathf.Abs(c.localPosition.y) <= 50);
+            }
             game.UntilShown("coinReceived: 500", 10);
             string screen = game.Screen;
             Assert.Contains("Card0/GiaTri: [image] atden", screen);
@@ -252,10 +259,16 @@ namespace Tests
             Open<Mini3CayCardManager>(game, "btnBaCayOnClick", "btnMini3Cay");
             game.UntilShown("HuTxt: 100,000");
             Assert.Contains("Btn1K/Text: 1K", game.Screen);
-            // 9♠ K♥ 10♣: 9 points, pays 3 stakes.
+            // 9♠ K♥ 10♣: 9 points, pays 3 stakes. While the reply is still out, a second press sends no second bet.
             Stack(game, 32, 50, 37);
-            game.Input.Press("Mini3CayCardManager", "Quay");
+            lock (game.Server.State.Sync)
+            {
+                game.Input.Press("Mini3CayCardManager", "Quay");
+                game.Input.Wait(0.2f);
+                game.Input.Press("Mini3CayCardManager", "Quay");
+            }
             game.UntilShown("coinReceived: 300", 10);
+            Assert.Equal(1, Player(game).Plays);
             string screen = game.Screen;
             Assert.Contains("Card0/GiaTri: [image] 9den", screen);
             Assert.Contains("Card1/HinhDaiDien: [image] quankdo", screen);
@@ -324,6 +337,7 @@ namespace Tests
             using var game = Start();
             var bacay = Open<Mini3CayCardManager>(game, "btnBaCayOnClick", "btnMini3Cay");
             game.UntilShown("HuTxt: 100,000");
+            Vector3 at = bacay.coinReceived.transform.localPosition;
             Stack(game, 32, 50, 37);
             game.Input.Press("Mini3CayCardManager", "Quay");
             game.UntilShown("coinReceived: 300", 10);
@@ -334,6 +348,9 @@ namespace Tests
             Stack(game, 28, 48, 36);    // 8 points: 2 stakes
             game.Input.Press("Mini3CayCardManager", "Quay");
             game.UntilShown("coinReceived: 200", 10);
+            // The amount rises from the label's place and goes back there.
+            game.Until(() => !bacay.coinReceived.gameObject.activeSelf, 5);
+            Assert.Equal(at, bacay.coinReceived.transform.localPosition);
         }
 
         // ---- the bare poker panel ----
@@ -381,6 +398,7 @@ namespace Tests
             using var game = Start();
             var ct = Open<CaoThapController>(game, "btnCaoThapOnclick", "btnMiniCaoThap");
             game.UntilShown("txtHuCaoThap: 1,000,000");
+            float x = ct.listLichSu.localPosition.x;
             Stack(game, 28, 42);    // 7♠, then 10♥
             game.Input.Press("CaoThapController", "btnPlay_Onclick");
             game.UntilShown("txtTienAnCao: 1,857");     // 1000 * 13 / 7 higher ranks
@@ -398,6 +416,8 @@ namespace Tests
             Assert.Contains("ItemCaoThap(Clone)/giaTri: 7", screen);
             Assert.Contains("ItemCaoThap(Clone)/giaTri: 10", screen);
             Assert.Equal(2, ct.listLichSu.childCount);
+            // Rebuilt for each state, the row is 10 to the left for each of its cards.
+            Assert.Equal(x - 20, ct.listLichSu.localPosition.x);
 
             game.Input.Press("CaoThapController", "btnChoiMoi_Onclick");
             game.UntilShown("txtCash: 50,857");
