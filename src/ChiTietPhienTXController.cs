@@ -105,8 +105,7 @@ public class ChiTietPhienTXController : MonoBehaviour
                         // The bettor lists arrive as JSON text inside the reply and need a second
                         // Deserialize.
                         var _XiuUsers = (IList)Json.Deserialize(data["xiuBettors"].ToString());
-                        // When a side has no bettors its total labels are left untouched and keep
-                        // the previous round's values.
+                        // When a side has no bettors its total labels show 0.
                         if (((ICollection)_XiuUsers).Count > 0)
                         {
                             double totalXiu = 0, returnedAmtXiu = 0;
@@ -128,6 +127,11 @@ public class ChiTietPhienTXController : MonoBehaviour
                             txtTongDatXiu.text = Syrevia.Commons.GetFriendlyNumber(totalXiu);
                             txtTongHoanXiu.text = Syrevia.Commons.GetFriendlyNumber(returnedAmtXiu);
                         }
+                        else
+                        {
+                            txtTongDatXiu.text = "0";
+                            txtTongHoanXiu.text = "0";
+                        }
                         var _TaiUsers = (IList)Json.Deserialize(data["taiBettors"].ToString());
                         if (((ICollection)_TaiUsers).Count > 0)
                         {
@@ -147,6 +151,11 @@ public class ChiTietPhienTXController : MonoBehaviour
                             }
                             txtTongDatTai.text = Syrevia.Commons.GetFriendlyNumber(totalTai);
                             txtTongHoanTai.text = Syrevia.Commons.GetFriendlyNumber(returnedAmtTai);
+                        }
+                        else
+                        {
+                            txtTongDatTai.text = "0";
+                            txtTongHoanTai.text = "0";
                         }
 
                     }

@@ -1237,7 +1237,10 @@ public class MiniTaiXiuController : MonoBehaviour
                 StopCoroutine(listCo[i]);
             }
         }
-        sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+        }
         HUDCanvas.Instance.isDisplayMiniGame = false;
         HUDCanvas.Instance.gameObject.transform.localScale = new Vector3(1, 1, 1);
         panelDatCuoc.SetActive(false);

@@ -387,6 +387,7 @@ namespace Tests
             game.UntilShown("txtCash: ");
             var binh = Other(game, "Bình");
             var an = Other(game, "An");
+            Round(game, 998, new[] { 1, 2, 2 }, (binh, 2, 300, 100));
             Round(game, 999, new[] { 1, 1, 2 }, (an, 1, 700, 0));
             Round(game, 1000, new[] { 6, 5, 4 }, (binh, 1, 2000, 500), (an, 2, 1500, 0));
             var tx = Open(game);
@@ -408,6 +409,13 @@ namespace Tests
             game.Until(() => Text(d.txtResultPoint) == "4");
             game.Until(() => d.TaiTransform.childCount == 1 && d.XiuTransform.childCount == 0);
             Assert.Equal("999", Text(d.txtSessionID));
+            // A side with no bettors totals 0, not the round seen before.
+            Assert.Equal(new[] { "700", "0", "0", "0" }, new[] { d.txtTongDatTai, d.txtTongHoanTai, d.txtTongDatXiu, d.txtTongHoanXiu }.Select(Text));
+            game.Input.Press("ChiTietPhienTXController", "BackSession");
+            game.Until(() => Text(d.txtResultPoint) == "5");
+            Assert.Equal(new[] { "0", "0", "300", "100" }, new[] { d.txtTongDatTai, d.txtTongHoanTai, d.txtTongDatXiu, d.txtTongHoanXiu }.Select(Text));
+            game.Input.Press("ChiTietPhienTXController", "NextSession");
+            game.Until(() => Text(d.txtResultPoint) == "4");
 
             // The session being played has no detail yet.
             game.Input.Press("ChiTietPhienTXController", "NextSession");
@@ -486,6 +494,11 @@ namespace Tests
             }
             detail.list_value_dices = Enumerable.Range(1, 6).Select(i => Resources.Load<Sprite>("Sprites/TaiXiu/dice" + i)).ToArray();
             detail.gameObject.SetActive(false);
+            // An entry of a strip built before, destroyed since, takes no reply.
+            var gone = new GameObject("Phien1000", typeof(Image)).AddComponent<TaiXiuMiniHistory>();
+            gone.Init(1000, "20:15", "654", detail);
+            UnityEngine.Object.Destroy(gone.gameObject);
+            game.Input.Wait(0.1f);
             var entry = new GameObject("Phien1000", typeof(Image)).AddComponent<TaiXiuMiniHistory>();
             entry.Init(1000, "20:15", "654", detail);
             Assert.Equal("DongXuSap", Sprite(entry.GetComponent<Image>()));
@@ -499,6 +512,7 @@ namespace Tests
             Assert.Equal("500", Text(detail.txtTongHoanTai));
             Assert.Equal("1,500", Text(detail.txtTongDatXiu));
             Assert.DoesNotContain("Waiting", game.Screen);
+            Assert.Empty(gone.taiCuocList);
             // Shown again from what was fetched.
             lock (game.Server.State.Sync)
             {

@@ -89,6 +89,19 @@ namespace Syrevia.Game
         }
 
         /// <summary>
+        /// Destroyed, by any scene change: its listeners leave the shared connection.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (sfs != null)
+            {
+                sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnResponse);
+                sfs.RemoveEventListener(SFSEvent.CONNECTION_LOST, OnConnectionLost);
+                sfs.RemoveEventListener(SFSEvent.ROOM_VARIABLES_UPDATE, OnRoomVariablesUpdate);
+            }
+        }
+
+        /// <summary>
         /// Frame update by Unity.
         /// </summary>
         private void Update()

@@ -36,6 +36,13 @@ namespace Syrevia.TaiXiuMini
             sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
         }
 
+        // A destroyed entry leaves the shared connection.
+        void OnDestroy()
+        {
+            if (sfs != null)
+                sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+        }
+
         private void ResponseReceived(BaseEvent evt)
         {
             string cmd = (string)evt.Params["cmd"];
