@@ -412,7 +412,7 @@ public class CowBoyController : MonoBehaviour
             ModalLoading.Show();
             //try relogin
             var username = UserData.GetString("uname");
-            var password = TELRINIA.Utility.Util.CalculateMD5Hash(UserData.GetString("password"));
+            var password = UserData.GetString("password");
             StartCoroutine(Commons.SignIn(username, password, (SvcUserResult svcResult) =>
             {
                 if (svcResult != null && svcResult.messages.Count == 0)

@@ -49,7 +49,8 @@ public class login : MonoBehaviour {
 	void CheckLogin()
 	{
 		string username = UserData.GetString ("uname");
-		string password = UserData.GetString ("password");
+		// Only the MD5 the sign-in sends is remembered, so the password field starts empty.
+		string md5Pass = UserData.GetString ("password");
 		bool autoLogin = UserData.GetBool ("auto_login");
 		bool playNow = UserData.GetBool ("is_login_play_now");
 		bool fb = UserData.GetBool ("is_login_fb");
@@ -57,11 +58,10 @@ public class login : MonoBehaviour {
 		UserData.SetString("login_to_games", "1");
 
 		this.txtUserNameLogin.text = username;
-		txtPasswordLogin.text = password;
+		txtPasswordLogin.text = string.Empty;
 
 		if (autoLogin) {
 			Debug.Log ("Check auto login");
-			string md5Pass = Util.CalculateMD5Hash (UserData.GetString ("password"));
 			if (!string.IsNullOrEmpty (username) && !string.IsNullOrEmpty (md5Pass)) {
 
 				ModalLoading.Show ();
@@ -225,7 +225,7 @@ public class login : MonoBehaviour {
 					}
 						
 					// remember username and password for the next login
-					rememberLogin (uname, this.txtPasswordRegist.text);
+					rememberLogin (uname, md5Pass);
 
 					UserData.SetString ("auto_login", "1");
 					UserData.SetString ("is_login_fb", "0");
@@ -278,6 +278,7 @@ public class login : MonoBehaviour {
 		string Sig = Util.CalculateMD5Hash(string.Format("{0}{1}{2}{3}", userInfo.username, userInfo.password, userInfo.time, Config.SECRET_KEY));
 		ModalLoading.Show ();
 		StartCoroutine(Syrevia.Commons.PostData("user/login", JsonUtility.ToJson(userInfo), Sig, (www) => {
+			ModalLoading.Hide ();
 			btnLogin.GetComponent<Button>().interactable = true;
 
 			if (www.error == null || www.error == string.Empty)
@@ -291,7 +292,7 @@ public class login : MonoBehaviour {
 						ModalDialogInstance.Init ().Show ("LỖI ĐĂNG NHẬP", svcResult.messages [0]);
 					} else {
 						// remember password
-						rememberLogin (uname, this.txtPasswordLogin.text);
+						rememberLogin (uname, md5Pass);
 
 						UserData.SetString ("auto_login", "1");
 						UserData.SetString ("is_login_fb", "0");

@@ -44,7 +44,7 @@ namespace Tests
                 setup?.Invoke(game.Server, me);
             }
             UserData.SetString("uname", Name);
-            UserData.SetString("password", Pass);
+            UserData.SetString("password", GameServer.Md5(Pass));
             UserData.SetString("auto_login", "1");
             EngineHost.LoadFirstScene(Scenes.First);
             game.Until(() => !string.IsNullOrEmpty(StaticData.baseUser.displayName));

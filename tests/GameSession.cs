@@ -75,7 +75,7 @@ namespace Tests
                 setup?.Invoke(game.Server, a);
             }
             TELRINIA.Utility.UserData.SetString("uname", name);
-            TELRINIA.Utility.UserData.SetString("password", pass);
+            TELRINIA.Utility.UserData.SetString("password", GameServer.Md5(pass));
             TELRINIA.Utility.UserData.SetString("auto_login", "1");
             EngineHost.LoadFirstScene(Scenes.First);
             game.UntilShown("txtDisplayName: " + name);

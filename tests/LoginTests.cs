@@ -40,7 +40,7 @@ namespace Tests
             var game = new GameSession(settings, start: false);
             Member(game);
             UserData.SetString("uname", Name);
-            UserData.SetString("password", pass);
+            UserData.SetString("password", GameServer.Md5(pass));
             UserData.SetString("auto_login", "1");
             EngineHost.LoadFirstScene(Scenes.First);
             return game;
@@ -111,10 +111,15 @@ namespace Tests
             game.UntilShown("txtDisplayName: " + Name);
             Assert.DoesNotContain("panelLogin", game.Screen);
             Assert.Equal(Name, UserData.GetString("uname"));
-            Assert.Equal(Pass, UserData.GetString("password"));
+            Assert.Equal(GameServer.Md5(Pass), UserData.GetString("password"));
             Assert.Equal("1", UserData.GetString("auto_login"));
             Assert.Equal("0", UserData.GetString("is_login_play_now"));
             Assert.Equal(0, PlayerPrefs.GetInt("PlayNow"));
+            // The next start signs in with what was kept; the login form's password stays empty.
+            game.Restart();
+            game.UntilShown("txtDisplayName: " + Name);
+            game.Input.Press("HUDCanvas", "load_scene_login");
+            Assert.Equal("", HostCommands.TextOf("login.txtPasswordLogin"));
         }
 
         [Fact]
@@ -201,6 +206,7 @@ namespace Tests
             Assert.Empty(EngineHost.Errors);
             Assert.Equal(GameServer.Md5(Pass), a.PasswordMd5);
             Assert.Equal(Name, UserData.GetString("uname"));
+            Assert.Equal(GameServer.Md5(Pass), UserData.GetString("password"));
             Assert.Equal("1", UserData.GetString("auto_login"));
         }
 

@@ -19,7 +19,7 @@ namespace Tests
                 game.Server.State.Create(game.Server.Settings, "caoboi", "Cao Bồi").PasswordMd5 = GameServer.Md5("matkhau1");
             }
             UserData.SetString("uname", "caoboi");
-            UserData.SetString("password", "matkhau1");
+            UserData.SetString("password", GameServer.Md5("matkhau1"));
             UserData.SetString("auto_login", "1");
             EngineHost.LoadFirstScene(Scenes.First);
             game.UntilShown("icon_Diamond");

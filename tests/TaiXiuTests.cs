@@ -536,7 +536,7 @@ namespace Tests
                 a.PasswordMd5 = GameServer.Md5("matkhau123");
             }
             UserData.SetString("uname", name);
-            UserData.SetString("password", "matkhau123");
+            UserData.SetString("password", GameServer.Md5("matkhau123"));
             UserData.SetString("auto_login", "1");
             EngineHost.LoadFirstScene(Scenes.First);
             return game;

@@ -1146,8 +1146,8 @@ namespace TELRINIA.UI.Game
             else
             {
                 string username = UserData.GetString("uname");
-                // The stored password is hashed with MD5 before it is sent to SignIn.
-                string passsword = Util.CalculateMD5Hash(UserData.GetString("password"));
+                // The password is stored as the MD5 that SignIn sends.
+                string passsword = UserData.GetString("password");
                 StartCoroutine(Commons.SignIn(username, passsword, (SvcUserResult svcResult) =>
                 {
                     if (svcResult != null && svcResult.messages.Count == 0)
