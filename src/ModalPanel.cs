@@ -82,8 +82,8 @@ public class ModalPanel : MonoBehaviour {
 			return;
 		}
 
-		// Stops a close begun by a button, so that its delayed SetActive(false) cannot hide the
-		// panel being opened now.
+		// Stops a close begun by a button or the background, so that its delayed
+		// SetActive(false) cannot hide the panel being opened now.
 		if(cModalPanel != null)
 		{
 			StopCoroutine(cModalPanel);
@@ -175,7 +175,7 @@ public class ModalPanel : MonoBehaviour {
 	public void ClosePanelTrigger(){
 		if (btn1.IsActive () || btn2.IsActive () || btn3.IsActive ()) {
 		} else {
-			StartCoroutine (Hide ());	
+			cModalPanel = StartCoroutine (Hide ());	
 			return;
 		}
 		
@@ -188,7 +188,7 @@ public class ModalPanel : MonoBehaviour {
 		// GetWorldCorners gives corner 0 as bottom-left and corner 2 as top-right, so these four
 		// tests cover every side of the rectangle.
 		if (localMousePosition.x < waldCorners [0].x||localMousePosition.x > waldCorners [2].x ||localMousePosition.y < waldCorners [0].y ||  localMousePosition.y > waldCorners [2].y) {
-			StartCoroutine (Hide ());	
+			cModalPanel = StartCoroutine (Hide ());	
 		}
 	}
 	public void ClosePanel(){

@@ -496,6 +496,13 @@ namespace Tests
             game.Input.Press("QuaySoManager", "Quay1Lan_OnClick");
             game.UntilShown("Không đủ coin để quay!!!");
             Assert.True(qs.btnQuay1Lan.interactable);
+
+            // A tap on the background closes the message; asked again at once, it stays open.
+            game.Input.Press("ModalPanel", "ClosePanelTrigger");
+            game.Input.Press("QuaySoManager", "Show");
+            game.Input.Press("QuaySoManager", "Quay1Lan_OnClick");
+            game.Input.Wait(0.5f);
+            Assert.Contains("Không đủ coin để quay!!!", game.Screen);
         }
 
         [Fact]
