@@ -579,6 +579,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ChatLinesKeepTheirBraces()
+        {
+            using var game = MemberGame("lan_nguyen");
+            lock (game.Server.State.Sync)
+            {
+                game.Server.TaiXiuChat.Add(new System.Text.Json.Nodes.JsonObject { ["Sender"] = "Bình", ["Time"] = "20:00", ["SenderType"] = "0", ["Content"] = "Tài {x2} nhé" });
+                game.Server.TaiXiuChat.Add(new System.Text.Json.Nodes.JsonObject { ["Sender"] = "Hùng", ["Time"] = "20:01", ["SenderType"] = "0", ["Content"] = "Xỉu" });
+            }
+            game.UntilShown("txtDisplayName: lan_nguyen");
+            game.Input.Press("GameIcon[3]", "Click");
+            game.Until(() => Tx != null && Tx.txtSession.text.StartsWith("#"));
+            game.Input.Press("MiniTaiXiuController", "open_chat_panel");
+            game.UntilShown("<color=#FFD800>Bình: </color><color=#FFFFFF>Tài {x2} nhé</color>");
+            game.UntilShown("<color=#FFD800>Hùng: </color><color=#FFFFFF>Xỉu</color>");
+            game.Input.Set("ChatPopupManager.txtMessage", "{ok}");
+            game.Input.Press("ChatPopupManager", "Send_OnClick");
+            game.UntilShown("lan_nguyen:  </color><color=#FFFFFF>{ok}</color>");
+            Assert.Empty(EngineHost.Errors);
+        }
+
+        [Fact]
         public void AGuestIsAskedToLogInToChat()
         {
             using var game = Start();

@@ -186,10 +186,9 @@ namespace Syrevia.ChatPopup
 					if (data["SenderType"].ToString() == lsSenderType[j])
 					{
 						// Builds rich text as coloured "Sender: " then coloured content. Sender
-						// and content go into the format string itself, so braces in them break
-						// string.Format.
-						newItem.message.text = string.Format("<color={0}>" + data["Sender"].ToString() + ": </color>" + "<color={1}>" + data["Content"].ToString() + "</color>", lsColorName[j], lsColorTxt[j]);
-						newItem.displayName.text = string.Format("<color={0}>" + data["Sender"].ToString() + ": </color>", lsColorName[j]);
+						// and content are format arguments, so braces in them are kept as text.
+						newItem.message.text = string.Format("<color={0}>{2}: </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], data["Sender"].ToString(), data["Content"].ToString());
+						newItem.displayName.text = string.Format("<color={0}>{1}: </color>", lsColorName[j], data["Sender"].ToString());
 						break;
 					}
 				}
@@ -263,8 +262,8 @@ namespace Syrevia.ChatPopup
 			{
 				if (pars.GetUtfString("userType") == lsSenderType[j])
 				{
-					newItem.displayName.text = string.Format("<color={0}>" + pars.GetUtfString("userName") + ":  </color>", lsColorName[j]);
-					newItem.message.text = string.Format("<color={0}>" + pars.GetUtfString("userName") + ":  </color>" + "<color={1}>" + pars.GetUtfString("message") + "</color>", lsColorName[j], lsColorTxt[j]);
+					newItem.displayName.text = string.Format("<color={0}>{1}:  </color>", lsColorName[j], pars.GetUtfString("userName"));
+					newItem.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], pars.GetUtfString("userName"), pars.GetUtfString("message"));
 					if (pars.ContainsKey("date_time"))
 					{
 						newItem.datetime.text = "(" + pars.GetUtfString("date_time") + ")";
