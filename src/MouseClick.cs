@@ -104,9 +104,9 @@ public class MouseClick : MonoBehaviour {
 			
 			for (int i = 0; i < sortingLayerArray.Length; i++) 
 			{
-				// Finds the largest sorting layer ID among the hits. This compares raw IDs, not
-				// the layers' draw order.
-				if ((sortingLayerArray[i] >= maxSortingLayerId) || (maxSortingLayerId == -1)) 
+				// Finds the frontmost sorting layer among the hits, by the layers' draw order
+				// rather than their raw IDs.
+				if ((SortingLayer.GetLayerValueFromID(sortingLayerArray[i]) >= SortingLayer.GetLayerValueFromID(maxSortingLayerId)) || (maxSortingLayerId == -1)) 
 				{
 					maxSortingLayerId = sortingLayerArray[i];
 				}

@@ -659,6 +659,21 @@ namespace Tests
             Assert.Equal(new[] { "high down", "high drag", "high up" }, Click(new Vector3(320, 0, 0), new Vector3(320, 0, 0)));
             // Outside every box nothing is picked.
             Assert.Empty(Click(new Vector3(500, 500, 0), new Vector3(500, 500, 0)));
+
+            // Two sorting layers, the one of id 4 drawn in front of the one of id 9: the front layer wins.
+            SortingLayer.Ids.AddRange(new[] { 9, 4 });
+            foreach (var (name, layer, order) in new[] { ("top", 4, 0), ("under", 9, 50) })
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(pieces, false);
+                go.transform.position = new Vector3(700, 0, 0);
+                var sprite = go.AddComponent<SpriteRenderer>();
+                sprite.sortingLayerID = layer;
+                sprite.sortingOrder = order;
+                go.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+                go.AddComponent<Touchable>();
+            }
+            Assert.Equal(new[] { "top down", "top drag", "top up" }, Click(new Vector3(700, 0, 0), new Vector3(700, 0, 0)));
         }
 
         [Fact]

@@ -145,6 +145,15 @@ namespace UnityEngine
         public bool flipY { get; set; }
     }
 
+    // The project's sorting layers (its Tags and Layers settings) by id, back to front; only Default (id 0)
+    // unless a scene adds more. A layer's value is its place counted from Default, as Unity's.
+    public struct SortingLayer
+    {
+        public static readonly List<int> Ids = new List<int> { 0 };
+
+        public static int GetLayerValueFromID(int id) => Ids.Contains(id) ? Ids.IndexOf(id) - Ids.IndexOf(0) : 0;
+    }
+
     public class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }

@@ -99,6 +99,7 @@ namespace UnityEngine
             Coroutines.s_All.Clear();
             s_Defer = 0;
             Resources.ClearCache();
+            SortingLayer.Ids.RemoveAll(id => id != 0);
             PlayerPrefs.Unload();
             Time.Reset();
             Input.Reset();
