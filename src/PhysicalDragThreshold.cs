@@ -37,9 +37,8 @@ public class PhysicalDragThreshold : MonoBehaviour
     {
         if (eventSystem != null)
         {
-            // The serialized value is overwritten; at 96 dpi this gives 0.25 cm, then 0.25 * 96 /
-            // 2.54 = 9.45, truncated to 9 pixels, with an upper cap of 229.
-            dragThresholdCM = Screen.dpi * 0.25f / 96;
+            // The configured centimetres at the screen's DPI: at 96 dpi, 0.5 * 96 / 2.54 = 18.9,
+            // truncated to 18 pixels, with an upper cap of 229.
             eventSystem.pixelDragThreshold = (int)(dragThresholdCM * Screen.dpi / inchToCm);
             if (eventSystem.pixelDragThreshold > 229)
             { eventSystem.pixelDragThreshold = 229; }

@@ -609,7 +609,8 @@ namespace Tests
             game.Input.Press("CowBoyController", "chonDong_OnClick");
             var panel = game.Find<CowBoyController>().ChonDongPanel.transform;
             Assert.Equal(panel.parent.childCount - 1, panel.GetSiblingIndex());
-            Assert.Equal(9, UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
+            // The configured half centimetre at 96 dpi.
+            Assert.Equal(18, UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().pixelDragThreshold);
             Assert.Equal(3.6f, Camera.main.orthographicSize, 3);
         }
 
