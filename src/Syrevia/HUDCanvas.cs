@@ -206,7 +206,7 @@ namespace Syrevia {
 
         private void Awake() {
             if (!UserData.IsGameMiniEnable()) {
-                Instance.gameObject.transform.localScale = new Vector3(0, 0, 0);
+                gameObject.transform.localScale = new Vector3(0, 0, 0);
             }
             // The borders are half the rect's size in from each screen edge, so the whole menu
             // stays visible. They are computed once and are not updated if the screen size changes

@@ -140,7 +140,7 @@ namespace TELRINIA
                     if (listText[i].GetComponent<RectTransform>().anchoredPosition.x <= -1 * listText[i].gameObject.GetComponent<RectTransform>().rect.width)
                     {
                         Destroy(listText[i].gameObject);
-                        listText.RemoveAt(0);
+                        listText.RemoveAt(i);
                     }
 
                     if (listText.Count == 0)

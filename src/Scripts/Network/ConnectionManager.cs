@@ -242,12 +242,16 @@ namespace Scripts.Network
                         Debug.Log(data.GetDump());
                         double changeCash = data.GetDouble("userCashAffect");
                         double totalCash = -1;
-                        // Mini-game payouts don't change the stored balance, so totalCash stays -1
-                        // unless TAG supplies jackpotBanker.
+                        // Mini-game payouts don't change the stored balance, so totalCash is the
+                        // stored balance unless TAG supplies jackpotBanker.
                         if (!data.ContainsKey(Params.GLOBAL_MINI_GAME))
                         {
                             StaticData.baseUser.balances.RUB = StaticData.baseUser.balances.RUB + changeCash;
                             Debug.Log(StaticData.baseUser.balances.RUB);
+                            totalCash = StaticData.baseUser.balances.RUB;
+                        }
+                        else if (!data.ContainsKey("jackpotBanker"))
+                        {
                             totalCash = StaticData.baseUser.balances.RUB;
                         }
                         // TAG redirects the animation to another text, such as a jackpot banker

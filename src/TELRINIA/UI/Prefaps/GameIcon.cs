@@ -57,9 +57,8 @@ namespace TELRINIA.UI.Prefaps
                 }
                 // set Icon
                 string _icon = config.icon;
-                // ToLower runs before the empty check, so a null icon throws here rather than
-                // falling back.
-                if(!_icon.ToLower().StartsWith("http"))
+                // A null or empty icon skips ToLower and takes the fallback below.
+                if(string.IsNullOrEmpty(_icon) || !_icon.ToLower().StartsWith("http"))
                 {
                     // An empty icon falls back to the resource named "icon_" plus the game name.
                     if (string.IsNullOrEmpty(_icon))
