@@ -193,7 +193,7 @@ namespace Syrevia
             }
             isShowMenu = true;
             // Opening animates the panel to local zero at full scale over 0.3 seconds.
-            StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0));
+            this.cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0));
         }
 
         void _hideMenu()
@@ -207,7 +207,7 @@ namespace Syrevia
 
             // Closing pushes the panel 320 units along z and scales it to zero over the same 0.3
             // seconds.
-            StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320, Vector3.zero, 0.3f, true, false, 0));
+            this.cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320, Vector3.zero, 0.3f, true, false, 0));
         }
 
 

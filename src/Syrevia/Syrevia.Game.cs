@@ -98,6 +98,15 @@ namespace Syrevia
 			}
 		}
 
+		// The shared connection outlives this chat, so its listener goes with it.
+		void OnDestroy()
+		{
+			if (sfs != null)
+			{
+				sfs.RemoveEventListener(SFSEvent.PUBLIC_MESSAGE, OnPublicMessage);
+			}
+		}
+
 		#region "button control"
 		//Do nhan vao button submit
 		void DoQuickChat(string msg)

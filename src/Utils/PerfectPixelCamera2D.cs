@@ -27,9 +27,17 @@ namespace Utils
         private void Awake()
         {
             pixelCamera = GetComponent<Camera>();
-            // Runs only in Awake, so later changes to the screen size or behaviour are not
-            // applied.
+            // Update applies later changes to the screen size or behaviour.
             UpdateCamera();
+        }
+
+        private void Update()
+        {
+            if (previousWidth != Screen.width || previousHeight != Screen.height || previousBehaviour != behaviour)
+            {
+                UpdatePreviousValues();
+                UpdateCamera();
+            }
         }
 
         /// <summary>

@@ -65,8 +65,10 @@ public class NetworkSignal : MonoBehaviour
 			if (ping.time == -1 || ping.time > 750) {
 					Debug.Log ("ping time: " + ping.time);
 					imgSignal.gameObject.SetActive (true);
-					// A new blink coroutine starts on each bad check without stopping the previous
-					// one.
+					// The previous blink is stopped before a new one starts on each bad check.
+					if (cWarning != null) {
+						StopCoroutine (cWarning);
+					}
 					cWarning = StartCoroutine (ShowWarning());
 				} else if (cWarning != null) {
 					imgSignal.gameObject.SetActive (false);

@@ -129,6 +129,9 @@ namespace TELRINIA.UI.Prefaps
 		
 		public void CancelClick()
 		{
+			// Only the first click of a shown dialog hides it and chooses its action.
+			if(!displayed)
+				return;
 			Hide ();
 			// Hide is called first, but chooseAction is only read in the tween completion handler,
 			// which runs later, so assigning it here still takes effect.
@@ -137,6 +140,8 @@ namespace TELRINIA.UI.Prefaps
 		
 		public void OkClick()
 		{
+			if(!displayed)
+				return;
 			Hide ();
 			chooseAction = btnOkAction;
 		}

@@ -75,8 +75,10 @@ public class ModalInputRoomPassword : MonoBehaviour {
 			});
 		}
 		
+		bool hiding = false;
 		public void Hide()
 		{
+			hiding = true;
 			Transform con = container.Find("Container");
 			
 			// Shrinks to half size in 0.3 s, then moves one screen height up in 0.4 s before the
@@ -94,6 +96,9 @@ public class ModalInputRoomPassword : MonoBehaviour {
 		
 		public void CancelClick()
 		{
+			// Only the first click hides the prompt and chooses its action.
+			if(hiding)
+				return;
 			Hide ();
 			// chooseAction is read only when the hide tweens complete, so setting it after Hide
 			// still works.
@@ -102,6 +107,8 @@ public class ModalInputRoomPassword : MonoBehaviour {
 		
 		public void OkClick()
 		{
+			if(hiding)
+				return;
 			Hide ();
 			chooseAction = btnOkAction;
 		}
