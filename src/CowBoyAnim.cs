@@ -58,8 +58,8 @@ public class CowBoyAnim : MonoBehaviour
 
     /// <summary>
     /// Speed first rises by 1/17 each frame. Later windows also cut a share, which slows the reel.
-    /// At count 19 the result is set, one step before the stop at count 20. The normal spin does
-    /// the same with 75 and 76.
+    /// At count 19 the result is set, one step before the stop at count 20; from 20 on, the stop sets
+    /// it again, as one frame can wrap more than one cell. The normal spin does the same with 75 and 76.
     /// </summary>
     public void StartSpinAnim()
     {
@@ -79,11 +79,16 @@ public class CowBoyAnim : MonoBehaviour
                     con.setResult();
                 }
             }
-            else if (count == 20)
+            else if (count >= 20)
             {
+                con.setResult();
                 StartFinishAnim();
             }
-            setScrolling();
+            // A reel that has just stopped scrolls no further, so no cell wraps onto a new icon.
+            if (spin)
+            {
+                setScrolling();
+            }
 
         }
         else
@@ -101,11 +106,16 @@ public class CowBoyAnim : MonoBehaviour
                     con.setResult();
                 }
             }
-            else if (count == 76)
+            else if (count >= 76)
             {
+                con.setResult();
                 StartFinishAnim();
             }
-            setScrolling();
+            // A reel that has just stopped scrolls no further, so no cell wraps onto a new icon.
+            if (spin)
+            {
+                setScrolling();
+            }
 
         }
     }

@@ -209,6 +209,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ReelsStopOnTheServersSymbolsWhenOneFrameWrapsSeveralCells()
+        {
+            using var game = AtTable();
+            Lines(game, "Btn_TatCa");
+            var con = game.Find<CowBoyController>();
+            // Long frames (a slow device): one frame wraps the reel past its result and stop counts.
+            foreach (float frame in new[] { 0.17f, 0.21f, 0.26f })
+            {
+                lock (game.Server.State.Sync)
+                {
+                    game.Server.StackedReels.Enqueue(MiddleRow(7));
+                }
+                game.Input.FrameTime = frame;
+                game.Input.Press("CowBoyController", "BtnSpinClick");
+                game.Until(() => !con.isSpining);
+                game.Input.Wait(1.5f);
+                for (int j = 0; j < 5; j++)
+                {
+                    Assert.Contains("Reel" + j + "/Cell5/imgIcon: [image] item_7", game.Screen);
+                }
+            }
+        }
+
+        [Fact]
         public void AutoSpinRepeatsWithQuickSpinUntilTurnedOffAndQuickSpinStopsSooner()
         {
             using var game = AtTable();
