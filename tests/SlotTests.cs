@@ -496,6 +496,22 @@ namespace Tests
         }
 
         [Fact]
+        public void PrizeWheelKeepsNoIconWhoseDownloadFailed()
+        {
+            using var game = SignedIn();
+            lock (game.Server.State.Sync)
+            {
+                game.Server.MissingIcons.Add("RUB15.png");
+            }
+            game.Input.Press("QuaySoManager", "Show");
+            game.UntilShown("txtPlayerCash: 50,000");
+            // The next load asks for it again; the others are kept.
+            Assert.False(PlayerPrefs.HasKey(game.Server.ApiUrl + "quayso/icon?id=RUB15.png"));
+            Assert.True(PlayerPrefs.HasKey(game.Server.ApiUrl + "quayso/icon?id=RUB15_inactive.png"));
+            Assert.Contains("Award15/txtTitle: 100,000 Krao", game.Screen);
+        }
+
+        [Fact]
         public void PrizeWheelWithoutEnoughCoinShowsTheMessageAndKeepsItsButtons()
         {
             using var game = SignedIn();

@@ -26,6 +26,8 @@ namespace StandInServer
         public readonly Queue<int[]> StackedReels = new Queue<int[]>();
         public readonly Queue<int> StackedWheel = new Queue<int>();
         public readonly Queue<string> StackedAwards = new Queue<string>();
+        // Prize icons the web API has no file for (tests): answered 404.
+        public readonly HashSet<string> MissingIcons = new HashSet<string>();
         readonly Random luck = new Random();
 
         public class SlotPlayer
@@ -258,7 +260,7 @@ namespace StandInServer
                 r.PutUtfStringArray("quaySoResultList", ids);
                 s.SendExt("QUAY_SO_ROLL", r);
             };
-            web["quayso/icon"] = r => Ok(r.Q("id"));
+            web["quayso/icon"] = r => MissingIcons.Contains(r.Q("id")) ? Fail("Không tìm thấy " + r.Q("id"), 404, "NotFound") : Ok(r.Q("id"));
             web["bundles/minislot"] = r => Ok("minislot");
 
             commands["JACK_POT_INFO"] = (s, p) =>

@@ -687,6 +687,11 @@ namespace Syrevia.QuaySo
 
             WWW www = new WWW(iconUrl);
             yield return www;
+            // A failed download keeps nothing, so the next load asks again.
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                yield break;
+            }
             string stringData = Convert.ToBase64String(www.texture.EncodeToPNG());
             PlayerPrefs.SetString(iconUrl, stringData);
         }
@@ -712,6 +717,10 @@ namespace Syrevia.QuaySo
 
             WWW www = new WWW(iconUrl);
             yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                yield break;
+            }
             string stringData = Convert.ToBase64String(www.texture.EncodeToJPG());
             PlayerPrefs.SetString(iconUrl, stringData);
         }
