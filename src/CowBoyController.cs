@@ -226,7 +226,6 @@ public class CowBoyController : MonoBehaviour
                 StaticData.user.gameHost = Config.SFS_DEFAULT_HOST;
             }
             config.Host = StaticData.user.gameHost;
-            config.Host = Config.SFS_DEFAULT_HOST;
             var port = 0;
             if (int.TryParse(StaticData.user.gamePort, out port) == false)
             {
