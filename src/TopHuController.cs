@@ -102,6 +102,14 @@ public class TopHuController : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+        }
+    }
+
     public void ShowPopup()
     {
         Debug.Log("Show popup");

@@ -51,6 +51,7 @@ namespace Syrevia
                 yield return www;
 
                 imgAvatar.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                www.Dispose();
             }
             else
             {
