@@ -308,6 +308,13 @@ public class CowBoyController : MonoBehaviour
     /*======================SETUP DATA ===============================*/
     void  OnSpinResponse(ISFSObject param)
     {
+        if (!param.GetBool("status"))
+        {
+            // A refused spin takes no stake: BtnSpinClick's stake goes back on screen, with the reason.
+            User_Cash = User_Cash + (checkfree ? 0 : double.Parse(txtDat.text));
+            txtXu.text = Commons.GetFriendlyNumber(User_Cash);
+            ModalDialogInstance.Init().Show(param.GetUtfString("message"));
+        }
         Win_Cash = param.GetDouble("Win_Cash");
         Debug.Log(Win_Cash);
         lineResult = param.GetUtfString("Lines_Result");

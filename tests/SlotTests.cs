@@ -233,6 +233,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ASpinRefusedForTheBalanceTakesNoStakeOnScreen()
+        {
+            using var game = SignedIn();
+            lock (game.Server.State.Sync)
+            {
+                Player(game).Balance = 1000;
+            }
+            game.Input.Press("GameIcon[0]", "Click");
+            game.UntilShown("scene: SlotLobby");
+            game.Input.Press("SlotLobby", "playGame_OnClick");
+            game.UntilShown("txtXu: 1,000");
+            Lines(game, "Btn_TatCa");
+            var con = game.Find<CowBoyController>();
+            game.Input.Press("CowBoyController", "BtnSpinClick");
+            game.UntilShown("Bạn không đủ xu để quay.");
+            game.Until(() => !con.isSpining);
+            game.Input.Wait(3);
+            Assert.Contains("txtXu: 1,000", game.Screen);
+            Assert.Equal(1000, Balance(game));
+        }
+
+        [Fact]
         public void AutoSpinRepeatsWithQuickSpinUntilTurnedOffAndQuickSpinStopsSooner()
         {
             using var game = AtTable();
