@@ -536,7 +536,7 @@ public class CowBoyController : MonoBehaviour
 
     public void BtnSpinClick()
     {
-        if (isSpining == false || checkDaoVang == true)
+        if (isSpining == false)
         {
             isSpining = StaticData.isSpining = true;
             if (myIE != null)

@@ -255,6 +255,23 @@ namespace Tests
         }
 
         [Fact]
+        public void APressDuringAGoldMinerSpinKeepsTheBonus()
+        {
+            using var game = AtTable();
+            Lines(game, "Btn_TatCa");
+            lock (game.Server.State.Sync)
+            {
+                game.Server.StackedReels.Enqueue(new[] { 0, 2, 3, 4, 5, 1, 1, 1, 1, 3, 2, 3, 4, 5, 0 });
+            }
+            game.Input.Press("CowBoyController", "BtnSpinClick");
+            game.Input.Wait(1);
+            game.Input.Press("CowBoyController", "BtnSpinClick");
+            Assert.Contains("txtXu: 48,000", game.Screen);
+            game.UntilShown("DaoVangPanel");
+            Assert.True(Balance(game) > 48000);
+        }
+
+        [Fact]
         public void AutoSpinRepeatsWithQuickSpinUntilTurnedOffAndQuickSpinStopsSooner()
         {
             using var game = AtTable();
