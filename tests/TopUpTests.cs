@@ -159,7 +159,7 @@ namespace Tests
             Assert.Equal(new[] { 20000.0 }, game.Recorded("withdraw"));
             game.UntilShown("txtContent: Bạn đã đổi Thẻ Viettel 20,000 VND. Mã thẻ: " + e.Code + ", Serial: " + e.Serial);
             // The reply's card is shown too.
-            Assert.Contains("txtContent: Đổi thẻ thành công! / Mệnh giá: 20,000 VND / Seri: " + e.Serial + " / Mã thẻ: " + e.Code + " / Hạn sử dụng: " + e.Expiry, game.Screen);
+            game.UntilShown("txtContent: Đổi thẻ thành công! / Mệnh giá: 20,000 VND / Seri: " + e.Serial + " / Mã thẻ: " + e.Code + " / Hạn sử dụng: " + e.Expiry);
         }
 
         [Fact]
