@@ -725,5 +725,17 @@ namespace Tests
                 game.UntilShown("scene: Games");
             }
         }
+
+        [Fact]
+        public void TheHudsLogoutButtonLeavesTheOperatorScreenForTheSlotLobby()
+        {
+            using var game = GameSession.Member("vanhanh", "matkhau1", settings: s => s.TaiXiuOperators = new[] { "vanhanh" });
+            Admin(game, op: false);
+            game.UntilShown("inputBetTime: [input] ");
+            Assert.True(HUDCanvas.Instance.btnDangXuat.activeInHierarchy);
+            game.Input.Press("HUDCanvas", "LogoutClick");
+            game.UntilShown("scene: SlotLobby");
+            Assert.Empty(EngineHost.Errors);
+        }
     }
 }

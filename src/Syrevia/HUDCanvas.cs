@@ -740,8 +740,9 @@ namespace Syrevia {
                     break;
                 default:
                     // Leaving a slot scene is blocked while a spin is running or while
-                    // checkDaoVang is set.
-                    if (StaticData.isSpining || FindObjectOfType<CowBoyController>().checkDaoVang) {
+                    // checkDaoVang is set; a scene without a slot table is never blocked by it.
+                    CowBoyController cowBoy = FindObjectOfType<CowBoyController>();
+                    if (StaticData.isSpining || (cowBoy != null && cowBoy.checkDaoVang)) {
                     } else {
                         AutoFade.LoadLevel("SlotLobby");
                         imgXu.SetActive(true);
