@@ -242,6 +242,7 @@ public class CowBoyController : MonoBehaviour
         }
         else
         {
+            User_Cash = sfs.MySelf.GetVariable("UserCash").GetDoubleValue();
             ModalLoading.Hide();
         }
     }

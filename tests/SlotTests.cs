@@ -209,6 +209,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ReopeningTheTableFromTheSlotLobbyShowsTheBalance()
+        {
+            using var game = AtTable();
+            Lines(game, "Btn_TatCa");
+            lock (game.Server.State.Sync)
+            {
+                game.Server.StackedReels.Enqueue(MiddleRow(7));
+            }
+            var con = game.Find<CowBoyController>();
+            game.Input.Press("CowBoyController", "BtnSpinClick");
+            game.Until(() => !con.isSpining);
+            // Back to the slot lobby and in again: the zone connection stays up, so no new zone login.
+            game.Input.Press("HUDCanvas", "LogoutClick");
+            game.UntilShown("scene: SlotLobby");
+            game.Input.Press("SlotLobby", "playGame_OnClick");
+            game.UntilShown("scene: Diamond");
+            Assert.Contains("txtXu: 68,000", game.Screen);
+        }
+
+        [Fact]
         public void ReelsStopOnTheServersSymbolsWhenOneFrameWrapsSeveralCells()
         {
             using var game = AtTable();

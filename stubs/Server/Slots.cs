@@ -88,6 +88,7 @@ namespace StandInServer
             {
                 double before = s.Account.Balance;
                 s.SendExt("PLAYER_SPIN", Spin(s.Account, p));
+                SendUserVars(s);
                 PushCash(s, s.Account.Balance - before);
             };
 
