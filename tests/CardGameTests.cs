@@ -568,7 +568,7 @@ namespace Tests
             game.Server.Settings.CaoThapSeconds = 120;
             Stack(game, 28);
             game.Input.Press("CaoThapController", "btnPlay_Onclick");
-            game.Until(() => ct.btnCao.interactable, 5);
+            game.Until(() => ct.btnCao.interactable);
             Assert.Single(game.Server.CaoThapRounds);
         }
 
