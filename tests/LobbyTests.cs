@@ -721,7 +721,7 @@ namespace Tests
         [Fact]
         public void BusySpinnerTurnsWhileShownAndHides()
         {
-            using var game = new GameSession();
+            using var game = new GameSession(start: false);
             Waiting.Stop();
             game.Input.Wait(0.2f);
             Assert.DoesNotContain("Waiting", HostCommands.Open());
