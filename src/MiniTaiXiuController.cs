@@ -563,8 +563,8 @@ public class MiniTaiXiuController : MonoBehaviour
                 checkCuocIndex = 1;
                 totalBet = soTienDatCuaTaiOwner;
                 // While the stake panel is open its buttons take over, so side buttons are only
-                // changed when it is closed.
-                if (panelDatCuoc.activeSelf == false)
+                // changed when it is closed, and only while bets are open.
+                if (panelDatCuoc.activeSelf == false && gameState == GAME_STATE.PLAYING)
                 {
                     btnCuocTai.gameObject.SetActive(true);
                     btnCuocXiu.gameObject.SetActive(false);
@@ -586,7 +586,7 @@ public class MiniTaiXiuController : MonoBehaviour
                 soTienUserDatCuaTemp = soTienDatCuaXiuOwner;
                 checkCuocIndex = 2;
                 totalBet = soTienDatCuaXiuOwner;
-                if(panelDatCuoc.activeSelf == false)
+                if(panelDatCuoc.activeSelf == false && gameState == GAME_STATE.PLAYING)
                 {
                     btnCuocTai.gameObject.SetActive(false);
                     btnCuocXiu.gameObject.SetActive(true);

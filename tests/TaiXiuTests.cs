@@ -193,6 +193,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AStateRefreshAfterBetsCloseKeepsTheSideButtonsHidden()
+        {
+            using var game = Start(bet: 3, result: 6);
+            var tx = Open(game);
+            long first = game.Server.TaiXiuCurrent.Session;
+            game.Until(() => game.Server.TaiXiuCurrent.Session > first && tx.txtSession.text == "#" + game.Server.TaiXiuCurrent.Session, 60);
+            // Balanced by another player's Xỉu, 500 of the Tài stake stays in the round.
+            Bet(game, Other(game, "Bình"), 2, 500);
+            game.Input.Press("MiniTaiXiuController", "Btn_Cuoc_Tai_Xiu", "1");
+            game.Input.Press("MiniTaiXiuController", "DatCuoc_OnClick", "2");
+            game.Input.Press("MiniTaiXiuController", "btn_XacNhanOnClick");
+            game.UntilShown("SoTienUserBetTaiTotal: 1,000");
+            game.UntilShown("txtResult: ", 60);
+            // The state the panel asks for (its 4-second refresh, or on opening) carries the bet, not the side buttons.
+            tx.GetState();
+            Assert.False(game.Input.Until(() => tx.btnCuocTai.gameObject.activeSelf, 1));
+        }
+
+        [Fact]
         public void TheLobbyTileFollowsTheTotalsAndTheSideThatWon()
         {
             using var game = Start(bet: 3, result: 5);
