@@ -157,9 +157,10 @@ namespace Tests
             Assert.Equal(("VT20", 28000.0), (e.Commodity, Player(game).Balance));
             // The profile's withdraw row carries the card's face value.
             Assert.Equal(new[] { 20000.0 }, game.Recorded("withdraw"));
-            game.UntilShown("txtContent: Bạn đã đổi Thẻ Viettel 20,000 VND. Mã thẻ: " + e.Code + ", Serial: " + e.Serial);
-            // The reply's card is shown too.
-            game.UntilShown("txtContent: Đổi thẻ thành công! / Mệnh giá: 20,000 VND / Seri: " + e.Serial + " / Mã thẻ: " + e.Code + " / Hạn sử dụng: " + e.Expiry);
+            // The reply's card is shown too, in a dialog of its own or in the one the pushed message then takes over.
+            string card = "txtContent: Đổi thẻ thành công! / Mệnh giá: 20,000 VND / Seri: " + e.Serial + " / Mã thẻ: " + e.Code + " / Hạn sử dụng: " + e.Expiry;
+            bool cardShown = false;
+            game.Until(() => (cardShown |= game.Screen.Contains(card)) && game.Screen.Contains("txtContent: Bạn đã đổi Thẻ Viettel 20,000 VND. Mã thẻ: " + e.Code + ", Serial: " + e.Serial));
         }
 
         [Fact]
