@@ -45,13 +45,11 @@ public class iconTopHu : MonoBehaviour
     public void OnPointerDown(GameObject go)
     {
         isPointerDown = true;
-        float touchX = go.transform.position.x - Input.mousePosition.x;
-        float touchY = go.transform.position.y - Input.mousePosition.y;
-        z = touchX;
-        t = touchY;
+        offsetX = go.transform.position.x - Input.mousePosition.x;
+        offsetY = go.transform.position.y - Input.mousePosition.y;
     }
-    float z;
-    float t;
+    float offsetX;
+    float offsetY;
     public void Panel_OnDrag(GameObject go)
     {
         if (!isPointerDown)
@@ -61,7 +59,7 @@ public class iconTopHu : MonoBehaviour
         // Marks the gesture as a drag so the click fired when it is released does not toggle the
         // panel.
         isDrag = true;
-        float posX = Input.mousePosition.x + z;
+        float posX = Input.mousePosition.x + offsetX;
         if (posX < leftBorder)
         {
             posX = leftBorder;
@@ -72,7 +70,7 @@ public class iconTopHu : MonoBehaviour
         }
 
 
-        float posY = Input.mousePosition.y + t;
+        float posY = Input.mousePosition.y + offsetY;
         if (posY < botBorder)
         {
             posY = botBorder;
