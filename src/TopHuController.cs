@@ -80,9 +80,7 @@ public class TopHuController : MonoBehaviour
 
         if ("LIST_JACKPOT".Equals(cmd))
         {
-            ISFSObject pars_1 = evt.Params["params"] as SFSObject;
-
-            string listJackPots = pars_1.GetUtfString("List_Jackpot");
+            string listJackPots = pars.GetUtfString("List_Jackpot");
             IDictionary objToJson = (IDictionary)Json.Deserialize(listJackPots);
 
             // All three stake levels must be present, or the whole update is dropped so no level
@@ -91,9 +89,6 @@ public class TopHuController : MonoBehaviour
             {
                 return;
             }
-
-            string itemTop100 = objToJson["100"].ToString();
-            IDictionary itemTop100ToJson = (IDictionary)Json.Deserialize(itemTop100);
 
             // Each stake value is a nested JSON string that SetHu parses separately.
             SetHu(objToJson, 100);
@@ -178,53 +173,53 @@ public class TopHuController : MonoBehaviour
     /// Builds rows sorted by pot in descending order the first time a visible panel is empty. Later
     /// it only updates the amounts in place by indexGame.
     /// </summary>
-    public void SetHu(IDictionary _topHu, int _indexPanel)
+    public void SetHu(IDictionary jackpots, int stake)
     {
-        string topHu = _topHu[_indexPanel.ToString()].ToString();
-        IDictionary topHu_1 = (IDictionary)Json.Deserialize(topHu);
+        string potsJson = jackpots[stake.ToString()].ToString();
+        IDictionary pots = (IDictionary)Json.Deserialize(potsJson);
 
         // Defaults to the 100 list if the stake is not one of the three known values.
         Transform thisPanel = listItem100;
-        if (_indexPanel == 100)
+        if (stake == 100)
         {
             thisPanel = listItem100;
         }
-        else if (_indexPanel == 1000)
+        else if (stake == 1000)
         {
             thisPanel = listItem1000;
         }
-        else if (_indexPanel == 10000)
+        else if (stake == 10000)
         {
             thisPanel = listItem10000;
         }
 
         // Each of the six game keys must be present and parse as a number, or this throws.
-        double miniSlot = double.Parse(topHu_1["MiniSlot"].ToString());
-        double miniBaCay = double.Parse(topHu_1["MiniBaCay"].ToString());
-        double miniPoker = double.Parse(topHu_1["MiniPoker"].ToString());
-        double hoaQua = double.Parse(topHu_1["HoaQua"].ToString());
+        double miniSlot = double.Parse(pots["MiniSlot"].ToString());
+        double miniBaCay = double.Parse(pots["MiniBaCay"].ToString());
+        double miniPoker = double.Parse(pots["MiniPoker"].ToString());
+        double hoaQua = double.Parse(pots["HoaQua"].ToString());
 
-        double diamond = double.Parse(topHu_1["Diamond"].ToString());
-        double aiCap = double.Parse(topHu_1["AiCap"].ToString());
+        double diamond = double.Parse(pots["Diamond"].ToString());
+        double aiCap = double.Parse(pots["AiCap"].ToString());
 
         // Sorts a copy of the six pots largest first, so rows are created in descending order. For
         // example 5, 9, 2 becomes 9, 5, 2.
-        double[] a = SapXepAmGiamDan(new double[] { miniSlot, miniBaCay, miniPoker, hoaQua, diamond, aiCap }, 6);
+        double[] sortedPots = SapXepAmGiamDan(new double[] { miniSlot, miniBaCay, miniPoker, hoaQua, diamond, aiCap }, 6);
 
         // Rows are built only for an active panel. An inactive panel is skipped entirely and is
         // built the next time an update arrives while it is shown.
         if (thisPanel.childCount < 1 && thisPanel.gameObject.activeInHierarchy)
         {
-            for (int i = 0; i < a.Length; i++)
+            for (int i = 0; i < sortedPots.Length; i++)
             {
                 // New rows are checked against existing children by indexGame, so two games with
                 // equal pots do not add a game twice. In that case the second row stays unset.
-                GameObject topHuItem_1 = Instantiate(topHuItem, transform, false);
+                GameObject newRow = Instantiate(topHuItem, transform, false);
 
-                topHuItem_1.transform.SetParent(thisPanel, false);
+                newRow.transform.SetParent(thisPanel, false);
                 // Matching is by value, so a pot equal to another game's pot lets one row take
                 // whichever game is not yet present.
-                if (a[i] == miniSlot)
+                if (sortedPots[i] == miniSlot)
                 {
                     bool hasTrungPhatLoc = false;
                     foreach (Transform child in thisPanel)
@@ -235,10 +230,10 @@ public class TopHuController : MonoBehaviour
                         }
                     }
                     if (!hasTrungPhatLoc)
-                        topHuItem_1.GetComponent<TopHuItem>().SetItemTopHu("Trứng Phát Lộc", a[i], 1, _iconTopHu.spriteItemTopHu[5]);
+                        newRow.GetComponent<TopHuItem>().SetItemTopHu("Trứng Phát Lộc", sortedPots[i], 1, _iconTopHu.spriteItemTopHu[5]);
                 }
 
-                if (a[i] == miniBaCay)
+                if (sortedPots[i] == miniBaCay)
                 {
                     bool hasMiniLieng = false;
                     foreach (Transform child in thisPanel)
@@ -249,10 +244,10 @@ public class TopHuController : MonoBehaviour
                         }
                     }
                     if (!hasMiniLieng)
-                        topHuItem_1.GetComponent<TopHuItem>().SetItemTopHu("Mini Liêng", a[i], 2, _iconTopHu.spriteItemTopHu[3]);
+                        newRow.GetComponent<TopHuItem>().SetItemTopHu("Mini Liêng", sortedPots[i], 2, _iconTopHu.spriteItemTopHu[3]);
                 }
 
-                if (a[i] == miniPoker)
+                if (sortedPots[i] == miniPoker)
                 {
                     bool hasMiniPoker = false;
                     foreach (Transform child in thisPanel)
@@ -263,10 +258,10 @@ public class TopHuController : MonoBehaviour
                         }
                     }
                     if (!hasMiniPoker)
-                        topHuItem_1.GetComponent<TopHuItem>().SetItemTopHu("Mini Poker", a[i], 4, _iconTopHu.spriteItemTopHu[4]);
+                        newRow.GetComponent<TopHuItem>().SetItemTopHu("Mini Poker", sortedPots[i], 4, _iconTopHu.spriteItemTopHu[4]);
                 }
 
-                if (a[i] == hoaQua)
+                if (sortedPots[i] == hoaQua)
                 {
                     bool hasHoaQua = false;
                     foreach (Transform child in thisPanel)
@@ -277,10 +272,10 @@ public class TopHuController : MonoBehaviour
                         }
                     }
                     if (!hasHoaQua)
-                        topHuItem_1.GetComponent<TopHuItem>().SetItemTopHu("Lộc Tây Du", a[i], 5, _iconTopHu.spriteItemTopHu[1]);
+                        newRow.GetComponent<TopHuItem>().SetItemTopHu("Lộc Tây Du", sortedPots[i], 5, _iconTopHu.spriteItemTopHu[1]);
                 }
 
-                if (a[i] == diamond)
+                if (sortedPots[i] == diamond)
                 {
                     bool hasDiamond = false;
                     foreach (Transform child in thisPanel)
@@ -291,10 +286,10 @@ public class TopHuController : MonoBehaviour
                         }
                     }
                     if (!hasDiamond)
-                        topHuItem_1.GetComponent<TopHuItem>().SetItemTopHu("Tam Quốc Lộc", a[i], 6, _iconTopHu.spriteItemTopHu[0]);
+                        newRow.GetComponent<TopHuItem>().SetItemTopHu("Tam Quốc Lộc", sortedPots[i], 6, _iconTopHu.spriteItemTopHu[0]);
                 }
 
-                if (a[i] == aiCap)
+                if (sortedPots[i] == aiCap)
                 {
                     bool hasAicap = false;
                     foreach (Transform child in thisPanel)
@@ -305,7 +300,7 @@ public class TopHuController : MonoBehaviour
                         }
                     }
                     if (!hasAicap)
-                        topHuItem_1.GetComponent<TopHuItem>().SetItemTopHu("Kim Cương Đỉnh", a[i], 7, _iconTopHu.spriteItemTopHu[2]);
+                        newRow.GetComponent<TopHuItem>().SetItemTopHu("Kim Cương Đỉnh", sortedPots[i], 7, _iconTopHu.spriteItemTopHu[2]);
                 }
             }
         }
