@@ -20,7 +20,7 @@ public class TopHuItem : MonoBehaviour
     /// <summary>
     /// Last amount shown, used as the start value of the next count-up animation.
     /// </summary>
-    private double tempMoney;
+    private double shownMoney;
 
     // Use this for initialization
     void Start()
@@ -28,34 +28,34 @@ public class TopHuItem : MonoBehaviour
     }
 
     //  Set Item HU
-    public void SetItemTopHu(string _txtName, double _txtMoney, int index, Sprite _spriteGame)
+    public void SetItemTopHu(string gameName, double money, int index, Sprite gameSprite)
     {
-        txtNameHu.text = _txtName;
+        txtNameHu.text = gameName;
         indexGame = index;
-        imgGame.sprite = _spriteGame;
+        imgGame.sprite = gameSprite;
         // Adds another listener on every call, so calling this repeatedly makes one tap fire
         // SetOnclickButton several times.
         btnGame.onClick.AddListener(SetOnclickButton);
         // Compares against the raw ToString form, while the label holds the friendly-formatted
         // text, so the two rarely match.
-        if (txtMoney.text != _txtMoney.ToString())
+        if (txtMoney.text != money.ToString())
         {
-            StartCoroutine(Syrevia.Commons.CurrencyChange(txtMoney, tempMoney, _txtMoney, 0.5f, true));
+            StartCoroutine(Syrevia.Commons.CurrencyChange(txtMoney, shownMoney, money, 0.5f, true));
         }
         // Set straight after starting the coroutine; the coroutine keeps updating the same label
         // afterwards.
-        txtMoney.text = Syrevia.Commons.GetFriendlyNumber(_txtMoney);
-        tempMoney = _txtMoney;
+        txtMoney.text = Syrevia.Commons.GetFriendlyNumber(money);
+        shownMoney = money;
     }
 
-    public void SetMoney(double _txtMoney)
+    public void SetMoney(double money)
     {
-        if (txtMoney.text != _txtMoney.ToString())
+        if (txtMoney.text != money.ToString())
         {
-            StartCoroutine(Syrevia.Commons.CurrencyChange(txtMoney, tempMoney, _txtMoney, 0.5f, true));
+            StartCoroutine(Syrevia.Commons.CurrencyChange(txtMoney, shownMoney, money, 0.5f, true));
         }
-        txtMoney.text = Syrevia.Commons.GetFriendlyNumber(_txtMoney);
-        tempMoney = _txtMoney;
+        txtMoney.text = Syrevia.Commons.GetFriendlyNumber(money);
+        shownMoney = money;
     }
 
     // Onclick EVENT
