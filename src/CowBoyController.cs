@@ -70,7 +70,7 @@ public class CowBoyController : MonoBehaviour
     public int soLuotDaoVang;
     public int checkLastSlotAnimStop;
     public bool checkAutoSpin = false;
-    IEnumerator ie;
+    IEnumerator autoSpinRoutine;
     List<int> arrDongAn;
     IList listLineRsult;
     bool isShowFinishAnim = false;
@@ -83,7 +83,7 @@ public class CowBoyController : MonoBehaviour
     public double Miner_cash; //tien dao vang
     public bool checkDaoVang;
 
-    IEnumerator myIE;
+    IEnumerator lineAnimRoutine;
 
     void Start()
     {
@@ -98,7 +98,7 @@ public class CowBoyController : MonoBehaviour
         arrLineSelect = new int[0];
         arrDongAn = new List<int>();
         MucCuoc = 100;
-        ie = AutoSpin();
+        autoSpinRoutine = AutoSpin();
         DelayAnimIE = new List<IEnumerator>();
         line = linesImgShow[0].GetComponentsInChildren<Image>()[1].gameObject;
         txtXu.text = Commons.GetFriendlyNumber(User_Cash);
@@ -192,7 +192,7 @@ public class CowBoyController : MonoBehaviour
 
 	public void setting_Onclick()
 	{
-        SettingDialog setting = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>(); setting.Show();
+        GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>().Show();
 	}
 
 	public void napthe_Onclick()
@@ -365,7 +365,6 @@ public class CowBoyController : MonoBehaviour
         Debug.Log("So luot dao vang: " + soLuotDaoVang);
         Debug.Log("So luot quay free: " + countfree);
     }
-    /*======================totally done!===============================*/
 
     private void OnJoinRoom(BaseEvent evt)
     {
@@ -540,9 +539,9 @@ public class CowBoyController : MonoBehaviour
         if (isSpining == false)
         {
             isSpining = StaticData.isSpining = true;
-            if (myIE != null)
+            if (lineAnimRoutine != null)
             {
-                StopCoroutine(myIE);
+                StopCoroutine(lineAnimRoutine);
             }
             checkDaoVang = false;
             for (int i = 0; i < LineShow.Length; i++)
@@ -573,22 +572,22 @@ public class CowBoyController : MonoBehaviour
     IEnumerator Spin()
     {
         isShowFinishAnim = false;
-        List<int> ran = new List<int>();
-        ran.Add(0);
-        ran.Add(1);
-        ran.Add(2);
-        ran.Add(3);
-        ran.Add(4);
+        List<int> reelsLeft = new List<int>();
+        reelsLeft.Add(0);
+        reelsLeft.Add(1);
+        reelsLeft.Add(2);
+        reelsLeft.Add(3);
+        reelsLeft.Add(4);
         for (int i = 0; i < arrSlot.Length; i++)
         {
-            int tmp = UnityEngine.Random.Range(0, ran.Count);
-            int value = ran[tmp];
-            ran.RemoveAt(tmp);
+            int pick = UnityEngine.Random.Range(0, reelsLeft.Count);
+            int reel = reelsLeft[pick];
+            reelsLeft.RemoveAt(pick);
             yield return new WaitForSeconds(0.25f);
-            arrSlot[value].startSpin();
+            arrSlot[reel].startSpin();
             if (i == 4)
             {
-                checkLastSlotAnimStop = value;
+                checkLastSlotAnimStop = reel;
             }
         }
     }
@@ -611,7 +610,7 @@ public class CowBoyController : MonoBehaviour
             {
                 BtnQuickSpin_OnClick();
             }
-            StartCoroutine(ie);
+            StartCoroutine(autoSpinRoutine);
             Auto.SetActive(true);
         }
         else
@@ -620,7 +619,7 @@ public class CowBoyController : MonoBehaviour
             {
                 BtnQuickSpin_OnClick();
             }
-            StopCoroutine(ie);
+            StopCoroutine(autoSpinRoutine);
             Auto.SetActive(false);
         }
     }
@@ -761,10 +760,10 @@ public class CowBoyController : MonoBehaviour
                     }
                 }
 
-                myIE = delayAnimation(listIC, lineId);
+                lineAnimRoutine = delayAnimation(listIC, lineId);
                 
-                DelayAnimIE.Add(myIE);
-                StartCoroutine(myIE);
+                DelayAnimIE.Add(lineAnimRoutine);
+                StartCoroutine(lineAnimRoutine);
                 yield return new WaitForSeconds(2.2f);
             }
         }
