@@ -594,14 +594,14 @@ namespace Syrevia.QuaySo
             cloneItem.SetInfo(aItem);
             cloneObject.SetActive(true);
 
-            int slnn = 3;
+            int blinkCount = 3;
             delay = 0.2f;
             if (awardIDImportantList.Contains(awardList[awardIdx].ID))
             {
-                slnn = 9;
+                blinkCount = 9;
                 delay = 0.1f;
             }
-            for (int i = 0; i < slnn; i++)
+            for (int i = 0; i < blinkCount; i++)
             {
                 yield return new WaitForSeconds(delay);
                 cloneItem.IsActive = false;
@@ -616,7 +616,6 @@ namespace Syrevia.QuaySo
         {
             for (int i = 0; i < 10; i++)
             {
-                int resultIdx = awardIDList.IndexOf(idList[i]);
                 yield return StartCoroutine(ShowResultFast(idList[i], i));
             }
 
@@ -660,14 +659,14 @@ namespace Syrevia.QuaySo
             cloneItem.SetInfo(aItem);
             cloneObject.SetActive(true);
 
-            int slnn = 3;
+            int blinkCount = 3;
             delay = 0.2f;
             if (awardIDImportantList.Contains(awardList[awardIdx].ID))
             {
-                slnn = 9;
+                blinkCount = 9;
                 delay = 0.1f;
             }
-            for (int i = 0; i < slnn; i++)
+            for (int i = 0; i < blinkCount; i++)
             {
                 yield return new WaitForSeconds(delay);
                 cloneItem.IsActive = false;
