@@ -7,10 +7,10 @@ public class CoinDropController : MonoBehaviour
     public List<CoinChild> coins;
     void Start()
     {
-        inItCoins();
+        InitCoins();
     }
 
-    void inItCoins()
+    void InitCoins()
     {
         // Twenty copies of CoinSample, scattered around it.
         coins = new List<CoinChild>(20);
@@ -19,8 +19,7 @@ public class CoinDropController : MonoBehaviour
         {
             coins.Add(Instantiate(CoinSample, CoinSample.transform.parent).GetComponent<CoinChild>());
             var position = coins[i].transform.localPosition;
-            var corr = CoinSample.transform.localPosition;
-            position.Set(Random.Range(corr.x - 100, CoinSample.transform.localPosition.x + 100), Random.Range(CoinSample.transform.localPosition.y - 2, CoinSample.transform.localPosition.y + 2), CoinSample.transform.localPosition.z);
+            position.Set(Random.Range(CoinSample.transform.localPosition.x - 100, CoinSample.transform.localPosition.x + 100), Random.Range(CoinSample.transform.localPosition.y - 2, CoinSample.transform.localPosition.y + 2), CoinSample.transform.localPosition.z);
             coins[i].transform.localPosition = position;
         }
     }
