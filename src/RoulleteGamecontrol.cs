@@ -107,22 +107,21 @@ public class RoulleteGamecontrol : MonoBehaviour
 
     int getIndexByAngle(float angle)
     {
-        int temp = 0;
+        int index = 0;
         for (int i = 0; i < 12; i++)
         {
             if (angle < i * 30)
             {
-                temp = i + 1;
+                index = i + 1;
                 break;
             }
         }
-        return temp;
+        return index;
     }
 
     float getAngleByIndex(int Index)
     {
-        float temp = Index * 30;
-        return temp;
+        return Index * 30;
     }
 
     void Result()
