@@ -21,11 +21,11 @@ public class ChonDongManager : MonoBehaviour
     public Sprite[] ListSpriteDong;
     public bool IsFree;
 
-    CowBoyController diamonController;
+    CowBoyController slotController;
     void Awake()
     {
         Instance = this;
-        diamonController = FindObjectOfType<CowBoyController>();
+        slotController = FindObjectOfType<CowBoyController>();
     }
     /// <summary>
     /// Start runs once, so every line begins selected with its label numbered from 1 and its index
@@ -129,18 +129,18 @@ public class ChonDongManager : MonoBehaviour
     //Bỏ tất cả đã chọn.
     public void Btn_BoChon()
     {
-        foreach (var temp in list_30_dong)
+        foreach (var dong in list_30_dong)
         {
             // Line 0 is toggled on after clearing, so at least one line always stays selected.
-            if (temp == list_30_dong[0])
+            if (dong == list_30_dong[0])
             {
-                temp.isClick = false;
-                temp.Dong_Click();
+                dong.isClick = false;
+                dong.Dong_Click();
             }
             else
             {
-                temp.isClick = false;
-                temp.GetComponent<Image>().color = new Color(1, 1, 1, 0.5f);
+                dong.isClick = false;
+                dong.GetComponent<Image>().color = new Color(1, 1, 1, 0.5f);
             }
 
         }
@@ -165,7 +165,7 @@ public class ChonDongManager : MonoBehaviour
             list_dong_chon.Add(0);
         }
         Debug.Log ("-----------------" + list_dong_chon.Count);
-        diamonController.setDongChon (list_dong_chon.ToArray ());
+        slotController.setDongChon (list_dong_chon.ToArray ());
         gameObject.SetActive(false);
     }
 }
