@@ -73,7 +73,7 @@ namespace Syrevia.Game
         /// </summary>
         private static double[] list_menhgia; //list menh gia the
         private static double[] list_Sao; //list so sao
-        private int cout;
+        private int dataCount;
 
         private string DoiThePath = "trade/get-available-card-list";
         private string DoiQuaPath = "trade/get-available-item-list";
@@ -81,7 +81,7 @@ namespace Syrevia.Game
         private string LichSuDoiThuongPath = "user/get-last-item-buy-trans";
         private string DaiLyPath = "cms/get-brokers-list";
 
-        Color c1 = new Color32(255, 141, 66, 255);
+        Color inactiveTabColor = new Color32(255, 141, 66, 255);
 
         /// <summary>
         /// Resets the selection state and opens the card tab if cards are enabled, otherwise the
@@ -164,12 +164,12 @@ namespace Syrevia.Game
                     // arrays keep their previous contents.
                     if (data.Count > 0)
                     {
-                        cout = data.Count;
+                        dataCount = data.Count;
                         switch (index)
                         {
                             case 1:
-                                list_menhgia = new double[cout];
-                                list_Sao = new double[cout];
+                                list_menhgia = new double[dataCount];
+                                list_Sao = new double[dataCount];
                                 // Destroyed in reverse, then the list is cleared, so no destroyed
                                 // references are left behind.
                                 for (int i = ListDoiTheInfo.Count - 1; i >= 0; i--)
@@ -217,15 +217,15 @@ namespace Syrevia.Game
                                     double price = double.Parse(d["price"].ToString());
                                     string commodityCode1 = d["commodityCode"].ToString();
                                     string priceCCY = d["priceCCY"].ToString();
-                                    GameObject a = Instantiate(DoiQuaItem);
-                                    ListDoiQuainfo.Add(a);
-                                    a.GetComponent<DoiQuaItem>().LoaiQuaTxt.text = title;
-                                    a.GetComponent<DoiQuaItem>().itemValueTxt.text = Commons.GetFriendlyNumber(value) + " VND";
-                                    a.GetComponent<DoiQuaItem>().itemPriceTxt.text = Commons.GetFriendlyNumber(price);
-                                    a.GetComponent<DoiQuaItem>().commodityCode = commodityCode1;
-                                    a.GetComponent<DoiQuaItem>().paidCCY = priceCCY;
-                                    a.transform.SetParent(DoiQuaItemPanel, false);
-                                    a.GetComponent<DoiQuaItem>().SetImgByUrl(image);
+                                    GameObject giftRow = Instantiate(DoiQuaItem);
+                                    ListDoiQuainfo.Add(giftRow);
+                                    giftRow.GetComponent<DoiQuaItem>().LoaiQuaTxt.text = title;
+                                    giftRow.GetComponent<DoiQuaItem>().itemValueTxt.text = Commons.GetFriendlyNumber(value) + " VND";
+                                    giftRow.GetComponent<DoiQuaItem>().itemPriceTxt.text = Commons.GetFriendlyNumber(price);
+                                    giftRow.GetComponent<DoiQuaItem>().commodityCode = commodityCode1;
+                                    giftRow.GetComponent<DoiQuaItem>().paidCCY = priceCCY;
+                                    giftRow.transform.SetParent(DoiQuaItemPanel, false);
+                                    giftRow.GetComponent<DoiQuaItem>().SetImgByUrl(image);
                                 }
                                 break;
 
@@ -244,21 +244,21 @@ namespace Syrevia.Game
                                     for (int i = 0; i < data.Count; i++)
                                     {
                                         IDictionary d = (IDictionary)data[i];
-                                        string index1 = (i + 1).ToString();
+                                        string rowNumber = (i + 1).ToString();
                                         string name = d["name"].ToString();
                                         string phone = d["phone"].ToString();
                                         string address = d["address"].ToString();
                                         string fbLink = d["fbLink"].ToString();
-                                        GameObject gameObject = Instantiate(DaiLyItem, this.transform.position, Quaternion.identity);
+                                        GameObject agentRow = Instantiate(DaiLyItem, this.transform.position, Quaternion.identity);
                                         // Fills child Text components by position. The reseller
                                         // prefab must keep at least five Text children in this
                                         // order: index, name, phone, address, link.
-                                        gameObject.GetComponentsInChildren<Text>()[0].text = index1;
-                                        gameObject.GetComponentsInChildren<Text>()[1].text = name;
-                                        gameObject.GetComponentsInChildren<Text>()[2].text = phone;
-                                        gameObject.GetComponentsInChildren<Text>()[3].text = address;
-                                        gameObject.GetComponentsInChildren<Text>()[4].text = fbLink;
-                                        gameObject.transform.SetParent(DaiLyItemPanel, false);
+                                        agentRow.GetComponentsInChildren<Text>()[0].text = rowNumber;
+                                        agentRow.GetComponentsInChildren<Text>()[1].text = name;
+                                        agentRow.GetComponentsInChildren<Text>()[2].text = phone;
+                                        agentRow.GetComponentsInChildren<Text>()[3].text = address;
+                                        agentRow.GetComponentsInChildren<Text>()[4].text = fbLink;
+                                        agentRow.transform.SetParent(DaiLyItemPanel, false);
                                     }
                                 }
                                 break;
@@ -444,7 +444,7 @@ namespace Syrevia.Game
             DoiTheActive.gameObject.SetActive(true);
             DoiQuaActive.gameObject.SetActive(false);
             txtDoiThe.color = Color.yellow;
-            txtDoiVatPham.color = c1;
+            txtDoiVatPham.color = inactiveTabColor;
         }
 
         public void BtnDaiLy_Click()
@@ -454,8 +454,8 @@ namespace Syrevia.Game
             DoiThePanel.SetActive(false);
             DaiLyPanel.SetActive(true);
             DoiQuaPanel.SetActive(false);
-            txtDoiVatPham.color = c1;
-            txtDoiThe.color = c1;
+            txtDoiVatPham.color = inactiveTabColor;
+            txtDoiThe.color = inactiveTabColor;
         }
 
         public void BtnDoiQua()
@@ -467,7 +467,7 @@ namespace Syrevia.Game
             DoiThePanel.SetActive(false);
             DoiTheActive.gameObject.SetActive(false);
             DoiQuaActive.gameObject.SetActive(true);
-            txtDoiThe.color = c1;
+            txtDoiThe.color = inactiveTabColor;
             txtDoiVatPham.color = Color.yellow;
         }
 
