@@ -240,7 +240,7 @@ public class LoadHistory : MonoBehaviour
         for (int i = 0; i < data.Count; i++)
         {
             var dataItem = data[i] as IDictionary;
-            GameObject UserItem = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+            GameObject UserItem = Instantiate(PrefabItem, transform.position, Quaternion.identity);
             UserItem.transform.SetParent(List, false);
 
             var userName = dataItem["username"].ToString();
@@ -292,7 +292,7 @@ public class LoadHistory : MonoBehaviour
             var time = double.Parse(dataItem["time"].ToString());
             if (gameType == string.Empty)
             {
-                GameObject UserItem = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+                GameObject UserItem = Instantiate(PrefabItem, transform.position, Quaternion.identity);
                 UserItem.GetComponent<HistoryIItem>().UserItemIndex = i + 1;
                 UserItem.GetComponent<HistoryIItem>().SetUp(roomId, reason, type, amt, time);
                 UserItem.transform.SetParent(List, false);
@@ -321,7 +321,7 @@ public class LoadHistory : MonoBehaviour
                         double bet = double.Parse(jsonData["initBetAmt"].ToString());
                         double reAmount = double.Parse(jsonData["returnAmt"].ToString());
                         var txSide = int.Parse(jsonData["txSide"].ToString());
-                        GameObject UserItemtx = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItemtx = Instantiate(PrefabItem, transform.position, Quaternion.identity);
                         UserItemtx.GetComponent<HistoryIItem>().SetUpTaiXiu(sessionId, time, txSide, bet, reAmount, amt, resultString);
                         UserItemtx.transform.SetParent(List, false);
                         break;
@@ -335,7 +335,7 @@ public class LoadHistory : MonoBehaviour
                             var card = int.Parse(cards[j].ToString());
                             cardBC.Add(card);
                         }
-                        GameObject UserItemBC = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItemBC = Instantiate(PrefabItem, transform.position, Quaternion.identity);
                         UserItemBC.GetComponent<HistoryIItem>().UserItemIndex = i + 1;
                         UserItemBC.GetComponent<HistoryIItem>().SetUpBaCay(totalbet, cardBC, amt, time);
                         UserItemBC.transform.SetParent(List, false);
@@ -343,7 +343,7 @@ public class LoadHistory : MonoBehaviour
                     case "MPS_CaoThapMini":
                         var jsonCT = dataItem["exInfo"] as IDictionary;
                         double betCT = double.Parse(jsonCT["bet"].ToString());
-                        GameObject UserItemCaoThap = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItemCaoThap = Instantiate(PrefabItem, transform.position, Quaternion.identity);
                         UserItemCaoThap.GetComponent<HistoryIItem>().UserItemIndex = i + 1;
                         UserItemCaoThap.GetComponent<HistoryIItem>().SetUpPoker(betCT, reason, amt, time);
                         UserItemCaoThap.transform.SetParent(List, false);
@@ -359,7 +359,7 @@ public class LoadHistory : MonoBehaviour
                             var card = int.Parse(cardsPK[j].ToString());
                             cardPK.Add(card);
                         }
-                        GameObject UserItemPK = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItemPK = Instantiate(PrefabItem, transform.position, Quaternion.identity);
                         UserItemPK.GetComponent<HistoryIItem>().UserItemIndex = i + 1;
                         UserItemPK.GetComponent<HistoryIItem>().SetUpBaCay(betPK, cardPK, amt, time);
                         UserItemPK.transform.SetParent(List, false);
@@ -368,7 +368,7 @@ public class LoadHistory : MonoBehaviour
                         var jsonSlot3x3 = dataItem["exInfo"] as IDictionary;
                         double bet3x3 = double.Parse(jsonSlot3x3["bet"].ToString());
                         double line3x3 = double.Parse(jsonSlot3x3["betLines"].ToString());
-                        GameObject UserItemSlot3x3 = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItemSlot3x3 = Instantiate(PrefabItem, transform.position, Quaternion.identity);
                         UserItemSlot3x3.GetComponent<HistoryIItem>().UserItemIndex = i + 1;
                         UserItemSlot3x3.GetComponent<HistoryIItem>().SetUpSlot(roomId, line3x3.ToString(), bet3x3, amt, time);
                         UserItemSlot3x3.transform.SetParent(List, false);
@@ -385,7 +385,7 @@ public class LoadHistory : MonoBehaviour
                         string gt = jsonSlot["gameType"].ToString();
                         // Slot rows use HistorySlotItem and its ItemTopUser component, not
                         // PrefabItem.
-                        GameObject UserItemSlot = Instantiate(HistorySlotItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItemSlot = Instantiate(HistorySlotItem, transform.position, Quaternion.identity);
                         UserItemSlot.GetComponent<ItemTopUser>().SetUpHistorySlot(ConvertToDateTimePoker(time), line.ToString(),
                             betSlot, winAmt, false, gt);
                         UserItemSlot.transform.SetParent(List, false);
@@ -438,7 +438,7 @@ public class LoadHistory : MonoBehaviour
                 default:
                     break;
             }
-            GameObject ItemNapSao = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+            GameObject ItemNapSao = Instantiate(PrefabItem, transform.position, Quaternion.identity);
             var butttonn = ItemNapSao.GetComponent<Button>();
             butttonn.interactable = false;
             ItemNapSao.GetComponent<HistoryIItem>().SetUpNapSao(time, amt, detail);
@@ -520,7 +520,7 @@ public class LoadHistory : MonoBehaviour
                     break;
             }
 
-            GameObject ItemDoiThuong = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+            GameObject ItemDoiThuong = Instantiate(PrefabItem, transform.position, Quaternion.identity);
             var buttonn = ItemDoiThuong.GetComponent<Button>();
             // Unlike the other tabs, these rows stay clickable, and transID goes with each one.
             buttonn.interactable = true;
@@ -555,7 +555,7 @@ public class LoadHistory : MonoBehaviour
             var time = double.Parse(dataItem["time"].ToString());
             var amt = double.Parse(dataItem["amt"].ToString());
             var reason = dataItem["desc"].ToString();
-            GameObject ItemOther = Instantiate(PrefabItem, transform.position, Quaternion.identity) as GameObject;
+            GameObject ItemOther = Instantiate(PrefabItem, transform.position, Quaternion.identity);
             var butttonn = ItemOther.GetComponent<Button>();
             butttonn.interactable = false;
             ItemOther.GetComponent<HistoryIItem>().SetUpOther(time, amt, reason);

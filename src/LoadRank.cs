@@ -42,7 +42,7 @@ public class LoadRank : UnityEngine.MonoBehaviour
 
                         // All rows are added in the same frame, numbered from 1 in the order the
                         // server returns them.
-                        GameObject UserItem = Instantiate(HistoryItem, transform.position, Quaternion.identity) as GameObject;
+                        GameObject UserItem = Instantiate(HistoryItem, transform.position, Quaternion.identity);
                         UserItem.GetComponent<HistoryIItem>().UserItemIndex = i + 1;
                         UserItem.GetComponent<HistoryIItem>().SetUp(roomId, reason, type, amt, time);
                         UserItem.transform.SetParent(List, false);

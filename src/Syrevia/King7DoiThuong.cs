@@ -493,7 +493,7 @@ namespace Syrevia {
 			// Each history item becomes one TradeHistoryItem row filled by
 			// MobileCardListEntity.SetInfo.
 			for (int i = 0; i < _data ["items"].Count; i++) {
-				GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/TradeHistoryItem"));
+				GameObject go = Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/TradeHistoryItem"));
 				MobileCardListEntity item = go.GetComponent<MobileCardListEntity>();
 
 				item.SetInfo (_data["items"] [i]);
@@ -504,7 +504,7 @@ namespace Syrevia {
 			// Pads the list to at least six rows. For example, 2 trades add 4 empty rows, while 8
 			// trades add none.
 			for (int i = _data ["items"].Count; i < 6; i++) {
-				GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/TradeHistoryItem"));
+				GameObject go = Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/TradeHistoryItem"));
 				MobileCardListEntity item = go.GetComponent<MobileCardListEntity>();
 				item.SetInfoNone ();
 				go.transform.SetParent(cntLichSu_TradeListHolder.transform);
@@ -656,7 +656,7 @@ namespace Syrevia {
 		/// </summary>
 		void bindCardMobileItem(JSONNode _item)
 		{
-			GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/MobileCardEntity"));
+			GameObject go = Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/MobileCardEntity"));
 			MobileCardEntity item = go.GetComponent<MobileCardEntity> ();
 
 			string provider = _item ["description"] ["provider"].Value;
@@ -679,7 +679,7 @@ namespace Syrevia {
 		/// </summary>
 		IEnumerator bindProductItem(JSONNode _item)
 		{
-			GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/ProductEntity"));
+			GameObject go = Instantiate(Resources.Load<GameObject>("Prefaps/DoiThuong/ProductEntity"));
 			ProductEntity item = go.GetComponent<ProductEntity> ();
 
 			string pName = _item ["description"] ["title"].Value;

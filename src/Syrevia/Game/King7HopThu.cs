@@ -245,7 +245,7 @@ namespace Syrevia.Game
 
             foreach (var pair in lstInbox)
             {
-                GameObject go = Instantiate(btnInboxEntity) as GameObject;
+                GameObject go = Instantiate(btnInboxEntity);
                 EmailEntity eEntity = go.GetComponent<EmailEntity>();
                 eEntity.txtTitle.text = pair.title;
                 eEntity.description = pair.des;
@@ -370,7 +370,7 @@ namespace Syrevia.Game
 
             foreach (var pair in lstThongBao)
             {
-                GameObject go = Instantiate(btnThongBaoEntity) as GameObject;
+                GameObject go = Instantiate(btnThongBaoEntity);
                 NewsEntity eEntity = go.GetComponent<NewsEntity>();
                 eEntity.txtTitle.text = pair.title;
                 eEntity.description = pair.des;
