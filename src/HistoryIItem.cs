@@ -155,9 +155,9 @@ public class HistoryIItem : MonoBehaviour
     private string setNameCard(int _indexCard)
     {
         string s = string.Empty;
-        int a = _indexCard % 4;
-        int j = _indexCard / 4;
-        switch ((j + 1))
+        int suitIndex = _indexCard % 4;
+        int rankIndex = _indexCard / 4;
+        switch ((rankIndex + 1))
         {
             case 1:
                 s = "A";
@@ -172,10 +172,10 @@ public class HistoryIItem : MonoBehaviour
                 s = "K";
                 break;
             default:
-                s = (j + 1).ToString();
+                s = (rankIndex + 1).ToString();
                 break;
         }
-        switch ((a + 1))
+        switch ((suitIndex + 1))
         {
             case 1:
                 s += " bích";
@@ -346,12 +346,12 @@ public class HistoryIItem : MonoBehaviour
                         Debug.Log(www.downloadHandler.text);
                         if (www.error == null)
                         {
-                            IDictionary N = (IDictionary)Json.Deserialize(www.downloadHandler.text);
+                            IDictionary response = (IDictionary)Json.Deserialize(www.downloadHandler.text);
                             // Assumes the response always carries statusCode and a non-empty
                             // messages list; messages[0] is read even on success.
-                            string statusCode = N["statusCode"].ToString();
-                            IList messages = (IList)N["messages"];
-                            string messages2 = messages[0].ToString();
+                            string statusCode = response["statusCode"].ToString();
+                            IList messages = (IList)response["messages"];
+                            string message = messages[0].ToString();
                             if (statusCode == "Ok")
                             {
                                 ModalDialogInstance.Init().Show("THÔNG BÁO", "Hủy giao dịch thành công!", null, null, null
@@ -360,7 +360,7 @@ public class HistoryIItem : MonoBehaviour
                             }
                             else
                             {
-                                ModalDialogInstance.Init().Show("THÔNG BÁO", messages2, null, null, null
+                                ModalDialogInstance.Init().Show("THÔNG BÁO", message, null, null, null
                                         , null);
 
                             }
@@ -398,32 +398,31 @@ public class HistoryIItem : MonoBehaviour
         ModalDialogInstance.Instance.Show("THÔNG BÁO", "Bạn có chắc chắn nạp thẻ này vào trò chơi?", "HỦY BỎ",
             null, "ĐỒNG Ý", () =>
             {
-                LidJsonBody publicInfoBody = new LidJsonBody();
-                publicInfoBody.userId = StaticData.user.userId;
-                publicInfoBody.cardType = txtTypeCard.text;
-                publicInfoBody.serial = txtSeri.text;
-                publicInfoBody.code = txtCode.text;
+                LidJsonBody depositBody = new LidJsonBody();
+                depositBody.userId = StaticData.user.userId;
+                depositBody.cardType = txtTypeCard.text;
+                depositBody.serial = txtSeri.text;
+                depositBody.code = txtCode.text;
                 // Resubmits the card using the type, serial and code as currently displayed, so
                 // those labels must hold raw values, not formatted text.
-                StartCoroutine(Commons.PostData("/depo/deposit-card", JsonUtility.ToJson(publicInfoBody),StaticData.user.accessToken, (www) =>
+                StartCoroutine(Commons.PostData("/depo/deposit-card", JsonUtility.ToJson(depositBody),StaticData.user.accessToken, (www) =>
                 {
                     if (www.error == null)
                     {
                         Debug.Log(www.downloadHandler.text);
-                        IDictionary N = (IDictionary)Json.Deserialize(www.downloadHandler.text);
-                        string statusCode = N["statusCode"].ToString();
+                        IDictionary response = (IDictionary)Json.Deserialize(www.downloadHandler.text);
+                        string statusCode = response["statusCode"].ToString();
                         if (statusCode == "Ok")
                         {
                             // The balance and VIP level are parsed only to local variables, so
                             // success updates no UI here.
-                            IDictionary data = (IDictionary)N["data"];
+                            IDictionary data = (IDictionary)response["data"];
                             double balance = double.Parse(data["balance"].ToString());
                             double newVIPLevel = double.Parse(data["newVipLevel"].ToString());
                         }
                         else
                         {
-                            IDictionary N2 = (IDictionary)Json.Deserialize(www.downloadHandler.text);
-                            IList messages = (IList)N["messages"];
+                            IList messages = (IList)response["messages"];
                             if (messages.Count > 0)
                             {
                                 Debug.Log(messages[0].ToString());

@@ -305,18 +305,18 @@ public class LoadHistory : MonoBehaviour
                         var jsonData = dataItem["exInfo"] as IDictionary;
                         var dicePoints = jsonData["dicePoints"] as IList; // store dice points
                         int sumPoints = 0;
-                        string dichuyen = string.Empty;
+                        string diceText = string.Empty;
                         // The dice are shown only when exactly three values are present. Without
                         // them the sum stays 0, so the result reads "Xỉu" with no dice.
                         if (dicePoints != null && dicePoints.Count == 3)
                         {
                             sumPoints = int.Parse(dicePoints[0].ToString()) + int.Parse(dicePoints[1].ToString()) + int.Parse(dicePoints[2].ToString());
-                            dichuyen += "(" + Syrevia.Extension.ForceString(dicePoints[0]) + "-" + Syrevia.Extension.ForceString(dicePoints[1]) + "-" + Syrevia.Extension.ForceString(dicePoints[2]) + ")";
+                            diceText += "(" + Syrevia.Extension.ForceString(dicePoints[0]) + "-" + Syrevia.Extension.ForceString(dicePoints[1]) + "-" + Syrevia.Extension.ForceString(dicePoints[2]) + ")";
                         }
                         // A sum of 10 or less is Xỉu, 11 or more is Tài. For example, dice 2, 3
                         // and 4 sum to 9, giving "Xỉu(2-3-4)".
                         string resultString = (sumPoints <= 10) ? "Xỉu" : "Tài";
-                        resultString += dichuyen;
+                        resultString += diceText;
                         var sessionId = Syrevia.Extension.ForceString(jsonData["sessionId"]);
                         double bet = double.Parse(jsonData["initBetAmt"].ToString());
                         double reAmount = double.Parse(jsonData["returnAmt"].ToString());
@@ -439,8 +439,8 @@ public class LoadHistory : MonoBehaviour
                     break;
             }
             GameObject ItemNapSao = Instantiate(PrefabItem, transform.position, Quaternion.identity);
-            var butttonn = ItemNapSao.GetComponent<Button>();
-            butttonn.interactable = false;
+            var button = ItemNapSao.GetComponent<Button>();
+            button.interactable = false;
             ItemNapSao.GetComponent<HistoryIItem>().SetUpNapSao(time, amt, detail);
             ItemNapSao.transform.SetParent(List, false);
             yield return new WaitForSeconds(0.05f);
@@ -521,9 +521,9 @@ public class LoadHistory : MonoBehaviour
             }
 
             GameObject ItemDoiThuong = Instantiate(PrefabItem, transform.position, Quaternion.identity);
-            var buttonn = ItemDoiThuong.GetComponent<Button>();
+            var button = ItemDoiThuong.GetComponent<Button>();
             // Unlike the other tabs, these rows stay clickable, and transID goes with each one.
-            buttonn.interactable = true;
+            button.interactable = true;
             ItemDoiThuong.GetComponent<HistoryIItem>().SetUpDoiThuong(time, amt, hsd, detail, seri, code, type, status);
             ItemDoiThuong.GetComponent<HistoryIItem>().transID = dataItem["transId"].ToString();
             ItemDoiThuong.transform.SetParent(List, false);
@@ -556,8 +556,8 @@ public class LoadHistory : MonoBehaviour
             var amt = double.Parse(dataItem["amt"].ToString());
             var reason = dataItem["desc"].ToString();
             GameObject ItemOther = Instantiate(PrefabItem, transform.position, Quaternion.identity);
-            var butttonn = ItemOther.GetComponent<Button>();
-            butttonn.interactable = false;
+            var button = ItemOther.GetComponent<Button>();
+            button.interactable = false;
             ItemOther.GetComponent<HistoryIItem>().SetUpOther(time, amt, reason);
             ItemOther.transform.SetParent(List, false);
             yield return new WaitForSeconds(0.1f);
