@@ -88,8 +88,8 @@ namespace Syrevia.Game
             }
 
             bool hide = true;
-            var dictDictionary = UserFriends.USER_FRIENDS;
-            foreach (var pair in dictDictionary)
+            var friends = UserFriends.USER_FRIENDS;
+            foreach (var pair in friends)
             {
                 if (pair.Value.type == type)
                 {
@@ -218,11 +218,11 @@ namespace Syrevia.Game
 
             lstFriends.Clear();
 
-            var obj = PanelHolder.transform.GetChild(0).gameObject;
-            obj.transform.localScale = Vector3.zero;
+            var panelContent = PanelHolder.transform.GetChild(0).gameObject;
+            panelContent.transform.localScale = Vector3.zero;
             // Moves the panel last among its siblings so it draws above the other UI.
             transform.SetAsLastSibling();
-            StartCoroutine(Commons.MoveObjectToPos(obj, obj.transform.position, Vector3.one, 0.3f));
+            StartCoroutine(Commons.MoveObjectToPos(panelContent, panelContent.transform.position, Vector3.one, 0.3f));
 
             // Opens on the incoming requests tab when any are waiting, else on the friends tab.
             if (UserFriends.GetFriendsByRelationType(UserFriends.RELATION_TYPE_ACCEPT_AWAIT).Count > 0)

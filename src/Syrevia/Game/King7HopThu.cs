@@ -243,22 +243,22 @@ namespace Syrevia.Game
                 lstInbox.Add(itemObj);
             }
 
-            foreach (var pair in lstInbox)
+            foreach (var email in lstInbox)
             {
                 GameObject go = Instantiate(btnInboxEntity);
                 EmailEntity eEntity = go.GetComponent<EmailEntity>();
-                eEntity.txtTitle.text = pair.title;
-                eEntity.description = pair.des;
-				eEntity.txtNguoiGui.text = pair.nguoigui;
-                eEntity.txtNgayGui.text = pair.ngaygui;
+                eEntity.txtTitle.text = email.title;
+                eEntity.description = email.des;
+				eEntity.txtNguoiGui.text = email.nguoigui;
+                eEntity.txtNgayGui.text = email.ngaygui;
                 // Relies on the prefab order: the first Button found is the row itself and the
                 // second is delete.
                 eEntity.button = go.GetComponentsInChildren<Button>()[0];
-                eEntity.button.onClick = pair.showDetail;
+                eEntity.button.onClick = email.showDetail;
                 eEntity.btnDel = go.GetComponentsInChildren<Button>()[1];
-                eEntity.btnDel.onClick = pair.deleteEmail;
+                eEntity.btnDel.onClick = email.deleteEmail;
                 // A nonzero status picks the "avlable" sprite and zero picks the "full" sprite.
-                eEntity.imgStatus.sprite = pair.status != 0 ? Resources.Load<Sprite>("Sprites/Lobby/banchoi-avlable") : Resources.Load<Sprite>("Sprites/Lobby/banchoi-full");
+                eEntity.imgStatus.sprite = email.status != 0 ? Resources.Load<Sprite>("Sprites/Lobby/banchoi-avlable") : Resources.Load<Sprite>("Sprites/Lobby/banchoi-full");
                 go.transform.SetParent(RecInboxContent);
                 go.transform.localScale = new Vector3(1f, 1f, 0);
                 // Reparenting can leave a nonzero local z, so it is reset to keep the row on the
@@ -368,15 +368,15 @@ namespace Syrevia.Game
                 lstThongBao.Add(itemObj);
             }
 
-            foreach (var pair in lstThongBao)
+            foreach (var news in lstThongBao)
             {
                 GameObject go = Instantiate(btnThongBaoEntity);
                 NewsEntity eEntity = go.GetComponent<NewsEntity>();
-                eEntity.txtTitle.text = pair.title;
-                eEntity.description = pair.des;
+                eEntity.txtTitle.text = news.title;
+                eEntity.description = news.des;
                 // Unlike mail rows, the Button is taken from the row's root object.
                 eEntity.button = go.GetComponent<Button>();
-                eEntity.button.onClick = pair.showNewDetail;
+                eEntity.button.onClick = news.showNewDetail;
                 go.transform.SetParent(RecThongBaoContent);
                 go.transform.localScale = new Vector3(1f, 1f, 0);
             }
@@ -440,10 +440,10 @@ namespace Syrevia.Game
             // Sets the title from the previous tab; BtnTab_OnClick then sets it again for the tab
             // chosen below.
             txtTitle.text = selectedTabIndex == 1 ? "THÔNG TIN" : "HỘP THƯ";
-            var obj = PanelHolder.transform.GetChild(0).gameObject;
-            obj.transform.localScale = Vector3.zero;
+            var panelContent = PanelHolder.transform.GetChild(0).gameObject;
+            panelContent.transform.localScale = Vector3.zero;
             transform.SetAsLastSibling();
-            StartCoroutine(Commons.MoveObjectToPos(obj, obj.transform.position, Vector3.one, 0.3f));
+            StartCoroutine(Commons.MoveObjectToPos(panelContent, panelContent.transform.position, Vector3.one, 0.3f));
 
             if (countEmailUnread > 0)
             {
