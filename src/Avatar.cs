@@ -47,16 +47,16 @@ public class Avatar : MonoBehaviour
             // never offered.
             if (i > 0 && i < 22)
             {
-                GameObject a = Instantiate(AvatarItem, transform.position, Quaternion.identity);
-                a.GetComponent<AvatarItem>().SetUp(ListAvatar[i]);
-                a.transform.SetParent(Content,false);
-                Button btn = a.AddComponent<Button>();
+                GameObject item = Instantiate(AvatarItem, transform.position, Quaternion.identity);
+                item.GetComponent<AvatarItem>().SetUp(ListAvatar[i]);
+                item.transform.SetParent(Content,false);
+                Button btn = item.AddComponent<Button>();
                 int avaIndex = i;
                 btn.onClick.AddListener(()=>
                 {
                     SelectAvatar(avaIndex);
                 });
-                _ListAvatar.Add(a);
+                _ListAvatar.Add(item);
             }
 
         }
@@ -110,8 +110,8 @@ public class Avatar : MonoBehaviour
                     IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
 
                     // Only "Ok" closes the picker; other replies leave it open without a message.
-                    string cek = data["data"].ToString();
-                    if (cek == "Ok")
+                    string result = data["data"].ToString();
+                    if (result == "Ok")
                     {
                         ModalDialogInstance.Init().Show("THÔNG BÁO", "Đổi Avatar thành công !!!");
                         gameObject.SetActive(false);

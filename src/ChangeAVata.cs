@@ -72,10 +72,10 @@ public class ChangeAvata : MonoBehaviour
                     Debug.Log(www.downloadHandler.text);
                     IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
 
-                    string cek = data["data"].ToString();
+                    string result = data["data"].ToString();
                     // On success both the profile image and the HUD icon take the chosen sprite,
                     // and the panel closes.
-                    if (cek == "Ok")
+                    if (result == "Ok")
                     {
                         txtNotify.text = "Đổi avatar thành công!!!";
                         Debug.Log(IdAva);

@@ -49,10 +49,10 @@ public class PlayerInfoController : MonoBehaviour
     {
         Syrevia.Waiting.Start();
 
-        Dictionary<string, string> header = new Dictionary<string, string>();
-        header.Add("userId", StaticData.user.userId);
+        Dictionary<string, string> query = new Dictionary<string, string>();
+        query.Add("userId", StaticData.user.userId);
 
-        StartCoroutine(Syrevia.Commons.GetDataAPI(Syrevia.Commons.URLEndpoint.Main, "user/get-profile", header, (UnityWebRequest www) =>
+        StartCoroutine(Syrevia.Commons.GetDataAPI(Syrevia.Commons.URLEndpoint.Main, "user/get-profile", query, (UnityWebRequest www) =>
         {
             Syrevia.Waiting.Stop();
 
@@ -240,14 +240,14 @@ public class PlayerInfoController : MonoBehaviour
             }
             else
             {
-                string walletPass = TELRINIA.Utility.Util.CalculateMD5Hash(txtNewPass.text);
+                string newPass = TELRINIA.Utility.Util.CalculateMD5Hash(txtNewPass.text);
                 string oldPass = TELRINIA.Utility.Util.CalculateMD5Hash(txtOldPass.text);
 
                 ChanePassJsonBody data = new ChanePassJsonBody
                 {
                     userId = TELRINIA.Utility.StaticData.user.userId,
                     oldPwd = oldPass,
-                    newPwd = walletPass
+                    newPwd = newPass
                 };
                 StartCoroutine(Syrevia.Commons.PostData("/user/change-password", JsonUtility.ToJson(data),
                     TELRINIA.Utility.StaticData.user.accessToken, (UnityWebRequest www) =>
@@ -316,21 +316,21 @@ public class PlayerInfoController : MonoBehaviour
                           IDictionary jsonObject = (IDictionary)Json.Deserialize(www.downloadHandler.text);
                           string statusCode = jsonObject["statusCode"].ToString();
                           var messages = (IList)jsonObject["messages"];
-                          string messagesenful = messages[0].ToString();
+                          string message = messages[0].ToString();
                           // giftcode success
                           if (statusCode == "Ok")
                           {
-                              IDictionary mes = (IDictionary)jsonObject["data"];
-                              string amt = mes["amt"].ToString();
+                              IDictionary giftData = (IDictionary)jsonObject["data"];
+                              string amt = giftData["amt"].ToString();
 
-                              ModalDialogInstance.Init().Show("THÔNG BÁO", messagesenful);
+                              ModalDialogInstance.Init().Show("THÔNG BÁO", message);
 
                               txtGifCode.text = string.Empty;
                           }
                           // giftcode not exit or 
                           else
                           {
-                              ModalDialogInstance.Init().Show("THÔNG BÁO", messagesenful);
+                              ModalDialogInstance.Init().Show("THÔNG BÁO", message);
                           }
 
                       }
