@@ -56,7 +56,6 @@ public class DaiLyManager : MonoBehaviour
                 IList lstData = (IList)dict["data"];
                 if (lstData.Count > 0)
                 {
-                    int size = lstData.Count;
                     if (lstData != null)
                     {
                         // Row numbers start at 1 from the response order, e.g. the third agent
@@ -69,17 +68,17 @@ public class DaiLyManager : MonoBehaviour
                             string phone = element["phone"].ToString();
                             string address = element["address"].ToString();
                             string fbLink = element["fbLink"].ToString();
-                            var tt = Instantiate(prefab, transform.position, Quaternion.identity);
+                            var row = Instantiate(prefab, transform.position, Quaternion.identity);
                             // Relies on the prefab's Text children being ordered number, name,
                             // phone, address, link.
-                            tt.GetComponentsInChildren<Text>()[0].text = No;
-                            tt.GetComponentsInChildren<Text>()[1].text = name;
-                            tt.GetComponentsInChildren<Text>()[2].text = phone;
-                            tt.GetComponentsInChildren<Text>()[3].text = address;
-                            tt.GetComponentsInChildren<Text>()[4].text = fbLink;
+                            row.GetComponentsInChildren<Text>()[0].text = No;
+                            row.GetComponentsInChildren<Text>()[1].text = name;
+                            row.GetComponentsInChildren<Text>()[2].text = phone;
+                            row.GetComponentsInChildren<Text>()[3].text = address;
+                            row.GetComponentsInChildren<Text>()[4].text = fbLink;
                             // Passing false keeps the prefab's local layout instead of the world
                             // position it was created at.
-                            tt.transform.SetParent(list, false);
+                            row.transform.SetParent(list, false);
 
                         }
                     }

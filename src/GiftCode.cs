@@ -42,8 +42,8 @@ public class GiftCode : MonoBehaviour {
             IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
             // Only a statusCode of exactly "Ok" counts as success; any other value is reported as
             // an invalid or used code.
-            string stCode = (data["statusCode"]).ToString();
-						if (stCode == "Ok") {
+            string statusCode = (data["statusCode"]).ToString();
+						if (statusCode == "Ok") {
 							ModalDialogInstance.Init().Show("THÔNG BÁO", "Chúc mừng bạn đã nhận được " + Commons.GetFriendlyNumber(Convert.ToDouble(((IDictionary)data["data"])["amt"])) + " từ GiftCode!!! ");
 							// Clearing the field on success keeps the same code from being resent
 							// by a second tap.

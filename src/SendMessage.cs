@@ -47,12 +47,12 @@ public class SendMessage : MonoBehaviour {
 				txtNotify.text ="Bạn chưa nhập nội dung!!!";
 			}else{
 				txtNotify.text = "Vui lòng đợi trong ít phút!!!";
-				SendMessJsonBody j = new SendMessJsonBody ();
-				j.userId = StaticData.user.userId;
-				j.subject = txtHeaderMess.text;
-				j.body = txtContentMess.text;
+				SendMessJsonBody message = new SendMessJsonBody ();
+				message.userId = StaticData.user.userId;
+				message.subject = txtHeaderMess.text;
+				message.body = txtContentMess.text;
 
-				StartCoroutine (Syrevia.Commons.PostDataBlaze ("/user/mail-to-system", JsonUtility.ToJson (j), StaticData.user.accessToken, (www) => {
+				StartCoroutine (Syrevia.Commons.PostDataBlaze ("/user/mail-to-system", JsonUtility.ToJson (message), StaticData.user.accessToken, (www) => {
 					if (www.error == null)
 					{
 						Debug.Log(www.downloadHandler.text);

@@ -49,10 +49,10 @@ public class naptheSeclect : MonoBehaviour {
           {
         Debug.Log(www.downloadHandler.text);
         IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
-        IList imei = (IList)data["data"];
-        for (int i = 0; i < imei.Count; i++)
+        IList smsList = (IList)data["data"];
+        for (int i = 0; i < smsList.Count; i++)
 		{
-			IDictionary info = (IDictionary)imei[i];
+			IDictionary info = (IDictionary)smsList[i];
 		}
       
       }else{
