@@ -376,9 +376,9 @@ public class UserFriends : MonoBehaviour
             {
                 double cash = sFox.LastJoinedRoom.GetVariable(Vars.ROOM_CASH).GetDoubleValue();
                 string currencyCode = sFox.LastJoinedRoom.GetVariable(Vars.CURRENCY_CODE).GetStringValue();
-                double balancer = currencyCode == "RUB" ? u.balanceKMK : u.balanceKMS;
+                double balance = currencyCode == "RUB" ? u.balanceKMK : u.balanceKMS;
 
-                isPassCondition = cash < balancer;
+                isPassCondition = cash < balance;
             }
 
             if (callBack != null)

@@ -148,12 +148,12 @@ public class VIPController : MonoBehaviour {
                         int level = int.Parse(item["level"].ToString());
                         IList des = (IList)item["description"];
                         string chips = des[0].ToString();
-                        string xpoints = des[1].ToString();
+                        string points = des[1].ToString();
                         string prominent = des[2].ToString();                   
                      
                         GameObject clone = (GameObject)Instantiate(Resources.Load("Prefaps/PlayerInfo/VipItem"));
                        
-                        clone.GetComponent<ItemVip>().SetVip(chips, xpoints, prominent, level);
+                        clone.GetComponent<ItemVip>().SetVip(chips, points, prominent, level);
                         clone.transform.SetParent(ListItem, false);
                        
                     }

@@ -136,11 +136,11 @@ namespace Syrevia
                     if (currentGiftIndex == oggList.Count - 1)
                     {
                         //add more config for higher gift
-                        int count = oggList.Count - 1;
+                        int lastIndex = oggList.Count - 1;
                         for (int i = 0; i < orgList.Count; i++)
                         {
                             OnlineGiftConfig ogg = new OnlineGiftConfig();
-                            ogg.timeOnline = orgList[i].timeOnline + oggList[count].timeOnline;
+                            ogg.timeOnline = orgList[i].timeOnline + oggList[lastIndex].timeOnline;
                             ogg.cashEarn = orgList[i].cashEarn;
                             oggList.Add(ogg);
                         }
@@ -187,9 +187,9 @@ namespace Syrevia
             for (int i = 0; i < ogcList.Count; i++)
             {
                 OnlineGiftConfig ogg = new OnlineGiftConfig();
-                ISFSObject o = ogcList.GetSFSObject(i);
-                ogg.timeOnline = o.GetInt(Params.ONLINE_GIFT_TIME);
-                ogg.cashEarn = o.GetDouble(Params.ONLINE_GIFT_CASH);
+                ISFSObject entry = ogcList.GetSFSObject(i);
+                ogg.timeOnline = entry.GetInt(Params.ONLINE_GIFT_TIME);
+                ogg.cashEarn = entry.GetDouble(Params.ONLINE_GIFT_CASH);
                 oggList.Add(ogg);
             }
 
@@ -206,15 +206,15 @@ namespace Syrevia
             {
                 // With a last base time of 3600 and 8000 s online, this gives 8000 / 3600 + 1 = 3
                 // cycles, reaching 14400 and leaving an entry beyond the current time.
-                int count = (_onlineTimeCount / oggList[oggList.Count - 1].timeOnline) + 1;
-                for (int j = 0; j < count; j++)
+                int cycles = (_onlineTimeCount / oggList[oggList.Count - 1].timeOnline) + 1;
+                for (int j = 0; j < cycles; j++)
                 {
                     //add more config for higher gift
-                    int count1 = oggList.Count - 1;
+                    int lastIndex = oggList.Count - 1;
                     for (int i = 0; i < orgList.Count; i++)
                     {
                         OnlineGiftConfig ogg = new OnlineGiftConfig();
-                        ogg.timeOnline = orgList[i].timeOnline + oggList[count1].timeOnline;
+                        ogg.timeOnline = orgList[i].timeOnline + oggList[lastIndex].timeOnline;
                         ogg.cashEarn = orgList[i].cashEarn;
                         oggList.Add(ogg);
                     }
