@@ -145,34 +145,34 @@ public class LoadHistory : MonoBehaviour
         }
     }
     /// <summary>
-    /// s is the server path. It picks the request, the tab highlight and which builder coroutine
+    /// The server path picks the request, the tab highlight and which builder coroutine
     /// handles the reply.
     /// </summary>
-    public void loadHistory(string s)
+    public void loadHistory(string path)
     {
         // A call made while isLoading is set is dropped without a request.
         if (isLoading)
         {
             return;
         }
-        highlightButton(s);
+        highlightButton(path);
         interable_buttons(false);
         RefreshList(List);
         RefreshTextTitle(txtTitles);
-        Dictionary<string, string> newJson = new Dictionary<string, string>();
-        newJson.Add("userId", StaticData.user.userId);
+        Dictionary<string, string> query = new Dictionary<string, string>();
+        query.Add("userId", StaticData.user.userId);
         // The server returns up to 50 records. gameType is sent only when set, and a non-empty
         // gameType also switches loadGameTrans to its per-game layouts.
-        newJson.Add("size", "50");
+        query.Add("size", "50");
         if (gameType != string.Empty)
         {
-            newJson.Add("gameType", gameType);
+            query.Add("gameType", gameType);
         }
         Debug.Log(gameType);
 
-        StartCoroutine(Syrevia.Commons.GetDataAPI(Commons.URLEndpoint.Blaze, s, newJson, delegate (UnityWebRequest www)
+        StartCoroutine(Syrevia.Commons.GetDataAPI(Commons.URLEndpoint.Blaze, path, query, delegate (UnityWebRequest www)
         {
-            Debug.Log(s);
+            Debug.Log(path);
             Debug.Log(www.downloadHandler.text);
             if (www.error == null)
             {
@@ -192,9 +192,9 @@ public class LoadHistory : MonoBehaviour
                             data.RemoveAt(0);
                         }
                     }
-                    if (s != null)
+                    if (path != null)
                     {
-                        switch (s)
+                        switch (path)
                         {
                             
                             case "/leader-board/get-jackpot-winners":

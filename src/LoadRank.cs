@@ -19,10 +19,10 @@ public class LoadRank : UnityEngine.MonoBehaviour
     }
     void loadRank()
     {
-        Dictionary<string, string> newJson = new Dictionary<string, string>();
-        newJson.Add("userId", TELRINIA.Utility.StaticData.user.userId);
-        newJson.Add("size", "30");
-        StartCoroutine(Syrevia.Commons.GetDataAPI(Commons.URLEndpoint.Blaze, "/user/get-last-game-trans", newJson, delegate (UnityWebRequest www)
+        Dictionary<string, string> query = new Dictionary<string, string>();
+        query.Add("userId", TELRINIA.Utility.StaticData.user.userId);
+        query.Add("size", "30");
+        StartCoroutine(Syrevia.Commons.GetDataAPI(Commons.URLEndpoint.Blaze, "/user/get-last-game-trans", query, delegate (UnityWebRequest www)
             {
                 // On a failed request only the connection dialog is shown, and no rows are added.
                 if (www.error == null)

@@ -44,13 +44,13 @@ public class MailItem : MonoBehaviour {
 		mc = MailContent.GetComponent< MailContent >();
 		
 	}
-	public void SetItemMail (string id,string content, string titlel, string date,List<string>mailD,string typeUserId)
+	public void SetItemMail (string id,string content, string title, string date,List<string>mailIds,string typeUserId)
 	{
-		titleMail.text = titlel;
+		titleMail.text = title;
 		contentMail.text = content;
 		dateMail.text = date;
 		idMail = id;
-        mailDelete = mailD;
+        mailDelete = mailIds;
         stypeIdUser = typeUserId;
         // Broadcast mails addressed to "[all]" cannot be deleted per row.
         if(typeUserId =="[all]"){
