@@ -142,14 +142,14 @@ namespace Scripts.Network
             {
                 ISFSObject data = evt.Params["params"] as SFSObject;
                 string jsonStr = data.GetUtfString("List_Jackpot");
-                IDictionary a = (IDictionary)Json.Deserialize(jsonStr);
-                List<double> ketquatx = new List<double>();
-                List<double> ketquabc = new List<double>();
-                List<double> ketquatj = new List<double>();
-                string suntax1Data = string.Empty;
+                IDictionary jackpotsByBet = (IDictionary)Json.Deserialize(jsonStr);
+                List<double> diamondJackpots = new List<double>();
+                List<double> hoaQuaJackpots = new List<double>();
+                List<double> aiCapJackpots = new List<double>();
+                string betJackpotsJson = string.Empty;
                 // All three bet tiers must be present, otherwise the update is ignored to avoid a
                 // missing key lookup.
-                if (!a.Contains("100") || !a.Contains("1000") || !a.Contains("10000")) {
+                if (!jackpotsByBet.Contains("100") || !jackpotsByBet.Contains("1000") || !jackpotsByBet.Contains("10000")) {
                     return;
                 }
                 // Each tier holds one total per game; the three lists end up ordered by tier 100,
@@ -158,27 +158,27 @@ namespace Scripts.Network
                 {
                     if (i==0)
                     {
-                        suntax1Data = a["100"].ToString();
-                        IDictionary b = (IDictionary)Json.Deserialize(suntax1Data);
-                        ketquatx.Add(double.Parse(b["Diamond"].ToString()));
-                        ketquabc.Add(double.Parse(b["HoaQua"].ToString()));
-                        ketquatj.Add(double.Parse(b["AiCap"].ToString()));
+                        betJackpotsJson = jackpotsByBet["100"].ToString();
+                        IDictionary jackpots = (IDictionary)Json.Deserialize(betJackpotsJson);
+                        diamondJackpots.Add(double.Parse(jackpots["Diamond"].ToString()));
+                        hoaQuaJackpots.Add(double.Parse(jackpots["HoaQua"].ToString()));
+                        aiCapJackpots.Add(double.Parse(jackpots["AiCap"].ToString()));
                     }
                     else if (i == 1)
                     {
-                        suntax1Data = a["1000"].ToString();
-                        IDictionary b = (IDictionary)Json.Deserialize(suntax1Data);
-                        ketquatx.Add(double.Parse(b["Diamond"].ToString()));
-                        ketquabc.Add(double.Parse(b["HoaQua"].ToString()));
-                        ketquatj.Add(double.Parse(b["AiCap"].ToString()));
+                        betJackpotsJson = jackpotsByBet["1000"].ToString();
+                        IDictionary jackpots = (IDictionary)Json.Deserialize(betJackpotsJson);
+                        diamondJackpots.Add(double.Parse(jackpots["Diamond"].ToString()));
+                        hoaQuaJackpots.Add(double.Parse(jackpots["HoaQua"].ToString()));
+                        aiCapJackpots.Add(double.Parse(jackpots["AiCap"].ToString()));
                     }
                     else if (i == 2)
                     {
-                        suntax1Data = a["10000"].ToString();
-                        IDictionary b = (IDictionary)Json.Deserialize(suntax1Data);
-                        ketquatx.Add(double.Parse(b["Diamond"].ToString()));
-                        ketquabc.Add(double.Parse(b["HoaQua"].ToString()));
-                        ketquatj.Add(double.Parse(b["AiCap"].ToString()));
+                        betJackpotsJson = jackpotsByBet["10000"].ToString();
+                        IDictionary jackpots = (IDictionary)Json.Deserialize(betJackpotsJson);
+                        diamondJackpots.Add(double.Parse(jackpots["Diamond"].ToString()));
+                        hoaQuaJackpots.Add(double.Parse(jackpots["HoaQua"].ToString()));
+                        aiCapJackpots.Add(double.Parse(jackpots["AiCap"].ToString()));
                     }
                 }
                 if (GameObject.Find("GameController")!=null&& GameObject.Find("PanelGameList"))
@@ -192,15 +192,15 @@ namespace Scripts.Network
 
                         if (index == 0)
                         {
-                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(ketquatx[0], ketquatx[1], ketquatx[2]);
+                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(diamondJackpots[0], diamondJackpots[1], diamondJackpots[2]);
                         }
                         if (index == 1)
                         {
-                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(ketquabc[0], ketquabc[1], ketquabc[2]);
+                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(hoaQuaJackpots[0], hoaQuaJackpots[1], hoaQuaJackpots[2]);
                         }
                         if (index == 2)
                         {
-                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(ketquatj[0], ketquatj[1], ketquatj[2]);
+                            child.gameObject.GetComponent<TELRINIA.UI.Prefaps.GameIcon>().setTextHu(aiCapJackpots[0], aiCapJackpots[1], aiCapJackpots[2]);
                         }                        
                         index++;
                         
@@ -335,8 +335,7 @@ namespace Scripts.Network
             {
                 oldCash = 0;
             }
-            double newCash = totalCash;
-            yield return mInstance.StartCoroutine(Commons.CurrencyChange(txtUserCash, oldCash, newCash, 1f, true));
+            yield return mInstance.StartCoroutine(Commons.CurrencyChange(txtUserCash, oldCash, totalCash, 1f, true));
             txtUserCash.text = Commons.GetFriendlyNumber(totalCash);
             // Zero marks that no animation is pending for OnResponse to finish early.
             lastUpdateTotalCash = 0;
