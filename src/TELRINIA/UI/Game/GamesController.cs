@@ -424,7 +424,7 @@ namespace TELRINIA.UI.Game
                       // only when GET_TIME answers and at least one jackpot event is loaded.
                       if(StaticData.jackpotEvent != null && StaticData.jackpotEvent.Length> 0)
                     {
-                      SetIemHu(dateTime);
+                      SetItemHu(dateTime);
                     }
                     break;
                     case "VQMM_GET_STATE":
@@ -466,7 +466,7 @@ namespace TELRINIA.UI.Game
                           // timeWaiting is the full length of a round and is used as the base for
                           // the countdown ring. 60 s is used when the server leaves it out.
                           if (incomingData.ContainsKey("timeWaiting"))
-                          timeWait = (float)incomingData.GetFloat("timeWaiting");
+                          timeWait = incomingData.GetFloat("timeWaiting");
                           else
                           timeWait = 60f;
                           TaiXiuIcon.txtTime.fontSize = 60;
@@ -490,7 +490,7 @@ namespace TELRINIA.UI.Game
                          // it at 0.
                          if (incomingData.ContainsKey("timeRemain"))
                          {
-                            timeRemainTemp = (float)incomingData.GetFloat("timeRemain");
+                            timeRemainTemp = incomingData.GetFloat("timeRemain");
                          }
                          else
                          {
@@ -591,21 +591,21 @@ namespace TELRINIA.UI.Game
                     if (config.active)
                     {
                          Debug.Log(config.name);
-                        var iaps = UnityEngine.Resources.Load<GameObject>("Prefaps/Game/GameIcon");
-                        var i = GameObject.Instantiate(iaps);
-                        GameIcon iapComponent = i.GetComponent<GameIcon>();
-                        iapComponent.url = config.url;
-                        iapComponent.Config = config;
-                        iapComponent.setTextHu(0, 0, 0);
-                        i.transform.SetParent( this.PanelGameList);
-                        i.transform.localScale = new Vector3(1f,1f,1f);
-                        i.transform.localPosition = new Vector3(0f,0f,0f);
+                        var iconPrefab = UnityEngine.Resources.Load<GameObject>("Prefaps/Game/GameIcon");
+                        var iconObject = GameObject.Instantiate(iconPrefab);
+                        GameIcon gameIcon = iconObject.GetComponent<GameIcon>();
+                        gameIcon.url = config.url;
+                        gameIcon.Config = config;
+                        gameIcon.setTextHu(0, 0, 0);
+                        iconObject.transform.SetParent( this.PanelGameList);
+                        iconObject.transform.localScale = new Vector3(1f,1f,1f);
+                        iconObject.transform.localPosition = new Vector3(0f,0f,0f);
                     }
                 }
                 // add Tai Xiu
                 var icon = UnityEngine.Resources.Load<GameObject>("Prefaps/Game/GameIcon");
-                var j = GameObject.Instantiate(icon);
-                TaiXiuIcon = j.GetComponent<GameIcon>();
+                var taiXiuObject = GameObject.Instantiate(icon);
+                TaiXiuIcon = taiXiuObject.GetComponent<GameIcon>();
                 {
                     GameConfig config = new GameConfig();
                     config.SetValue("TaiXiu","","","",true,false);
@@ -809,11 +809,11 @@ namespace TELRINIA.UI.Game
             {
                 Debug.Log(StaticData.NewsArray.Length);
                 NewsItem newsItem = StaticData.NewsArray[i];
-                var iaps = UnityEngine.Resources.Load<GameObject>("Prefaps/Slot/News_Item");
-                var j = GameObject.Instantiate(iaps);
-                j.GetComponent<News>().title.text = newsItem.title;
-                j.GetComponent<News>().content.text=newsItem.content;
-                j.transform.SetParent(Syrevia.HUDCanvas.Instance.PanelNewsList ,false);
+                var newsPrefab = UnityEngine.Resources.Load<GameObject>("Prefaps/Slot/News_Item");
+                var newsObject = GameObject.Instantiate(newsPrefab);
+                newsObject.GetComponent<News>().title.text = newsItem.title;
+                newsObject.GetComponent<News>().content.text=newsItem.content;
+                newsObject.transform.SetParent(Syrevia.HUDCanvas.Instance.PanelNewsList ,false);
             }
             
             Syrevia.HUDCanvas.Instance.PanelNewsList.gameObject.GetComponent<ContentSizeFitter>().enabled = false;
@@ -922,12 +922,12 @@ namespace TELRINIA.UI.Game
                 // items.
                 int target = int.Parse(data["target"].ToString());
                 int repeat = int.Parse(data["repeat"].ToString());
-                LifeCycle LifeCycle;
+                LifeCycle lifeCycle;
                 if(repeat > 0)
                 {
-                    LifeCycle = LifeCycle.Loop;
+                    lifeCycle = LifeCycle.Loop;
                 }else{
-                    LifeCycle = LifeCycle.Forever;
+                    lifeCycle = LifeCycle.Forever;
                 }
                 if(target == 2)
                 {
@@ -947,7 +947,7 @@ namespace TELRINIA.UI.Game
                 // The server number is cast straight to BroadcastPriority, so it must be a value
                 // that enum defines.
                 int priority = int.Parse(data["priority"].ToString());
-                TextRunnerLoop.Instance.AddBroadCast(message, LifeCycle, broadCastType, (BroadcastPriority)priority, eventId, repeat);
+                TextRunnerLoop.Instance.AddBroadCast(message, lifeCycle, broadCastType, (BroadcastPriority)priority, eventId, repeat);
             }
         }
 
@@ -1147,8 +1147,8 @@ namespace TELRINIA.UI.Game
             {
                 string username = UserData.GetString("uname");
                 // The password is stored as the MD5 that SignIn sends.
-                string passsword = UserData.GetString("password");
-                StartCoroutine(Commons.SignIn(username, passsword, (SvcUserResult svcResult) =>
+                string password = UserData.GetString("password");
+                StartCoroutine(Commons.SignIn(username, password, (SvcUserResult svcResult) =>
                 {
                     if (svcResult != null && svcResult.messages.Count == 0)
                     {
@@ -1195,7 +1195,7 @@ namespace TELRINIA.UI.Game
           Syrevia.HUDCanvas.Instance.napTienDialog.GetComponent<SelectType>().Card.gameObject.SetActive(false);
         }
 
-        private void DisabeSms()
+        private void DisableSms()
         {
           Syrevia.HUDCanvas.Instance.napTienDialog.GetComponent<SelectType>().SMSSendMess.SetActive(false);
           Syrevia.HUDCanvas.Instance.napTienDialog.GetComponent<SelectType>().Visa.gameObject.SetActive(false);
@@ -1271,7 +1271,7 @@ namespace TELRINIA.UI.Game
               child.gameObject.SetActive(false);
             }
             DisableNapthe();
-            DisabeSms();
+            DisableSms();
             if(StaticData.IAP_ENABLE)
             {
             Syrevia.HUDCanvas.Instance.napTienDialog.GetComponent<SelectType>().IAP.gameObject.SetActive(true);
@@ -1295,7 +1295,7 @@ namespace TELRINIA.UI.Game
           Syrevia.HUDCanvas.Instance.napTienDialog.GetComponent<SelectType>().Visa.gameObject.SetActive(true);
           }else
           {
-          DisabeSms();
+          DisableSms();
           }
           CheckEnableDoiThuong();
          }
@@ -1346,15 +1346,15 @@ namespace TELRINIA.UI.Game
                 }
                 // The dots are matched to banners by 1-based position. Every dot is reset to dot1
                 // and only the one equal to index gets dot2.
-                int temp = 1;
+                int dotIndex = 1;
                 foreach (Transform child in Syrevia.HUDCanvas.Instance.scrollDot)
                 {
                    child.GetComponent<Image>().sprite = Syrevia.HUDCanvas.Instance.dot1;  
-                    if(temp == index)
+                    if(dotIndex == index)
                     {
                       child.GetComponent<Image>().sprite = Syrevia.HUDCanvas.Instance.dot2;  
                     }
-               temp ++;
+               dotIndex ++;
             }
         }  
         }
@@ -1388,7 +1388,7 @@ namespace TELRINIA.UI.Game
         /// rooms (Diamond 0, HoaQua 1, AiCap 2) and columns are bet levels (100 → 0, 1000 → 1,
         /// 10000 → 2). A cell holds the event value while active and 0 otherwise.
         /// </summary>
-        private void SetIemHu(double _timeSever)
+        private void SetItemHu(double serverTime)
         {
             // Rows are recreated and zeroed so badges from events that have ended do not survive.
             // checkJackpotEvent must already have at least 3 rows.
@@ -1416,7 +1416,7 @@ namespace TELRINIA.UI.Game
             for(int i=0; i< StaticData.jackpotEvent.Length; i++) { 
             JackpotEventInfo jackpotEventInfo = StaticData.jackpotEvent[i];
                // An event is active with both ends inclusive, start ≤ now ≤ end, all in ms.
-               if(_timeSever >= StaticData.jackpotEvent[i].startTime && _timeSever <= StaticData.jackpotEvent[i].endTime)
+               if(serverTime >= StaticData.jackpotEvent[i].startTime && serverTime <= StaticData.jackpotEvent[i].endTime)
                {
                   if(jackpotEventInfo.roomName == "Diamond")
                   {
