@@ -80,13 +80,13 @@ namespace Syrevia {
         /// <summary>
         /// Handle for a running menu tween. The show and hide methods stop it when it is set.
         /// </summary>
-        Coroutine cMenuAntimation;
+        Coroutine menuAnimation;
         bool isShowMenu;
         /// <summary>
         /// Offset from the pointer to the menu centre, recorded on pointer down. Dragging then
         /// keeps the grab point under the finger instead of snapping the centre to it.
         /// </summary>
-        private float z, t;
+        private float grabOffsetX, grabOffsetY;
         /// <summary>
         /// Set by a drag so that the click fired when the drag is released does not also toggle the
         /// menu.
@@ -198,10 +198,10 @@ namespace Syrevia {
         /// <summary>
         /// Sets the volume of the main, TayDu and MyNhan background tracks, in that order.
         /// </summary>
-        public void setVolume(float TqVolum, float TdVolume, float MnVolume) {
-            this.SoundBackGround.volume = TqVolum;
-            this.TayDuSoundBg.volume = TdVolume;
-            this.MyNhanSoundBg.volume = MnVolume;
+        public void setVolume(float mainVolume, float tayDuVolume, float myNhanVolume) {
+            this.SoundBackGround.volume = mainVolume;
+            this.TayDuSoundBg.volume = tayDuVolume;
+            this.MyNhanSoundBg.volume = myNhanVolume;
         }
 
         private void Awake() {
@@ -331,7 +331,7 @@ namespace Syrevia {
                         IList messages = (IList)result["messages"];
                         // The first entry of "messages" is used as the dialog text whenever the
                         // status is not "Ok".
-                        string title = messages[0].ToString();
+                        string message = messages[0].ToString();
                         if (statusCode == "Ok") {
                             IDictionary data = (IDictionary)result["data"];
                             string jCoin = Commons.GetFriendlyNumber(System.Convert.ToDouble(data["amt"]));
@@ -341,7 +341,7 @@ namespace Syrevia {
                             this.txtGifCode.text = string.Empty;
 
                         } else {
-                            ModalDialogInstance.Init().Show("THÔNG BÁO", title);
+                            ModalDialogInstance.Init().Show("THÔNG BÁO", message);
                         }
                         
                     } else {
@@ -439,8 +439,8 @@ namespace Syrevia {
             x = Input.mousePosition.x;
             y = Input.mousePosition.y;
             
-            z = transform.position.x - x;
-            t = transform.position.y - y;
+            grabOffsetX = transform.position.x - x;
+            grabOffsetY = transform.position.y - y;
         }
 
         /// <summary>
@@ -450,7 +450,7 @@ namespace Syrevia {
         public void Menu_OnDrag() {
             Instance.isDrag = true;
             float x, y;
-            x = Input.mousePosition.x + z;
+            x = Input.mousePosition.x + grabOffsetX;
             if (x < leftBorder) {
                 x = leftBorder;
             }
@@ -458,7 +458,7 @@ namespace Syrevia {
                 x = rightBorder;
             }
             
-            y = Input.mousePosition.y + t;
+            y = Input.mousePosition.y + grabOffsetY;
             
             if (y < botBorder) {
                 y = botBorder;
@@ -587,8 +587,8 @@ namespace Syrevia {
         }
 
         void _showMenu() {
-            if (cMenuAntimation != null) {
-                StopCoroutine(cMenuAntimation);
+            if (menuAnimation != null) {
+                StopCoroutine(menuAnimation);
             }
             isShowMenu = true;
             StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, new Vector3(0, 0, 0), new Vector3(1f, 1f, 1f), 0.3f));
@@ -599,8 +599,8 @@ namespace Syrevia {
         /// finished closing.
         /// </summary>
         IEnumerator _hideMenu() {
-            if (cMenuAntimation != null) {
-                StopCoroutine(cMenuAntimation);
+            if (menuAnimation != null) {
+                StopCoroutine(menuAnimation);
             }
             isShowMenu = false;
             // Slides the menu to local z 320 and scales it to zero over 0.3 seconds. Showing the

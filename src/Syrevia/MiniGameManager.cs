@@ -35,7 +35,7 @@ namespace Syrevia
         public GameObject obj3CayMini;
         public GameObject TaixiuMini;
 
-        Coroutine cMenuAntimation;
+        Coroutine menuAnimation;
 
         bool isShowMenu;
         bool isDrag;
@@ -54,9 +54,9 @@ namespace Syrevia
                 // on the canvas's first child. Later calls reuse that instance.
                 if (m_Instance == null)
                 {
-                    Canvas scenes = Instantiate(Resources.Load<Canvas>("Prefaps/MiniGame/GameMiniCanvas"));
-                    scenes.name = "GameMiniCanvas";
-                    m_Instance = scenes.transform.GetChild(0).GetComponent<MiniGameManager>();
+                    Canvas canvas = Instantiate(Resources.Load<Canvas>("Prefaps/MiniGame/GameMiniCanvas"));
+                    canvas.name = "GameMiniCanvas";
+                    m_Instance = canvas.transform.GetChild(0).GetComponent<MiniGameManager>();
                     m_Instance.isShowMenu = false;
                     m_Instance.isDrag = false;
                     // The canvas root, not the menu object, is kept across scene loads so the
@@ -87,11 +87,11 @@ namespace Syrevia
             // Borders are half the menu's size in from each screen edge, so a pointer clamped to
             // them keeps the whole menu on screen. With a 100x80 menu on 1280x720, x stays in
             // 50..1230 and y in 40..680.
-            RectTransform a = (RectTransform)transform;
-            leftBorder = a.rect.width / 2;
-            rightBorder = Screen.width - a.rect.width / 2;
-            topBorder = Screen.height - a.rect.height / 2;
-            botBorder = a.rect.height / 2;
+            RectTransform rect = (RectTransform)transform;
+            leftBorder = rect.rect.width / 2;
+            rightBorder = Screen.width - rect.rect.width / 2;
+            topBorder = Screen.height - rect.rect.height / 2;
+            botBorder = rect.rect.height / 2;
 
             Debug.Log(leftBorder);
             Debug.Log(rightBorder);
@@ -187,27 +187,27 @@ namespace Syrevia
         {
             // The stored coroutine is stopped before a new one starts, so two open or close
             // animations do not run at once.
-            if (this.cMenuAntimation != null)
+            if (this.menuAnimation != null)
             {
-                StopCoroutine(this.cMenuAntimation);
+                StopCoroutine(this.menuAnimation);
             }
             isShowMenu = true;
             // Opening animates the panel to local zero at full scale over 0.3 seconds.
-            this.cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0));
+            this.menuAnimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0));
         }
 
         void _hideMenu()
         {
-            if (this.cMenuAntimation != null)
+            if (this.menuAnimation != null)
             {
-                StopCoroutine(this.cMenuAntimation);
+                StopCoroutine(this.menuAnimation);
             }
 
             isShowMenu = false;
 
             // Closing pushes the panel 320 units along z and scales it to zero over the same 0.3
             // seconds.
-            this.cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320, Vector3.zero, 0.3f, true, false, 0));
+            this.menuAnimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320, Vector3.zero, 0.3f, true, false, 0));
         }
 
 
@@ -238,10 +238,10 @@ namespace Syrevia
         {
             // The settings dialog is looked up by the SettingControl tag rather than through a
             // field, and its first child is activated after Show.
-            SettingDialog s = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
-            s.Show();
-            GameObject g = s.transform.GetChild(0).gameObject;
-            g.SetActive(true);
+            SettingDialog dialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
+            dialog.Show();
+            GameObject panel = dialog.transform.GetChild(0).gameObject;
+            panel.SetActive(true);
         }
 
         public void NapTien_Click()
@@ -290,7 +290,7 @@ namespace Syrevia
 
         public void LogoutClick()
         {
-            GamesController scenes = FindObjectOfType<GamesController>();
+            GamesController gamesController = FindObjectOfType<GamesController>();
             // Logout depends on the current scene. SlotLobby goes to Games, Games hands off to the
             // controller there, and any other scene goes to SlotLobby.
             switch (AutoFade.GetLevelName())
@@ -299,7 +299,7 @@ namespace Syrevia
                     AutoFade.LoadLevel("Games");
                     break;
                 case "Games":
-                    scenes.LogoutClick();
+                    gamesController.LogoutClick();
                     break;
                 default:
                     AutoFade.LoadLevel("SlotLobby");
