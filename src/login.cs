@@ -25,7 +25,7 @@ public class login : MonoBehaviour {
 	public GameObject fbChangeNamePanel;
 	private bool changeFBname = false;
 	public Text txtnameFB;
-	string InputUpper;
+	string captchaInputUpper;
 	// facebook
 	private string fbToken = string.Empty;
 	private string fbAvatar = string.Empty;
@@ -150,11 +150,11 @@ public class login : MonoBehaviour {
 					}
 				}else {
 										
-					ModalDialog ModalDialog1 = ModalDialogInstance.Init ();
+					ModalDialog dialog = ModalDialogInstance.Init ();
 					if (svcResult.messages.Count > 0) {
-						ModalDialog1.Show ("LỖI ĐĂNG NHẬP", svcResult.messages [0]);
+						dialog.Show ("LỖI ĐĂNG NHẬP", svcResult.messages [0]);
 					} else {
-						ModalDialog1.Show ("LỖI ĐĂNG NHẬP", "Máy chủ đang quá tải, mời bạn thử lại sau ít phút!");
+						dialog.Show ("LỖI ĐĂNG NHẬP", "Máy chủ đang quá tải, mời bạn thử lại sau ít phút!");
 					}
 				}
 			}else{
@@ -166,8 +166,8 @@ public class login : MonoBehaviour {
 
 	public void SignUp()
 	{	
-		InputUpper = txtCaptchaInput.text.ToUpper ();
-		Debug.Log (InputUpper);
+		captchaInputUpper = txtCaptchaInput.text.ToUpper ();
+		Debug.Log (captchaInputUpper);
 		if (!validateInput ()) {
 			return;
 		} 
@@ -176,7 +176,7 @@ public class login : MonoBehaviour {
 			ModalDialogInstance.Init ().Show ("LỖI ĐĂNG KÝ", "Hãy nhập chuỗi xác minh!");
 			return;
 		}
-		if(!txtCaptcha.text.Equals(InputUpper))
+		if(!txtCaptcha.text.Equals(captchaInputUpper))
 		{
 			ModalDialogInstance.Init().Show("LỖI ĐĂNG KÝ", "Chuỗi xác minh không chính xác!", null, null, null, () =>{
 
@@ -304,12 +304,12 @@ public class login : MonoBehaviour {
 					}
 				}else {
 
-					ModalDialog ModalDialog1 = ModalDialogInstance.Init ();
+					ModalDialog dialog = ModalDialogInstance.Init ();
 					if (svcResult.messages.Count > 0) {
-						ModalDialog1.Show ("LỖI ĐĂNG NHẬP", svcResult.messages [0]);
+						dialog.Show ("LỖI ĐĂNG NHẬP", svcResult.messages [0]);
 						PlayNow_Onclick();
 					} else {
-						ModalDialog1.Show ("LỖI ĐĂNG NHẬP", "Máy chủ đang quá tải, mời bạn thử lại sau ít phút!");
+						dialog.Show ("LỖI ĐĂNG NHẬP", "Máy chủ đang quá tải, mời bạn thử lại sau ít phút!");
 					}
 				}
 			}
@@ -563,14 +563,14 @@ public class login : MonoBehaviour {
 						}
 						else
 						{
-							ModalDialog ModalDialog1 = ModalDialogInstance.Init();
+							ModalDialog dialog = ModalDialogInstance.Init();
 							if(svcResult.messages.Count > 0)
 							{
-								ModalDialog1.Show("LỖI ĐĂNG NHẬP", svcResult.messages[0]);
+								dialog.Show("LỖI ĐĂNG NHẬP", svcResult.messages[0]);
 							}
 							else
 							{
-								ModalDialog1.Show("LỖI ĐĂNG NHẬP", "Máy chủ đang quá tải, mời bạn thử lại sau ít phút!");
+								dialog.Show("LỖI ĐĂNG NHẬP", "Máy chủ đang quá tải, mời bạn thử lại sau ít phút!");
 							}
 						}
 					}
