@@ -76,8 +76,8 @@ public class GopYDialog : MonoBehaviour
 
     public void ClosePanel()
     {
-        RectTransform RectT;
-        RectT = ((RectTransform)gopYDialogObject.transform).GetComponent<RectTransform>();
+        RectTransform rect;
+        rect = gopYDialogObject.transform.GetComponent<RectTransform>();
         Vector2 touchPosition;
         if (isCanvasOverlay)
         {
@@ -90,12 +90,12 @@ public class GopYDialog : MonoBehaviour
             touchPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         }
 
-        Vector3[] CurrentV3 = new Vector3[4];
-        RectT.GetWorldCorners(CurrentV3);
+        Vector3[] worldCorners = new Vector3[4];
+        rect.GetWorldCorners(worldCorners);
         // GetWorldCorners fills bottom-left, top-left, top-right and bottom-right in that order,
         // so indexes 0 and 2 give the minimum and maximum corners.
-        Vector2 min = CurrentV3[0];
-        Vector2 max = CurrentV3[2];
+        Vector2 min = worldCorners[0];
+        Vector2 max = worldCorners[2];
 
         if ((touchPosition.x < min.x || touchPosition.x > max.x) || (touchPosition.y < min.y || touchPosition.y > max.y))
             StartCoroutine(Hide());

@@ -30,7 +30,7 @@ public class ModalPanel : MonoBehaviour {
 	public ModelStyle Style;
 	public bool isCanvasOverlay;
 	private static ModalPanel modalPanel;						// ModalPanel object
-	private static Coroutine cModalPanel;                       // Coroutine ModalPanel Show
+	private static Coroutine hideCoroutine;                      // Coroutine ModalPanel Hide
 	/// <summary>
 	/// Searches the scene only when the cache is empty or its object was destroyed, because Unity's
 	/// bool conversion treats destroyed objects as false. Returns null when no ModalPanel exists.
@@ -84,9 +84,9 @@ public class ModalPanel : MonoBehaviour {
 
 		// Stops a close begun by a button or the background, so that its delayed
 		// SetActive(false) cannot hide the panel being opened now.
-		if(cModalPanel != null)
+		if(hideCoroutine != null)
 		{
-			StopCoroutine(cModalPanel);
+			StopCoroutine(hideCoroutine);
 		}
 		Waiting.Stop ();
 		modalPanelObject.SetActive(true);   
@@ -175,7 +175,7 @@ public class ModalPanel : MonoBehaviour {
 	public void ClosePanelTrigger(){
 		if (btn1.IsActive () || btn2.IsActive () || btn3.IsActive ()) {
 		} else {
-			cModalPanel = StartCoroutine (Hide ());	
+			hideCoroutine = StartCoroutine (Hide ());	
 			return;
 		}
 		
@@ -183,16 +183,16 @@ public class ModalPanel : MonoBehaviour {
 		// On an overlay canvas the pointer's screen pixels compare directly with the world
 		// corners. Otherwise the pointer is converted through the main camera.
 		Vector2 localMousePosition = isCanvasOverlay ? Input.mousePosition : Camera.main.ScreenToWorldPoint (Input.mousePosition);
-		Vector3[] waldCorners = new Vector3[4];
-		tmpRect.GetWorldCorners (waldCorners);
+		Vector3[] worldCorners = new Vector3[4];
+		tmpRect.GetWorldCorners (worldCorners);
 		// GetWorldCorners gives corner 0 as bottom-left and corner 2 as top-right, so these four
 		// tests cover every side of the rectangle.
-		if (localMousePosition.x < waldCorners [0].x||localMousePosition.x > waldCorners [2].x ||localMousePosition.y < waldCorners [0].y ||  localMousePosition.y > waldCorners [2].y) {
-			cModalPanel = StartCoroutine (Hide ());	
+		if (localMousePosition.x < worldCorners [0].x||localMousePosition.x > worldCorners [2].x ||localMousePosition.y < worldCorners [0].y ||  localMousePosition.y > worldCorners [2].y) {
+			hideCoroutine = StartCoroutine (Hide ());	
 		}
 	}
 	public void ClosePanel(){
-		cModalPanel = StartCoroutine(Hide ());
+		hideCoroutine = StartCoroutine(Hide ());
 	}
 	// Shrinks the panel content from full size to zero, then deactivates the panel
 	public IEnumerator Hide(){

@@ -3,7 +3,7 @@ using UnityEngine;
 public class MouseClick : MonoBehaviour {
 
 	GameObject leftClickedObject;
-	GameObject rightClickedObject;
+	GameObject heldObject;
 	
 	GetFrontmostRaycastHitResult frontmostRaycastHit;
 
@@ -32,18 +32,18 @@ public class MouseClick : MonoBehaviour {
 		{
 			if (!frontmostRaycastHit.nothingClicked) 
 			{
-				rightClickedObject = frontmostRaycastHit.rayCastHit2D.collider.gameObject;
+				heldObject = frontmostRaycastHit.rayCastHit2D.collider.gameObject;
 				
-				rightClickedObject.SendMessage("MouseDrag", frontmostRaycastHit, SendMessageOptions.DontRequireReceiver);
+				heldObject.SendMessage("MouseDrag", frontmostRaycastHit, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		else if (Input.GetMouseButtonUp(0)) 
 		{
 			if (!frontmostRaycastHit.nothingClicked) 
 			{
-				rightClickedObject = frontmostRaycastHit.rayCastHit2D.collider.gameObject;
+				heldObject = frontmostRaycastHit.rayCastHit2D.collider.gameObject;
 				
-				rightClickedObject.SendMessage("MouseUp", frontmostRaycastHit, SendMessageOptions.DontRequireReceiver);
+				heldObject.SendMessage("MouseUp", frontmostRaycastHit, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
