@@ -197,9 +197,9 @@ namespace TELRINIA
             // it was appended to the tail.
             StaticData.BroadCastListItem.RemoveAt(0);
         }
-        public void AddBroadCast(string msg, LifeCycle cylce, BroadcastType type, BroadcastPriority order = BroadcastPriority.Normal, string eventID = "", int loop = 0)
+        public void AddBroadCast(string msg, LifeCycle lifeCycle, BroadcastType type, BroadcastPriority order = BroadcastPriority.Normal, string eventID = "", int loop = 0)
         {
-            BroadCastItem item = new BroadCastItem(msg, cylce, type, order, eventID, loop);
+            BroadCastItem item = new BroadCastItem(msg, lifeCycle, type, order, eventID, loop);
             // An urgent item becomes the next one shown, but it does not interrupt messages
             // already scrolling.
             if (order == BroadcastPriority.Immediately)

@@ -24,10 +24,10 @@ public class NetworkSignal : MonoBehaviour
 	void Start ()
 	{
 		timeInterval = 5.0f;
-			StartCoroutine (PrepareCheckSinal());
+			StartCoroutine (PrepareCheckSignal());
 	}
 
-	IEnumerator PrepareCheckSinal(){
+	IEnumerator PrepareCheckSignal(){
 			// Waits until the connection exists and a ping target is set.
 			while (!Scripts.Network.ConnectionManager.IsInitialized || string.IsNullOrEmpty (Utility.StaticData.IP_PING)) {
 				yield return null;
@@ -81,9 +81,9 @@ public class NetworkSignal : MonoBehaviour
 
 		IEnumerator ShowWarning(){
 			while (true) {
-				var temp = imgSignal.color;
+				var color = imgSignal.color;
 				// Alpha follows |sin(4t)|, one blink about every 0.785 s, sampled every 0.2 s.
-				imgSignal.color = new Color (temp.r, temp.g, temp.b, Mathf.Abs (Mathf.Sin (Time.time * 4)));
+				imgSignal.color = new Color (color.r, color.g, color.b, Mathf.Abs (Mathf.Sin (Time.time * 4)));
 				yield return new WaitForSeconds(0.2f);
 			}
 		}

@@ -203,62 +203,62 @@ namespace TELRINIA.Utility
         /// </summary>
         public static string getDeviceId()
         {
-            string sceUID = string.Empty;
+            string deviceId = string.Empty;
             if (Application.platform == RuntimePlatform.Android)
             {
                 using (AndroidJavaClass jc = new AndroidJavaClass("os.android.plugin.Utils"))
                 {
-                    sceUID = jc.CallStatic<string>("getDeviceId");
+                    deviceId = jc.CallStatic<string>("getDeviceId");
                 }
             }
-            if (string.IsNullOrEmpty(sceUID))
+            if (string.IsNullOrEmpty(deviceId))
             {
-                sceUID = SystemInfo.deviceUniqueIdentifier;
+                deviceId = SystemInfo.deviceUniqueIdentifier;
             }
-            if (string.IsNullOrEmpty(sceUID))
+            if (string.IsNullOrEmpty(deviceId))
             {
-                sceUID = UserData.GetString("uid");
-                if (string.IsNullOrEmpty(sceUID))
+                deviceId = UserData.GetString("uid");
+                if (string.IsNullOrEmpty(deviceId))
                 {
-                    sceUID = Guid.NewGuid().ToString();
-                    UserData.SetString("uid", sceUID);
+                    deviceId = Guid.NewGuid().ToString();
+                    UserData.SetString("uid", deviceId);
                 }
             }
-            return sceUID;
+            return deviceId;
         }
 
         public static string getAndroidUserName()
         {
-            String cName;
+            String userName;
             if (Application.platform == RuntimePlatform.Android)
             {
                 using (AndroidJavaClass jc = new AndroidJavaClass("os.android.plugin.Utils"))
                 {
-                    cName = jc.CallStatic<string>("getUserName");
+                    userName = jc.CallStatic<string>("getUserName");
                 }
             }
             else
             {
                 return string.Empty;
             }
-            return cName;
+            return userName;
         }
 
         public static string getEmail()
         {
-            String cName;
+            String email;
             if (Application.platform == RuntimePlatform.Android)
             {
                 using (AndroidJavaClass jc = new AndroidJavaClass("os.android.plugin.Utils"))
                 {
-                    cName = jc.CallStatic<string>("getEmail");
+                    email = jc.CallStatic<string>("getEmail");
                 }
             }
             else
             {
                 return string.Empty;
             }
-            return cName;
+            return email;
         }
 
         /// <summary>
@@ -266,19 +266,19 @@ namespace TELRINIA.Utility
         /// </summary>
         public static int getSimCount()
         {
-            int cName;
+            int simCount;
             if (Application.platform == RuntimePlatform.Android)
             {
                 using (AndroidJavaClass jc = new AndroidJavaClass("os.android.plugin.Utils"))
                 {
-                    cName = jc.CallStatic<int>("getPhoneCount");
+                    simCount = jc.CallStatic<int>("getPhoneCount");
                 }
             }
             else
             {
                 return 1;
             }
-            return cName;
+            return simCount;
         }
 
         public static string getPhoneNumber()
