@@ -11,9 +11,9 @@ public class ModalInputRoomPasswordInstance {
     public static ModalInputRoomPassword Init ()
     {
 		// Creates a new prompt on every call; nothing is cached.
-		Canvas go = MonoBehaviour.Instantiate(Resources.Load<Canvas>("Prefaps/ModalInputPassword"));
-        ModalInputRoomPassword _instancePass = go.transform.GetComponent<ModalInputRoomPassword>();
-        go.gameObject.SetActive(true);
+		Canvas canvas = MonoBehaviour.Instantiate(Resources.Load<Canvas>("Prefaps/ModalInputPassword"));
+        ModalInputRoomPassword _instancePass = canvas.transform.GetComponent<ModalInputRoomPassword>();
+        canvas.gameObject.SetActive(true);
         return _instancePass;
     }
 }

@@ -36,11 +36,11 @@ namespace TELRINIA.UI.Prefaps
 			{
 				if(m_Instance == null)
 				{
-					Canvas temp = Instantiate(Resources.Load<Canvas>("Prefaps/ModalLoading"));
-					temp.name = "Loading";
+					Canvas canvas = Instantiate(Resources.Load<Canvas>("Prefaps/ModalLoading"));
+					canvas.name = "Loading";
 					// The component lives two levels under the canvas root. Its parent is the
 					// object toggled on and off, and the root is moved to the front.
-					m_Instance = temp.transform.GetChild (0).GetChild (0).GetComponent<ModalLoading> ();
+					m_Instance = canvas.transform.GetChild (0).GetChild (0).GetComponent<ModalLoading> ();
 					sprite = m_Instance.gameObject.GetComponent<UnityEngine.UI.Image>();
 				}
 				return m_Instance;

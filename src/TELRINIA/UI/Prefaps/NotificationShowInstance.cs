@@ -28,11 +28,11 @@ public class NotificationShowInstance : MonoBehaviour {
         // The popup goes under the HUD canvas's parent when that is active, otherwise under the
         // scene object named DialogCanvas.
         if (Syrevia.HUDCanvas.Instance.gameObject.transform.parent.gameObject.activeInHierarchy == true) {
-            GameObject go = Instantiate (Resources.Load<GameObject> ("Prefaps/NotificationShow")) as GameObject;
+            GameObject go = Instantiate (Resources.Load<GameObject> ("Prefaps/NotificationShow"));
             go.transform.SetParent (Syrevia.HUDCanvas.Instance.transform.parent, false);
             _instance = go.GetComponent<NotificationShow> ();
         } else {
-            GameObject go = Instantiate (Resources.Load<GameObject> ("Prefaps/NotificationShow")) as GameObject;
+            GameObject go = Instantiate (Resources.Load<GameObject> ("Prefaps/NotificationShow"));
             go.transform.SetParent (GameObject.Find ("DialogCanvas").transform, false);
             _instance = go.GetComponent<NotificationShow> ();
         }
