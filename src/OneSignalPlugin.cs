@@ -22,7 +22,7 @@ public class OneSignalPlugin : MonoBehaviour
 		// The push user id is stored only once it is known, since it can be empty before
 		// registration completes.
 		if (!string.IsNullOrEmpty (stateChanges.to.userId)) {
-			UserData.SetString (string.Empty, stateChanges.to.userId);
+			UserData.SetString (UserData.ONE_SIGNAL_UID, stateChanges.to.userId);
 		}
 		Debug.Log ("stateChanges: " + stateChanges);
 		Debug.Log ("stateChanges.to.userId: " + stateChanges.to.userId);

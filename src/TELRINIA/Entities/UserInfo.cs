@@ -91,7 +91,7 @@ namespace TELRINIA.Entities
             email = Util.getEmail();
             deviceModel = SystemInfo.deviceModel;
             deviceType = SystemInfo.deviceType.ToString();
-			oneSignalPlayerId = UserData.GetString("");
+			oneSignalPlayerId = UserData.GetString(UserData.ONE_SIGNAL_UID);
         }
     }
 
