@@ -145,10 +145,10 @@ namespace Syrevia
 			// a click inside the panel keeps it open. Corner 0 is bottom-left and corner 2 is
 			// top-right.
 			RectTransform bgTransform = _panelContent.transform.GetChild(0).GetComponent<RectTransform>();
-			Vector2 lp = Input.mousePosition;
+			Vector2 pointer = Input.mousePosition;
 			Vector3[] worldCorners = new Vector3[4];
 			bgTransform.GetWorldCorners(worldCorners);
-			if (lp.x < worldCorners[0].x || lp.x > worldCorners[2].x || lp.y < worldCorners[0].y || lp.y > worldCorners[2].y)
+			if (pointer.x < worldCorners[0].x || pointer.x > worldCorners[2].x || pointer.y < worldCorners[0].y || pointer.y > worldCorners[2].y)
 			{
 				StartCoroutine(Hide());
 			}

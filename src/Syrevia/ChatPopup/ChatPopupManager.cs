@@ -169,11 +169,11 @@ namespace Syrevia.ChatPopup
 				}
 			}
 
-			// A null or invalid "message_list" makes rsjson null, and Count throws.
-			var rsjson = (IList)Json.Deserialize(jsonString);
-			for (int i = 0; i < rsjson.Count; i++)
+			// A null or invalid "message_list" makes messageList null, and Count throws.
+			var messageList = (IList)Json.Deserialize(jsonString);
+			for (int i = 0; i < messageList.Count; i++)
 			{
-				IDictionary data = (IDictionary)rsjson[i];
+				IDictionary data = (IDictionary)messageList[i];
 				GameObject newSms = null;
 				newSms = (GameObject)Instantiate(Resources.Load("Prefaps/Slot/chat_own_item"));
 				SmsItem newItem = newSms.GetComponent<SmsItem>();
