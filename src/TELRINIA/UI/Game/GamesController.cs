@@ -1185,8 +1185,7 @@ namespace TELRINIA.UI.Game
         {
           // ToUniversalTime first, so a local DateTime built from the server day gives the same
           // instant the server timestamps use.
-          long epoch = (value.ToUniversalTime().Ticks - 621355968000000000L) / 10000;
-          return epoch;
+          return (value.ToUniversalTime().Ticks - 621355968000000000L) / 10000;
         }
 
         private void DisableNapthe()
