@@ -274,21 +274,21 @@ namespace Syrevia.ChatPopup
 
 			// The item prefab must carry its own VerticalLayoutGroup; it is laid out before the
 			// list.
-			VerticalLayoutGroup vli = newSms.GetComponent<VerticalLayoutGroup>();
+			VerticalLayoutGroup itemLayout = newSms.GetComponent<VerticalLayoutGroup>();
 			Canvas.ForceUpdateCanvases();
-			vli.CalculateLayoutInputHorizontal();
-			vli.CalculateLayoutInputVertical();
+			itemLayout.CalculateLayoutInputHorizontal();
+			itemLayout.CalculateLayoutInputVertical();
 
-			vli.SetLayoutHorizontal();
-			vli.SetLayoutVertical();
+			itemLayout.SetLayoutHorizontal();
+			itemLayout.SetLayoutVertical();
 
-			VerticalLayoutGroup vli2 = listMessagePanel.GetComponent<VerticalLayoutGroup>();
+			VerticalLayoutGroup listLayout = listMessagePanel.GetComponent<VerticalLayoutGroup>();
 			Canvas.ForceUpdateCanvases();
-			vli2.CalculateLayoutInputHorizontal();
-			vli2.CalculateLayoutInputVertical();
+			listLayout.CalculateLayoutInputHorizontal();
+			listLayout.CalculateLayoutInputVertical();
 
-			vli2.SetLayoutHorizontal();
-			vli2.SetLayoutVertical();
+			listLayout.SetLayoutHorizontal();
+			listLayout.SetLayoutVertical();
 
 			listMessagePanel.GetComponent<RectTransform>().sizeDelta = new Vector2(listMessagePanel.GetComponent<RectTransform>().sizeDelta.x, listMessagePanel.GetComponent<RectTransform>().sizeDelta.y +1);
 			listMessagePanel.GetComponent<RectTransform>().localPosition = new Vector3(listMessagePanel.GetComponent<RectTransform>().localPosition.x, listMessagePanel.GetComponent<RectTransform>().localPosition.y + 150,
