@@ -181,9 +181,9 @@ public class CaoThapController : MonoBehaviour
         txtHuCaoThap.tag = $"txtHuMiniCaoThap_{PlayerPrefs.GetInt("MucCuocCaoThap")}";
         if(GameObject.FindGameObjectWithTag(txtHuCaoThap.tag) != null)
         {
-            double ppp = 0;
-            double.TryParse(txtHuCaoThap.text, out ppp);
-            StartCoroutine(CurrencyChange(GameObject.FindGameObjectWithTag(txtHuCaoThap.tag).GetComponent<Text>(), ppp, amountHu, 0.5f));
+            double shownJackpot = 0;
+            double.TryParse(txtHuCaoThap.text, out shownJackpot);
+            StartCoroutine(CurrencyChange(GameObject.FindGameObjectWithTag(txtHuCaoThap.tag).GetComponent<Text>(), shownJackpot, amountHu, 0.5f));
         }
         int _currentIndexCard = pars.GetInt("currentCard");
         Debug.Log("Index lá bài mới nhất: " + _currentIndexCard);
@@ -345,26 +345,26 @@ public class CaoThapController : MonoBehaviour
         {
             GameObject g = Instantiate(itemLichSu, transform, false);
             g.transform.SetParent(listLichSu, false);
-            int ia = _listCard[i] / 4;
-            int chatChat = _listCard[i] % 4;
+            int rank = _listCard[i] / 4;
+            int suit = _listCard[i] % 4;
             Sprite chatSpr = listChat[0];
-            string aaa = ia.ToString();
-            switch (ia)
+            string rankText = rank.ToString();
+            switch (rank)
             {
-                case 11: aaa = "J"; break;
-                case 12: aaa = "Q"; break;
-                case 13: aaa = "K"; break;
-                case 14: aaa = "A"; break;
-                default: aaa = ia.ToString(); break;
+                case 11: rankText = "J"; break;
+                case 12: rankText = "Q"; break;
+                case 13: rankText = "K"; break;
+                case 14: rankText = "A"; break;
+                default: rankText = rank.ToString(); break;
             }
-            switch (chatChat)
+            switch (suit)
             {
                 case 0: chatSpr = listChat[0]; break;
                 case 1: chatSpr = listChat[1]; break;
                 case 2: chatSpr = listChat[2]; break;
                 case 3: chatSpr = listChat[3]; break;
             }
-            g.GetComponent<ItemCaoThap>().SetItem(aaa, chatSpr);
+            g.GetComponent<ItemCaoThap>().SetItem(rankText, chatSpr);
             LoadLayoutGroup(listLichSu);
         }
     }
@@ -542,25 +542,25 @@ public class CaoThapController : MonoBehaviour
         isPointerDown = true;
         var pos_x = Input.mousePosition.x;
         var pos_y = Input.mousePosition.y;
-        z = go.transform.position.x - pos_x;
-        t = go.transform.position.y - pos_y;
+        dragOffsetX = go.transform.position.x - pos_x;
+        dragOffsetY = go.transform.position.y - pos_y;
 
 
 
     }
 
     /// <summary>
-    /// z and t hold the offset from the pointer to the panel at press time, so the panel does not
-    /// jump to the cursor while dragging.
+    /// dragOffsetX and dragOffsetY hold the offset from the pointer to the panel at press time, so
+    /// the panel does not jump to the cursor while dragging.
     /// </summary>
-    private float z, t;
+    private float dragOffsetX, dragOffsetY;
     public void Panel_OnDrag(GameObject go)
     {
         if (isPointerDown)
         {
             var pos_x = Input.mousePosition.x;
             var pos_y = Input.mousePosition.y;
-            go.transform.position = new Vector2(pos_x + z, pos_y + t);
+            go.transform.position = new Vector2(pos_x + dragOffsetX, pos_y + dragOffsetY);
         }
     }
 
@@ -570,14 +570,14 @@ public class CaoThapController : MonoBehaviour
     }
     void SetImageCard(int idCard)
     {
-        int number = (idCard / 4);
-        int number4 = (idCard % 4);
+        int rank = (idCard / 4);
+        int suit = (idCard % 4);
         string cardColorBe = string.Empty;
         string cardNameBe = string.Empty;
         string cardNumberBe = string.Empty;
         // Suits 0 and 1 use the black rank sprites ("den") and suits 2 and 3 use the red ones
         // ("do").
-        switch (number4 + 1)
+        switch (suit + 1)
         {
             case 1:
                 cardColorBe = "bich";
@@ -598,7 +598,7 @@ public class CaoThapController : MonoBehaviour
         }
         // Sprite names are assembled from rank and colour. For example, id 45 gives value sprite
         // "jden", face "quanjden" and suit "tepbe". Face cards also enlarge and shift the picture.
-        switch (number)
+        switch (rank)
         {
             case 11:
                 cardNumberBe = "j" + cardNumberBe;  // "jden","jdo"
@@ -625,7 +625,7 @@ public class CaoThapController : MonoBehaviour
                 hinhDaiDien.rectTransform.anchoredPosition = new Vector2(-40, 48f);
                 break;
             default:
-                cardNumberBe = number + cardNumberBe;
+                cardNumberBe = rank + cardNumberBe;
                 cardNameBe = cardColorBe + "to";
                 hinhDaiDien.rectTransform.localScale = new Vector3(1, 1, 1);
                 hinhDaiDien.rectTransform.anchoredPosition = new Vector2(-40, 48f);
@@ -670,8 +670,8 @@ public class CaoThapController : MonoBehaviour
             yield return new WaitForSeconds(0.05f);
             // Random.Range with ints excludes the upper bound, so ids run 9 to 54, which gives
             // ranks 2 to 13 (id / 4) and suits 0 to 3 (id % 4).
-            int ramdomCard = UnityEngine.Random.Range(9, 55);
-            SetImageCard(ramdomCard);
+            int randomCard = UnityEngine.Random.Range(9, 55);
+            SetImageCard(randomCard);
         }
         yield return new WaitForSeconds(0.05f);
         SetImageCard(_idcard);
@@ -710,15 +710,15 @@ public class CaoThapController : MonoBehaviour
         else
         {
             btnPlay.SetActive(false);
-            double ctx = 0;
-            double.TryParse(txtTienDat.text, out ctx);
+            double shownAmount = 0;
+            double.TryParse(txtTienDat.text, out shownAmount);
             // Each amount counts up from the value currently shown, read back from the label; text
             // that does not parse starts the count from 0.
-            StartCoroutine(CurrencyChange(txtTienDat, ctx, double.Parse(_earnValue), 0.5f));
-            double.TryParse(txtTienAnCao.text, out ctx);
-            StartCoroutine(CurrencyChange(txtTienAnCao, ctx, double.Parse(_highValue), 0.5f));
-            double.TryParse(txtTienAnThap.text, out ctx);
-            StartCoroutine(CurrencyChange(txtTienAnThap, ctx, double.Parse(_lowValue), 0.5f));
+            StartCoroutine(CurrencyChange(txtTienDat, shownAmount, double.Parse(_earnValue), 0.5f));
+            double.TryParse(txtTienAnCao.text, out shownAmount);
+            StartCoroutine(CurrencyChange(txtTienAnCao, shownAmount, double.Parse(_highValue), 0.5f));
+            double.TryParse(txtTienAnThap.text, out shownAmount);
+            StartCoroutine(CurrencyChange(txtTienAnThap, shownAmount, double.Parse(_lowValue), 0.5f));
             foreach (Transform transformLichSu in listLichSu)
             {
                 Destroy(transformLichSu.gameObject);
@@ -762,15 +762,15 @@ public class CaoThapController : MonoBehaviour
                 }
                 // Counts the aces among the opened cards; each ace lights one marker in aaa. This
                 // assumes aaa holds at least as many markers as there can be aces.
-                int j = 0;
+                int aceCount = 0;
                 for (int i = 0; i < _lsCards.Count; i++)
                 {
                     if (_lsCards[i] > 55)
                     {
-                        j++;
+                        aceCount++;
                     }
                 }
-                for (int i = 0; i < j; i++)
+                for (int i = 0; i < aceCount; i++)
                 {
                     aaa[i].SetActive(true);
                 }
