@@ -582,7 +582,7 @@ using Facebook.MiniJSON;
             DateTime dateTime = new DateTime(1970, 1, 1);
             return dateTime.AddMilliseconds(Convert.ToDouble(unixTimeStamp));
         }
-        float z, t;
+        float dragOffsetX, dragOffsetY;
         public void OnPointerDown()
         {
             isPointerDown = true;
@@ -590,8 +590,8 @@ using Facebook.MiniJSON;
             float y = Input.mousePosition.y;
             // The offset between the panel and the pointer is stored so that dragging keeps the
             // grab point under the cursor.
-            z = this.transform.position.x - x;
-            t = this.transform.position.y - y;
+            dragOffsetX = this.transform.position.x - x;
+            dragOffsetY = this.transform.position.y - y;
         }
         public void Panel_OnDrag()
         {
@@ -599,7 +599,7 @@ using Facebook.MiniJSON;
             {
                 float x = Input.mousePosition.x;
                 var y = Input.mousePosition.y;
-                this.transform.position = new Vector2(x + z, y + t);
+                this.transform.position = new Vector2(x + dragOffsetX, y + dragOffsetY);
             }
         }
         public void Panel_OnEndDrag()

@@ -181,14 +181,13 @@ public class MiniTaiXiuController : MonoBehaviour
     #region DRAG&DROP
 
     /// <summary>
-    /// Despite the comment, this holds the X offset between the dragged object and the pointer, set
-    /// in OnPointerDown.
+    /// Holds the X offset between the dragged object and the pointer, set in OnPointerDown.
     /// </summary>
-    private float z; // the z coordinate of the mouse respect to the camera
+    private float dragOffsetX;
     /// <summary>
     /// Holds the Y offset between the dragged object and the pointer.
     /// </summary>
-    private float t; // difference between the position of the mouse and the position of the gameObject
+    private float dragOffsetY;
 
     #endregion
 
@@ -1485,8 +1484,8 @@ public class MiniTaiXiuController : MonoBehaviour
         isPointerDown = true;
         float x = Input.mousePosition.x;
         float y = Input.mousePosition.y;
-        z = go.transform.position.x - x; // store offset
-        t = go.transform.position.y - y; // store offset
+        dragOffsetX = go.transform.position.x - x; // store offset
+        dragOffsetY = go.transform.position.y - y; // store offset
     }
 
     public void Panel_OnDrag(GameObject go)
@@ -1495,7 +1494,7 @@ public class MiniTaiXiuController : MonoBehaviour
         {
             float x = Input.mousePosition.x;
             float y = Input.mousePosition.y;
-            go.transform.position = new Vector2(x + z, y + t);
+            go.transform.position = new Vector2(x + dragOffsetX, y + dragOffsetY);
         }
     }
 

@@ -19,8 +19,8 @@ public class PokerPriceButton : MonoBehaviour
     public static PokerPriceButton Instance;
     private MiniPokerCardManager poker;
     public bool checkIsSpining = false;
-    private float z;
-    private float t;
+    private float dragOffsetX;
+    private float dragOffsetY;
     private bool isPointerDown = false;
     // Start is called before the first frame update
     void Start()
@@ -84,8 +84,8 @@ public class PokerPriceButton : MonoBehaviour
 
         // The offset between panel and pointer is kept so dragging does not snap the panel's
         // centre to the cursor.
-        z = this.transform.position.x - mouse_x;
-        t = this.transform.position.y - mouse_y;
+        dragOffsetX = this.transform.position.x - mouse_x;
+        dragOffsetY = this.transform.position.y - mouse_y;
     }
 
     public void Panel_OnDrag()
@@ -94,7 +94,7 @@ public class PokerPriceButton : MonoBehaviour
         {
             float mouse_x = Input.mousePosition.x;
             float mouse_y = Input.mousePosition.y;
-            this.transform.position = new Vector2(mouse_x + z, mouse_y + t);
+            this.transform.position = new Vector2(mouse_x + dragOffsetX, mouse_y + dragOffsetY);
         }
     }
 
