@@ -379,25 +379,25 @@ using Facebook.MiniJSON;
             // 45 gives suit 45 % 4 = 1 ("tep") and rank 45 / 4 = 11, which is case 12 ("q").
             int suitId = cardValue % 4;
             int valueId = cardValue / 4;
-            string suitStr = string.Empty, valueStr = string.Empty, colorStr = string.Empty;
+            string suitStr = string.Empty, pictureStr = string.Empty, rankStr = string.Empty;
 
             switch (suitId + 1)
             {
                 case 1:
                     suitStr = "bich";
-                    colorStr = "den";
+                    rankStr = "den";
                     break;
                 case 2:
                     suitStr = "tep";
-                    colorStr = "den";
+                    rankStr = "den";
                     break;
                 case 3:
                     suitStr = "co";
-                    colorStr = "do";
+                    rankStr = "do";
                     break;
                 case 4:
                     suitStr = "ro";
-                    colorStr = "do";
+                    rankStr = "do";
                     break;
 
             }
@@ -408,34 +408,34 @@ using Facebook.MiniJSON;
                 default:
                     if ((valueId + 1) == 1)
                     {
-                        colorStr = "at" + colorStr;
-                        valueStr = suitStr + "to";
+                        rankStr = "at" + rankStr;
+                        pictureStr = suitStr + "to";
                         cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1f, 1f, 1f);
                     }
                     else
                     {
-                        colorStr = (valueId + 1) + colorStr;
-                        valueStr = suitStr + "to";
+                        rankStr = (valueId + 1) + rankStr;
+                        pictureStr = suitStr + "to";
                         cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1f, 1f, 1f);
                     }
                     break;
                 case 11:
-                    colorStr = "j" + colorStr;
-                    valueStr = "quan" + colorStr;
+                    rankStr = "j" + rankStr;
+                    pictureStr = "quan" + rankStr;
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                     break;
                 case 12:
-                    colorStr = "q" + colorStr;
-                    valueStr = "quan" + colorStr;
+                    rankStr = "q" + rankStr;
+                    pictureStr = "quan" + rankStr;
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                     break;
                 case 13:
-                    colorStr = "k" + colorStr;
-                    valueStr = "quan" + colorStr;
+                    rankStr = "k" + rankStr;
+                    pictureStr = "quan" + rankStr;
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                     break;
@@ -445,10 +445,10 @@ using Facebook.MiniJSON;
             // The names built here must exactly match the sprite names under
             // Resources/Sprites/quanbai. A name with no match leaves the old sprite in place.
             suitStr = suitStr + "be";
-            Debug.Log(colorStr);
+            Debug.Log(rankStr);
             for (int i = 0; i < PokerCard.Length; i++)
             {
-                if (PokerCard[i].name == colorStr)
+                if (PokerCard[i].name == rankStr)
                 {
                     cardNumber[index].GiaTri.sprite = PokerCard[i];
                 }
@@ -456,7 +456,7 @@ using Facebook.MiniJSON;
                 {
                     cardNumber[index].Chat.sprite = PokerCard[i];
                 }
-                else if (PokerCard[i].name == valueStr)
+                else if (PokerCard[i].name == pictureStr)
                 {
                     cardNumber[index].HinhDaiDien.sprite = PokerCard[i];
                 }

@@ -301,58 +301,58 @@ public class MiniPokerCardManager : MonoBehaviour
         // index 11, shown as case 12.
         var _chat = cardValue % 4;
         var _quanBai = cardValue / 4;
-        string _giaTri = string.Empty;
-        string _cham = string.Empty;
-        string _tenHinhAnh = string.Empty;
+        string suitName = string.Empty;
+        string pictureName = string.Empty;
+        string rankName = string.Empty;
 
         // Suits 1 and 2 share one colour prefix, suits 3 and 4 share another; the rank sprite name
         // ends with that colour.
         switch (_chat + 1)
         {
             case 1:
-                _giaTri = "bich";
-                _tenHinhAnh = "den";
+                suitName = "bich";
+                rankName = "den";
                 break;
             case 2:
-                _giaTri = "tep";
-                _tenHinhAnh = "den";
+                suitName = "tep";
+                rankName = "den";
                 break;
             case 3:
-                _giaTri = "co";
-                _tenHinhAnh = "do";
+                suitName = "co";
+                rankName = "do";
                 break;
             case 4:
-                _giaTri = "ro";
-                _tenHinhAnh = "do";
+                suitName = "ro";
+                rankName = "do";
                 break;
         }
 
         switch (_quanBai + 1)
         {
             case 1:
-                _tenHinhAnh = "at" + _tenHinhAnh;
-                _cham = _giaTri + "to";
+                rankName = "at" + rankName;
+                pictureName = suitName + "to";
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1f, 1f, 1f);
                 break;
             // Face cards enlarge the picture to 1.2 and move it by (-3, +5); the check at the top
             // reverses this move on the next draw.
             case 11:
-                _tenHinhAnh = "j" + _tenHinhAnh;
-                _cham = "quan" + _tenHinhAnh;
+                rankName = "j" + rankName;
+                pictureName = "quan" + rankName;
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                 break;
             case 12:
-                _tenHinhAnh = "q" + _tenHinhAnh;
-                _cham = "quan" + _tenHinhAnh;
+                rankName = "q" + rankName;
+                pictureName = "quan" + rankName;
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                 break;
             case 13:
-                _tenHinhAnh = "k" + _tenHinhAnh;
-                _cham = "quan" + _tenHinhAnh;
+                rankName = "k" + rankName;
+                pictureName = "quan" + rankName;
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                 break;
@@ -360,27 +360,27 @@ public class MiniPokerCardManager : MonoBehaviour
 
                 // Number cards build the sprite name from the rank, for example rank index 6 gives
                 // "7" plus the colour part.
-                _tenHinhAnh = (_quanBai + 1) + _tenHinhAnh;
-                _cham = _giaTri + "to";
+                rankName = (_quanBai + 1) + rankName;
+                pictureName = suitName + "to";
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1f, 1f, 1f);
                 break;
         }
 
-        _giaTri = _giaTri + "be";
-        Debug.Log(_tenHinhAnh);
+        suitName = suitName + "be";
+        Debug.Log(rankName);
         // Every sprite is scanned and the last match for each name wins, so sprite names must be
         // unique in the loaded folder.
         for (int i = 0; i < PokerCard.Length; i++)
         {
-            if (PokerCard[i].name == _tenHinhAnh)
+            if (PokerCard[i].name == rankName)
             {
                 cardNumber[index].GiaTri.sprite = PokerCard[i];
             }
-            else if (PokerCard[i].name == _giaTri)
+            else if (PokerCard[i].name == suitName)
             {
                 cardNumber[index].Chat.sprite = PokerCard[i];
             }
-            else if (PokerCard[i].name == _cham)
+            else if (PokerCard[i].name == pictureName)
             {
                 cardNumber[index].HinhDaiDien.sprite = PokerCard[i];
             }
