@@ -48,7 +48,7 @@ using Facebook.MiniJSON;
         bool isShowCashAnim;
         bool choKetQua;
         Vector3 coinReceivedPos;
-        IEnumerator ie;
+        IEnumerator autoSpinRoutine;
         public GameObject LichSuBacayPopup;
         public GameObject spinIcon;
         public GameObject[] TyLePoker;
@@ -59,7 +59,7 @@ using Facebook.MiniJSON;
         {
             ShowPopup();
             HuTxt.text = "0";
-            ie = AutoSpin();
+            autoSpinRoutine = AutoSpin();
             PokerCard = Resources.LoadAll<Sprite>("Sprites/quanbai");
             coinReceivedPos = coinReceived.transform.localPosition;
         }
@@ -209,10 +209,10 @@ using Facebook.MiniJSON;
                 }
             }
 
-            double vaoQuy = pars.GetDouble("jackpotBanker");
+            double jackpot = pars.GetDouble("jackpotBanker");
             // The jackpot animates from the value currently displayed, so HuTxt must always hold a
             // plain number that double.Parse accepts. Start sets it to "0" for this reason.
-            StartCoroutine(Commons.CurrencyChange(HuTxt, double.Parse(HuTxt.text), vaoQuy, 0.3f));
+            StartCoroutine(Commons.CurrencyChange(HuTxt, double.Parse(HuTxt.text), jackpot, 0.3f));
         }
         public void Quay_OnClick()
         {
@@ -250,12 +250,11 @@ using Facebook.MiniJSON;
                         ModalDialogInstance.Init().Show(message);
                         return;
                     }
-                    double vaoquay = pars.GetDouble("jackpotBanker");
-                    StartCoroutine(Commons.CurrencyChange(HuTxt, double.Parse(HuTxt.text), vaoquay, 0.3f));
+                    double jackpot = pars.GetDouble("jackpotBanker");
+                    StartCoroutine(Commons.CurrencyChange(HuTxt, double.Parse(HuTxt.text), jackpot, 0.3f));
                 // The server must send at least three card values. Each value is an index from 0
                 // to 51 that SetImageToCard splits into suit and rank.
-                int[] Cards = pars.GetIntArray("Mini3CayCards");
-                List<int> lsCard = Cards.ToList();
+                List<int> lsCard = pars.GetIntArray("Mini3CayCards").ToList();
                 SetImageToCard(lsCard[0], 0);
                 SetImageToCard(lsCard[1], 1);
                 SetImageToCard(lsCard[2], 2);
@@ -282,20 +281,20 @@ using Facebook.MiniJSON;
         /// The bet level must be positive. The same IEnumerator instance is started and stopped, so
         /// stopping it pauses that run rather than cancelling a copy.
         /// </summary>
-        public void AutoBtn(GameObject here)
+        public void AutoBtn(GameObject autoSpinMark)
         {
             if (Mini3CayPriceButton.Instance.MucDatCuoc > 0)
             {
                 checkAutoSpin = !checkAutoSpin;
                 if (checkAutoSpin)
                 {
-                    here.SetActive(true);
-                    StartCoroutine(ie);
+                    autoSpinMark.SetActive(true);
+                    StartCoroutine(autoSpinRoutine);
                 }
                 else
                 {
-                    here.SetActive(false);
-                    StopCoroutine(ie);
+                    autoSpinMark.SetActive(false);
+                    StopCoroutine(autoSpinRoutine);
                 }
             }
         }
@@ -310,7 +309,7 @@ using Facebook.MiniJSON;
                     null, null, null, null);
                     // A coroutine that has finished cannot be restarted, so a fresh instance is
                     // stored for the next time auto-spin is turned on.
-                    ie = AutoSpin();
+                    autoSpinRoutine = AutoSpin();
                     checkAutoSpin = false;
                     CheckAuToSpinImage.SetActive(false);
                     break;
@@ -540,10 +539,10 @@ using Facebook.MiniJSON;
                     Debug.Log(www.downloadHandler.text);
                     ResetState();
                     IDictionary data = (IDictionary)Json.Deserialize(www.downloadHandler.text);
-                    IList send_array = (IList)data["data"];
-                    for (int i = 0; i < send_array.Count; i++)
+                    IList rows = (IList)data["data"];
+                    for (int i = 0; i < rows.Count; i++)
                     {
-                        IDictionary chitiet = (IDictionary)send_array[i];
+                        IDictionary chitiet = (IDictionary)rows[i];
 
                         string username = chitiet["username"].ToString();
                         double bet = double.Parse(chitiet["betAmt"].ToString());

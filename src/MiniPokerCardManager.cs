@@ -70,7 +70,7 @@ public class MiniPokerCardManager : MonoBehaviour
         }
 
         HuTxt.text = "0";
-        ie = AutoSpin();
+        autoSpinRoutine = AutoSpin();
         ShowPopup();
 
         PokerCard = Resources.LoadAll<Sprite>("Sprites/quanbai");
@@ -187,27 +187,27 @@ public class MiniPokerCardManager : MonoBehaviour
         isShowCashAnim = false;
     }
 
-    public void AutoBtn(GameObject here)
+    public void AutoBtn(GameObject autoSpinMark)
     {
         if (PokerPriceButton.Instance.MucDatCuoc > 0)
         {
             checkAutoSpin = !checkAutoSpin;
             if (checkAutoSpin)
             {
-                here.SetActive(true);
+                autoSpinMark.SetActive(true);
                 // The same enumerator instance is started and stopped, so StopCoroutine halts
                 // exactly the running auto loop.
-                StartCoroutine(ie);
+                StartCoroutine(autoSpinRoutine);
             }
             else
             {
-                here.SetActive(false);
-                StopCoroutine(ie);
+                autoSpinMark.SetActive(false);
+                StopCoroutine(autoSpinRoutine);
             }
         }
     }
 
-    IEnumerator ie;
+    IEnumerator autoSpinRoutine;
 
     public IEnumerator AutoSpin()
     {
@@ -219,7 +219,7 @@ public class MiniPokerCardManager : MonoBehaviour
                     "Số tiền còn lại của bạn không đủ!" + "\nVui lòng nạp thêm tiền để tiếp tục chơi!", null, null, null, null);
                 // A spent enumerator cannot be restarted, so a fresh one is stored for the next
                 // time auto is switched on.
-                ie = AutoSpin();
+                autoSpinRoutine = AutoSpin();
                 checkAutoSpin = false;
                 checkAuto.SetActive(false);
                 yield break;
@@ -562,18 +562,18 @@ public class MiniPokerCardManager : MonoBehaviour
             ModalDialogInstance.Init().Show(msg);
             return;
         }
-        List<int> arrBaiNhaCNew = pars.GetIntArray("MiniPokerCards").ToList<int>();
-        string tCards = string.Empty;
-        for (int i = 0; i < arrBaiNhaCNew.Count; i++)
+        List<int> cards = pars.GetIntArray("MiniPokerCards").ToList<int>();
+        string cardStr = string.Empty;
+        for (int i = 0; i < cards.Count; i++)
         {
             // Ids of 52 and above are folded back into 0 to 51 so they map onto the same deck
             // layout.
-            if (arrBaiNhaCNew[i] >= 52)
+            if (cards[i] >= 52)
             {
-                arrBaiNhaCNew[i] -= 52;
+                cards[i] -= 52;
             }
-            tCards += arrBaiNhaCNew[i] + ",";
-            SetImageToCard(arrBaiNhaCNew[i], i);
+            cardStr += cards[i] + ",";
+            SetImageToCard(cards[i], i);
         }
         // Restarting every slot animation hands control back to FixedUpdate, which ends the spin
         // when the last slot reaches 0.
@@ -590,7 +590,7 @@ public class MiniPokerCardManager : MonoBehaviour
         // Stored here and shown later by FixedUpdate when the last card animation reaches 1.
         cashReceiv = cash;//an bao nhieu tien
 
-        Debug.Log(msg + "\n" + tCards + "\nmức cược " + muccuoc + "\nKết quả: " + msg + "\nĐược " + cash + " xu\nSố tiền hiện có " + userCash);
+        Debug.Log(msg + "\n" + cardStr + "\nmức cược " + muccuoc + "\nKết quả: " + msg + "\nĐược " + cash + " xu\nSố tiền hiện có " + userCash);
     }
 
     private string getCardName(int cardId)
@@ -647,15 +647,15 @@ public class MiniPokerCardManager : MonoBehaviour
 
                     for (int i = 0; i < data.Count; i++)
                     {
-                        IDictionary job_Json = (IDictionary)data[i];
+                        IDictionary entry = (IDictionary)data[i];
 
-                        string username = job_Json["username"].ToString();
-                        double betAmt = double.Parse(job_Json["betAmt"].ToString());
-                        double wonAmt = double.Parse(job_Json["wonAmt"].ToString());
-                        string desc = job_Json["desc"].ToString();
-                        double time = double.Parse(job_Json["time"].ToString());
+                        string username = entry["username"].ToString();
+                        double betAmt = double.Parse(entry["betAmt"].ToString());
+                        double wonAmt = double.Parse(entry["wonAmt"].ToString());
+                        string desc = entry["desc"].ToString();
+                        double time = double.Parse(entry["time"].ToString());
 
-                        var newgobang = Instantiate(XepHangUser);     // tao ra 1 obj tu prefab
+                        var row = Instantiate(XepHangUser);     // tao ra 1 obj tu prefab
                         DateTime theTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
                         // The time field is milliseconds since the Unix epoch in UTC, converted to
                         // local time for display.
@@ -663,13 +663,13 @@ public class MiniPokerCardManager : MonoBehaviour
                         
                         // Text children are written by order, so the row prefab must list date,
                         // user, stake, win and description in that order.
-                        newgobang.GetComponentsInChildren<Text>()[0].text = theTime.ToString("dd-MM-yyyy" + "\n HH:mm:ss");
-                        newgobang.GetComponentsInChildren<Text>()[1].text = username;
-                        newgobang.GetComponentsInChildren<Text>()[2].text = Syrevia.Commons.GetFriendlyNumber(betAmt) + " Xu";
-                        newgobang.GetComponentsInChildren<Text>()[3].text = Syrevia.Commons.GetFriendlyNumber(wonAmt) + " Xu";
-                        newgobang.GetComponentsInChildren<Text>()[4].text = desc;
-                        newgobang.transform.SetParent(XepHangPanel.transform, false);
-                        lsXepHang.Add(newgobang);
+                        row.GetComponentsInChildren<Text>()[0].text = theTime.ToString("dd-MM-yyyy" + "\n HH:mm:ss");
+                        row.GetComponentsInChildren<Text>()[1].text = username;
+                        row.GetComponentsInChildren<Text>()[2].text = Syrevia.Commons.GetFriendlyNumber(betAmt) + " Xu";
+                        row.GetComponentsInChildren<Text>()[3].text = Syrevia.Commons.GetFriendlyNumber(wonAmt) + " Xu";
+                        row.GetComponentsInChildren<Text>()[4].text = desc;
+                        row.transform.SetParent(XepHangPanel.transform, false);
+                        lsXepHang.Add(row);
                     }
                 }
                 else
