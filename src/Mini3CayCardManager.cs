@@ -422,13 +422,11 @@ using Facebook.MiniJSON;
                     rankStr = "j" + rankStr;
                     pictureStr = "quan" + rankStr;
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-                    cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                     break;
                 case 12:
                     rankStr = "q" + rankStr;
                     pictureStr = "quan" + rankStr;
-                    cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3, cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                     break;
