@@ -254,11 +254,11 @@ public class MiniTaiXiuController : MonoBehaviour
             int temp = i;
             ListBtnCuoc[i].onClick.AddListener(() => DatCuoc_OnClick(temp));
         }
-        RectTransform china = (RectTransform)transform;
-        leftBorder = china.rect.width / 2;
-        rightBorder = Screen.width - china.rect.width / 2;
-        topBorder = Screen.height - china.rect.height / 2;
-        botBorder = china.rect.height / 2;
+        RectTransform panelRect = (RectTransform)transform;
+        leftBorder = panelRect.rect.width / 2;
+        rightBorder = Screen.width - panelRect.rect.width / 2;
+        topBorder = Screen.height - panelRect.rect.height / 2;
+        botBorder = panelRect.rect.height / 2;
     }
 
     /// <summary>
@@ -364,10 +364,10 @@ public class MiniTaiXiuController : MonoBehaviour
                 LoadState(pars);
                 break;
             case "MINI_TAI_XIU_START":
-                GameStart((SFSObject)pars);
+                GameStart(pars);
                 break;
             case "MINI_TAI_XIU_DAT_CUOC":
-                KqDatCuoc((SFSObject)pars);
+                KqDatCuoc(pars);
                 break;
             case "MINI_TAI_XIU_CAN_CUA":
                 CanCua(pars);
@@ -464,17 +464,17 @@ public class MiniTaiXiuController : MonoBehaviour
         if (checkOn == true)
         {
             ResetInfo();
-            double PheTG;
+            double phe;
             if (!pars.ContainsKey("PHE"))
             {
                 // The fee defaults to 0.02 when the server omits "PHE", which is displayed as 2%.
-                PheTG = 0.02;
+                phe = 0.02;
             }
             else
             {
-                PheTG = pars.GetDouble("PHE");
+                phe = pars.GetDouble("PHE");
             }            
-            pheTxt.text = string.Format("- Hệ thống sẽ tính phí {0}% dựa trên số sao thắng.\n--------------------------------------------------------------------------------- ", PheTG * 100);
+            pheTxt.text = string.Format("- Hệ thống sẽ tính phí {0}% dựa trên số sao thắng.\n--------------------------------------------------------------------------------- ", phe * 100);
             if (gameState == GAME_STATE.PLAYING)
             {
                 timeCountDown = pars.GetFloat("timeRemain");
@@ -488,8 +488,8 @@ public class MiniTaiXiuController : MonoBehaviour
             timeCountDown = pars.GetFloat("timeRemain");
             if (pars.ContainsKey("MiniTaiXiuHistory"))
             {
-                string dsMucCuoc = pars.GetUtfString("MiniTaiXiuHistory");
-                StartCoroutine(LoadListLichSu(0, dsMucCuoc));
+                string history = pars.GetUtfString("MiniTaiXiuHistory");
+                StartCoroutine(LoadListLichSu(0, history));
             }
 
             // reset luc moi vao phong
@@ -505,11 +505,11 @@ public class MiniTaiXiuController : MonoBehaviour
         if (pars.ContainsKey("dsMucCuoc"))
         {
             ListMucCuoc = new List<double>();
-            List<int> m = pars.GetIntArray("dsMucCuoc").ToList();
+            List<int> stakes = pars.GetIntArray("dsMucCuoc").ToList();
             for (int j = 0; j < ListBtnCuoc.Length; j++)
             {
-                ListMucCuoc.Add((double)m[j]);
-                ListBtnCuoc[j].GetComponentInChildren<Text>(true).text = Commons.GetFriendlyShortNumber(m[j]);
+                ListMucCuoc.Add((double)stakes[j]);
+                ListBtnCuoc[j].GetComponentInChildren<Text>(true).text = Commons.GetFriendlyShortNumber(stakes[j]);
             }
         }
         int taiTotalUser = pars.GetInt("taiTotalUser");
@@ -873,23 +873,23 @@ public class MiniTaiXiuController : MonoBehaviour
 
             if (checkCuocIndex == 1)
             {
-                double TEMP_VALUE = 0;
+                double shownStake = 0;
                 if (SoTienUserBetTaiTxt.text != string.Empty)
                 {
-                    TEMP_VALUE = double.Parse(SoTienUserBetTaiTxt.text);
+                    shownStake = double.Parse(SoTienUserBetTaiTxt.text);
                 }
-                StartCoroutine(Commons.CurrencyChange(SoTienUserBetTaiTxt, TEMP_VALUE, soTienUserDatCuaTemp, 0.2f, true));
+                StartCoroutine(Commons.CurrencyChange(SoTienUserBetTaiTxt, shownStake, soTienUserDatCuaTemp, 0.2f, true));
                 Debug.Log(mucCuoc);
             }
             else
             {
-                double TEMP_VALUE = 0;
+                double shownStake = 0;
                 if (SoTienUserBetXiuTxt.text != string.Empty)
                 {
-                    TEMP_VALUE = double.Parse(SoTienUserBetXiuTxt.text);
+                    shownStake = double.Parse(SoTienUserBetXiuTxt.text);
                 }
 
-                StartCoroutine(Commons.CurrencyChange(SoTienUserBetXiuTxt, TEMP_VALUE, soTienUserDatCuaTemp, 0.2f, true));
+                StartCoroutine(Commons.CurrencyChange(SoTienUserBetXiuTxt, shownStake, soTienUserDatCuaTemp, 0.2f, true));
             }
 
         }
@@ -903,8 +903,8 @@ public class MiniTaiXiuController : MonoBehaviour
     {
         Debug.Log("Ket Qua Dat Cuoc");
 
-        DAT_CUA DatTai = (DAT_CUA)pars.GetInt("kieuCuoc");
-        checkCuocIndex = (int)DatTai;
+        DAT_CUA kieuCuoc = (DAT_CUA)pars.GetInt("kieuCuoc");
+        checkCuocIndex = (int)kieuCuoc;
 
         if (pars.ContainsKey("mucCuoc"))
         {
@@ -914,7 +914,7 @@ public class MiniTaiXiuController : MonoBehaviour
         {
             totalBet = pars.GetDouble("totalBet");
 
-            if (DatTai == DAT_CUA.TAI)
+            if (kieuCuoc == DAT_CUA.TAI)
             {
                 SoTienUserBetTaiTxt.text = string.Empty;
                 // The total text must hold a plain number for double.Parse. ResetInfo sets it to
@@ -1005,14 +1005,14 @@ public class MiniTaiXiuController : MonoBehaviour
         Debug.Log("tra Tien Can Cua");
         double totalBet = pars.GetDouble("totalBet");
         Debug.Log(totalBet);
-        DAT_CUA KIEU_CUOC = (DAT_CUA)pars.GetInt("kieuCuoc");
-        Debug.Log(KIEU_CUOC);
+        DAT_CUA kieuCuoc = (DAT_CUA)pars.GetInt("kieuCuoc");
+        Debug.Log(kieuCuoc);
         if(totalBet == 0)
         {
             SoTienUserBetTaiTxt.text = string.Empty;
             SoTienUserBetXiuTxt.text = string.Empty;
         }
-        else if (KIEU_CUOC == DAT_CUA.TAI)
+        else if (kieuCuoc == DAT_CUA.TAI)
         {
             SoTienUserBetTaiTxt.text = Commons.GetFriendlyNumber(totalBet);
         }
@@ -1059,9 +1059,9 @@ public class MiniTaiXiuController : MonoBehaviour
             return;
         }
 
-        DAT_CUA KIEU_CUOC = (DAT_CUA)pars.GetInt("kieuCuoc");
+        DAT_CUA kieuCuoc = (DAT_CUA)pars.GetInt("kieuCuoc");
 
-        Debug.Log(KIEU_CUOC);
+        Debug.Log(kieuCuoc);
         List<int> listDice = pars.GetIntArray("MiniTaiXiuDices").ToList();
         int diem = 0;
         string s = string.Empty;
@@ -1074,12 +1074,12 @@ public class MiniTaiXiuController : MonoBehaviour
 
         if (pars.ContainsKey("MiniTaiXiuHistory"))
         {
-            string mucCuoc = pars.GetUtfString("MiniTaiXiuHistory");
+            string history = pars.GetUtfString("MiniTaiXiuHistory");
             if (this.gameObject.activeSelf == true)
             {
                 // With the bowl ("nặn") on, the history refresh and result reveal wait 18 s
                 // instead of 3, leaving time for the bowl.
-                StartCoroutine(LoadListLichSu(checkNanTaiXIu? 18f: 3, mucCuoc));
+                StartCoroutine(LoadListLichSu(checkNanTaiXIu? 18f: 3, history));
             }
            
         }
@@ -1184,7 +1184,7 @@ public class MiniTaiXiuController : MonoBehaviour
         
         yield return new WaitForSeconds(timeSecond);
         int start = 0;
-        int dem1 = 0;
+        int slot = 0;
         BatNanTaiXiu.SetActive(false);
 
         // A zero delay is used on first load, where only the history is drawn and the result panel
@@ -1205,18 +1205,18 @@ public class MiniTaiXiuController : MonoBehaviour
             }
             for (int i = start; i < lsHistory.Count; i++)
             {
-                ListHistory[dem1].gameObject.SetActive(true);
+                ListHistory[slot].gameObject.SetActive(true);
                 if (lsHistory[i] > 10)
                 {
-                    ListHistory[dem1].sprite = taiImage;
-                    ListHistory[dem1].color = new Color(1f, 1f, 1f, 1f);
+                    ListHistory[slot].sprite = taiImage;
+                    ListHistory[slot].color = new Color(1f, 1f, 1f, 1f);
                 }
                 else
                 {
-                    ListHistory[dem1].color = new Color(1f, 1f, 1f, 1f);
-                    ListHistory[dem1].sprite = xiuImage;
+                    ListHistory[slot].color = new Color(1f, 1f, 1f, 1f);
+                    ListHistory[slot].sprite = xiuImage;
                 }
-                dem1++;
+                slot++;
             }
         }
     }
@@ -1276,11 +1276,11 @@ public class MiniTaiXiuController : MonoBehaviour
 
         if (cashReceiv > 0)
         {
-            coinReceived.text = Commons.GetFriendlyNumber((double)cashReceiv);
+            coinReceived.text = Commons.GetFriendlyNumber(cashReceiv);
         }
         else
         {
-            coinReceived.text = Commons.GetFriendlyNumber((double)cashReceiv);
+            coinReceived.text = Commons.GetFriendlyNumber(cashReceiv);
         }
         
         coinReceived.gameObject.SetActive(true);
