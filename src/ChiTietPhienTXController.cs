@@ -106,10 +106,10 @@ public class ChiTietPhienTXController : MonoBehaviour
                         // Deserialize.
                         var _XiuUsers = (IList)Json.Deserialize(data["xiuBettors"].ToString());
                         // When a side has no bettors its total labels show 0.
-                        if (((ICollection)_XiuUsers).Count > 0)
+                        if (_XiuUsers.Count > 0)
                         {
                             double totalXiu = 0, returnedAmtXiu = 0;
-                            for (int i = 0; i < ((ICollection)_XiuUsers).Count; i++)
+                            for (int i = 0; i < _XiuUsers.Count; i++)
                             {
                                 var item = (IDictionary)_XiuUsers[i];
                                 var _userName = item["userName"].ToString();
@@ -133,10 +133,10 @@ public class ChiTietPhienTXController : MonoBehaviour
                             txtTongHoanXiu.text = "0";
                         }
                         var _TaiUsers = (IList)Json.Deserialize(data["taiBettors"].ToString());
-                        if (((ICollection)_TaiUsers).Count > 0)
+                        if (_TaiUsers.Count > 0)
                         {
                             double totalTai = 0, returnedAmtTai = 0;
-                            for (int i = 0; i < ((ICollection)_TaiUsers).Count; i++)
+                            for (int i = 0; i < _TaiUsers.Count; i++)
                             {
                                 var item = (IDictionary)_TaiUsers[i];
                                 var _userName = item["userName"].ToString();
@@ -209,9 +209,8 @@ public class ChiTietPhienTXController : MonoBehaviour
     private string ConvertToDateTime(double ts)
     {
         System.DateTime dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
-        dtDateTime = dtDateTime.AddMilliseconds((double)ts).ToLocalTime();
-        string s = dtDateTime.ToString("dd/MM/yyyy");
-        return s;
+        dtDateTime = dtDateTime.AddMilliseconds(ts).ToLocalTime();
+        return dtDateTime.ToString("dd/MM/yyyy");
     }
 
     public void Close_Popup()
