@@ -109,8 +109,8 @@ public class MiniBaCayManager : MonoBehaviour {
 
 		// Only the jackpot is shown to the player; the stake list and selected stake go to the
 		// log.
-		Double jackport = pars.GetDouble("jackpotBanker");
-		TELRINIA.UI.Prefaps.ModalDialogInstance.Init().Show("Số tiền trong hũ: " + jackport + " SAO");
+		Double jackpot = pars.GetDouble("jackpotBanker");
+		TELRINIA.UI.Prefaps.ModalDialogInstance.Init().Show("Số tiền trong hũ: " + jackpot + " SAO");
 	}
 
 	public void Quay_OnClick() {
