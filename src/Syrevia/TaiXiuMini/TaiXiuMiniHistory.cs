@@ -79,10 +79,10 @@ namespace Syrevia.TaiXiuMini
             // Each of the first three characters is read as one die. For example "346" gives 3, 4
             // and 6.
             ketQua = new List<int>() { (int)char.GetNumericValue(_ketQua[0]), (int)char.GetNumericValue(_ketQua[1]), (int)char.GetNumericValue(_ketQua[2]) };
-            int chan = ketQua[0] + ketQua[1] + ketQua[2];
+            int sum = ketQua[0] + ketQua[1] + ketQua[2];
             // A sum of 10 or less picks one coin sprite and a sum of 11 or more the other. For
             // example 3+4+6=13 takes the second branch.
-            if (chan <= 10)
+            if (sum <= 10)
             {
                 GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/XocDia/DongXuNgua");
             }
