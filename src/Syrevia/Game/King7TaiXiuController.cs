@@ -359,16 +359,16 @@ namespace Syrevia.Game
             // Bet amounts are a comma-separated list, for example "1000,5000,10000". Each part
             // must parse as an int; a space after a comma, as in "1000, 5000", still parses, but
             // an empty part from a trailing comma fails.
-            string[] s = inputCashList.text.Split(',');
+            string[] cashParts = inputCashList.text.Split(',');
             if (string.IsNullOrEmpty(inputCashList.text))
             {
                 modalPanel.Show("Tiền cược không được trống");
                 return;
             }
-            int sv;
-            foreach (var item in s)
+            int parsed;
+            foreach (var item in cashParts)
             {
-                if (!int.TryParse(item, out sv))
+                if (!int.TryParse(item, out parsed))
                 {
                     modalPanel.Show("Tiền cược không đúng định dạng");
                     return;
@@ -380,7 +380,7 @@ namespace Syrevia.Game
                 return;
             }
 
-            if (!int.TryParse(inputBetTime.text, out sv))
+            if (!int.TryParse(inputBetTime.text, out parsed))
             {
                 modalPanel.Show("Thời gian cược không đúng định dạng");
                 return;
@@ -392,7 +392,7 @@ namespace Syrevia.Game
                 return;
             }
 
-            if (!int.TryParse(inputResultTime.text, out sv))
+            if (!int.TryParse(inputResultTime.text, out parsed))
             {
                 modalPanel.Show("Thời gian hiện kết quả không đúng định dạng");
                 return;
