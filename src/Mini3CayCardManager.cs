@@ -272,7 +272,7 @@ using Facebook.MiniJSON;
                 {
                     cashReceiv = 0;
                 }
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < SlotBai; i++)
                 {
                     CardAniQuay[i].time = CardAniQuay[i].timeToLoop;
                 }

@@ -566,9 +566,9 @@ public class MiniPokerCardManager : MonoBehaviour
         {
             // Ids of 52 and above are folded back into 0 to 51 so they map onto the same deck
             // layout.
-            if (cards[i] >= 52)
+            if (cards[i] >= soLuongBai)
             {
-                cards[i] -= 52;
+                cards[i] -= soLuongBai;
             }
             cardStr += cards[i] + ",";
             SetImageToCard(cards[i], i);
