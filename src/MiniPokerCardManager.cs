@@ -594,31 +594,31 @@ public class MiniPokerCardManager : MonoBehaviour
     private string getCardName(int cardId)
     {
         // Same id layout as SetImageToCard: rank = 1 + id / 4, suit = id % 4; rank 1 reads as ace.
-        int hinh = 1 + cardId / 4;
-        int hinhDay = cardId % 4;
-        string hinhDayTxt = string.Empty;
-        switch (hinhDay)
+        int rank = 1 + cardId / 4;
+        int suit = cardId % 4;
+        string suitName = string.Empty;
+        switch (suit)
         {
             case 0:
-                hinhDayTxt = "Bích";
+                suitName = "Bích";
                 break;
             case 1:
-                hinhDayTxt = "Chuồn";
+                suitName = "Chuồn";
                 break;
             case 2:
-                hinhDayTxt = "Cơ";
+                suitName = "Cơ";
                 break;
             case 3:
-                hinhDayTxt = "Rô";
+                suitName = "Rô";
                 break;
         }
 
-        if (hinh == 1)
+        if (rank == 1)
         {
-            return string.Format("Át {0}", hinhDayTxt);
+            return string.Format("Át {0}", suitName);
         }
 
-        return string.Format("{0} {1}", hinh, hinhDayTxt);
+        return string.Format("{0} {1}", rank, suitName);
     }
     #endregion
 
