@@ -1308,40 +1308,40 @@ public class MiniTaiXiuController : MonoBehaviour
     /// Pulses a logo red and back. Each step waits 0.2 s but only advances t by one frame's
     /// deltaTime. At about 60 fps, a limit of 0.06 gives about 4 pulses and 0.15 gives about 10.
     /// </summary>
-    IEnumerator AniImage(Image TaiXiu)
+    IEnumerator AniImage(Image logo)
     {
         Debug.Log("ani logo");
-        float timeTemp;
+        float pulseLimit;
         // checkDatCuoc is set by stake clicks made before a side is chosen, so that prompt is
         // shorter and starts sooner than the result pulse.
         if (checkDatCuoc)
         {
-            timeTemp = 0.06f;
+            pulseLimit = 0.06f;
             yield return new WaitForSeconds(0.3f);
         }
         else
         {
-            timeTemp = 0.15f;
+            pulseLimit = 0.15f;
             yield return new WaitForSeconds(1.5f);
             
         }
 
         float duration = 1.0f;
-        for (float t = 0; t < timeTemp; t += Time.deltaTime / duration)
+        for (float t = 0; t < pulseLimit; t += Time.deltaTime / duration)
         {
 
             Vector3 newScale = new Vector3(Mathf.Lerp(1f, 1.2f, t), Mathf.Lerp(1f, 1.2f, t), 0); // tăng dần 
-            TaiXiu.transform.localScale = newScale;  // alphabet
-            TaiXiu.color = new Color(1, 0, 0, 1);
+            logo.transform.localScale = newScale;
+            logo.color = new Color(1, 0, 0, 1);
             yield return new WaitForSeconds(0.1f);
 
             newScale = new Vector3(Mathf.Lerp(1.2f, 1f, t), Mathf.Lerp(1.2f, 1f, t), 0); // giảm dần 
-            TaiXiu.transform.localScale = newScale;  // alphabet
-            TaiXiu.color = new Color(1, 1, 1, 1);
+            logo.transform.localScale = newScale;
+            logo.color = new Color(1, 1, 1, 1);
             yield return new WaitForSeconds(0.1f);
         }
-        TaiXiu.transform.localScale = new Vector3(1, 1, 1); // khôi phục vị trí luc đầu
-        TaiXiu.color = new Color(1, 1, 1, 1);
+        logo.transform.localScale = new Vector3(1, 1, 1); // khôi phục vị trí luc đầu
+        logo.color = new Color(1, 1, 1, 1);
         // Clearing the flag makes the next pulse use the result timing unless a new click sets it
         // again.
         checkDatCuoc = false;
