@@ -542,25 +542,25 @@ public class CaoThapController : MonoBehaviour
         isPointerDown = true;
         var pos_x = Input.mousePosition.x;
         var pos_y = Input.mousePosition.y;
-        dragOffsetX = go.transform.position.x - pos_x;
-        dragOffsetY = go.transform.position.y - pos_y;
+        grabOffsetX = go.transform.position.x - pos_x;
+        grabOffsetY = go.transform.position.y - pos_y;
 
 
 
     }
 
     /// <summary>
-    /// dragOffsetX and dragOffsetY hold the offset from the pointer to the panel at press time, so
+    /// grabOffsetX and grabOffsetY hold the offset from the pointer to the panel at press time, so
     /// the panel does not jump to the cursor while dragging.
     /// </summary>
-    private float dragOffsetX, dragOffsetY;
+    private float grabOffsetX, grabOffsetY;
     public void Panel_OnDrag(GameObject go)
     {
         if (isPointerDown)
         {
             var pos_x = Input.mousePosition.x;
             var pos_y = Input.mousePosition.y;
-            go.transform.position = new Vector2(pos_x + dragOffsetX, pos_y + dragOffsetY);
+            go.transform.position = new Vector2(pos_x + grabOffsetX, pos_y + grabOffsetY);
         }
     }
 

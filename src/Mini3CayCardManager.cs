@@ -579,7 +579,7 @@ using Facebook.MiniJSON;
             DateTime dateTime = new DateTime(1970, 1, 1);
             return dateTime.AddMilliseconds(Convert.ToDouble(unixTimeStamp));
         }
-        float dragOffsetX, dragOffsetY;
+        float grabOffsetX, grabOffsetY;
         public void OnPointerDown()
         {
             isPointerDown = true;
@@ -587,8 +587,8 @@ using Facebook.MiniJSON;
             float y = Input.mousePosition.y;
             // The offset between the panel and the pointer is stored so that dragging keeps the
             // grab point under the cursor.
-            dragOffsetX = this.transform.position.x - x;
-            dragOffsetY = this.transform.position.y - y;
+            grabOffsetX = this.transform.position.x - x;
+            grabOffsetY = this.transform.position.y - y;
         }
         public void Panel_OnDrag()
         {
@@ -596,7 +596,7 @@ using Facebook.MiniJSON;
             {
                 float x = Input.mousePosition.x;
                 var y = Input.mousePosition.y;
-                this.transform.position = new Vector2(x + dragOffsetX, y + dragOffsetY);
+                this.transform.position = new Vector2(x + grabOffsetX, y + grabOffsetY);
             }
         }
         public void Panel_OnEndDrag()

@@ -183,11 +183,11 @@ public class MiniTaiXiuController : MonoBehaviour
     /// <summary>
     /// Holds the X offset between the dragged object and the pointer, set in OnPointerDown.
     /// </summary>
-    private float dragOffsetX;
+    private float grabOffsetX;
     /// <summary>
     /// Holds the Y offset between the dragged object and the pointer.
     /// </summary>
-    private float dragOffsetY;
+    private float grabOffsetY;
 
     #endregion
 
@@ -1484,8 +1484,8 @@ public class MiniTaiXiuController : MonoBehaviour
         isPointerDown = true;
         float x = Input.mousePosition.x;
         float y = Input.mousePosition.y;
-        dragOffsetX = go.transform.position.x - x; // store offset
-        dragOffsetY = go.transform.position.y - y; // store offset
+        grabOffsetX = go.transform.position.x - x; // store offset
+        grabOffsetY = go.transform.position.y - y; // store offset
     }
 
     public void Panel_OnDrag(GameObject go)
@@ -1494,7 +1494,7 @@ public class MiniTaiXiuController : MonoBehaviour
         {
             float x = Input.mousePosition.x;
             float y = Input.mousePosition.y;
-            go.transform.position = new Vector2(x + dragOffsetX, y + dragOffsetY);
+            go.transform.position = new Vector2(x + grabOffsetX, y + grabOffsetY);
         }
     }
 

@@ -19,8 +19,8 @@ public class PokerPriceButton : MonoBehaviour
     public static PokerPriceButton Instance;
     private MiniPokerCardManager poker;
     public bool checkIsSpining = false;
-    private float dragOffsetX;
-    private float dragOffsetY;
+    private float grabOffsetX;
+    private float grabOffsetY;
     private bool isPointerDown = false;
     // Start is called before the first frame update
     void Start()
@@ -84,8 +84,8 @@ public class PokerPriceButton : MonoBehaviour
 
         // The offset between panel and pointer is kept so dragging does not snap the panel's
         // centre to the cursor.
-        dragOffsetX = this.transform.position.x - mouse_x;
-        dragOffsetY = this.transform.position.y - mouse_y;
+        grabOffsetX = this.transform.position.x - mouse_x;
+        grabOffsetY = this.transform.position.y - mouse_y;
     }
 
     public void Panel_OnDrag()
@@ -94,7 +94,7 @@ public class PokerPriceButton : MonoBehaviour
         {
             float mouse_x = Input.mousePosition.x;
             float mouse_y = Input.mousePosition.y;
-            this.transform.position = new Vector2(mouse_x + dragOffsetX, mouse_y + dragOffsetY);
+            this.transform.position = new Vector2(mouse_x + grabOffsetX, mouse_y + grabOffsetY);
         }
     }
 
