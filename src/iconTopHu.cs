@@ -45,11 +45,11 @@ public class iconTopHu : MonoBehaviour
     public void OnPointerDown(GameObject go)
     {
         isPointerDown = true;
-        offsetX = go.transform.position.x - Input.mousePosition.x;
-        offsetY = go.transform.position.y - Input.mousePosition.y;
+        grabOffsetX = go.transform.position.x - Input.mousePosition.x;
+        grabOffsetY = go.transform.position.y - Input.mousePosition.y;
     }
-    float offsetX;
-    float offsetY;
+    float grabOffsetX;
+    float grabOffsetY;
     public void Panel_OnDrag(GameObject go)
     {
         if (!isPointerDown)
@@ -59,7 +59,7 @@ public class iconTopHu : MonoBehaviour
         // Marks the gesture as a drag so the click fired when it is released does not toggle the
         // panel.
         isDrag = true;
-        float posX = Input.mousePosition.x + offsetX;
+        float posX = Input.mousePosition.x + grabOffsetX;
         if (posX < leftBorder)
         {
             posX = leftBorder;
@@ -70,7 +70,7 @@ public class iconTopHu : MonoBehaviour
         }
 
 
-        float posY = Input.mousePosition.y + offsetY;
+        float posY = Input.mousePosition.y + grabOffsetY;
         if (posY < botBorder)
         {
             posY = botBorder;
