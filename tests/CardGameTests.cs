@@ -460,10 +460,10 @@ namespace Tests
             game.UntilShown("txtHuCaoThap: 1,000,000");
             Stack(game, 28, 20);    // 7♠, then 5♠ on "higher"
             game.Input.Press("CaoThapController", "btnPlay_Onclick");
-            game.Until(() => ct.btnCao.interactable, 5);
+            game.Until(() => ct.btnCao.interactable);
             game.Input.Press("CaoThapController", "btnCao_Onclick");
             game.UntilShown("giaTri: [image] 5den");
-            game.Until(() => ct.btnPlay.activeSelf, 5);
+            game.Until(() => ct.btnPlay.activeSelf);
             Assert.Empty(game.Server.CaoThapRounds);
             Assert.Equal(49000, Player(game).Balance);
 
@@ -472,7 +472,7 @@ namespace Tests
             game.Input.Press("CaoThapController", "btnPlay_Onclick");
             foreach (string guess in new[] { "btnThap_Onclick", "btnCao_Onclick", "btnThap_Onclick", "btnCao_Onclick" })
             {
-                game.Until(() => ct.btnLuotMoi.interactable || ct.btnCao.interactable || ct.btnThap.interactable, 5);
+                game.Until(() => ct.btnLuotMoi.interactable || ct.btnCao.interactable || ct.btnThap.interactable);
                 game.Input.Press("CaoThapController", guess);
                 game.Input.Wait(0.1f);
             }
