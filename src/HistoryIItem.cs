@@ -241,15 +241,13 @@ public class HistoryIItem : MonoBehaviour
     {
         System.DateTime dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
         dtDateTime = dtDateTime.AddMilliseconds(ts).ToLocalTime();
-        string t = dtDateTime.ToString("dd-MM-yy HH:mm");
-        return (t);
+        return dtDateTime.ToString("dd-MM-yy HH:mm");
     }
     string ConvertToDateTimePoker(double ts)
     {
         System.DateTime dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
         dtDateTime = dtDateTime.AddMilliseconds(ts).ToLocalTime();
-        string t = dtDateTime.ToString("dd-MM-yy HH:mm:ss");
-        return (t);
+        return dtDateTime.ToString("dd-MM-yy HH:mm:ss");
     }
     /// <summary>
     /// The newline splits the date and time onto two lines within the row.
@@ -258,8 +256,7 @@ public class HistoryIItem : MonoBehaviour
     {
         System.DateTime dtDateTime = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
         dtDateTime = dtDateTime.AddMilliseconds(ts).ToLocalTime();
-        string t = dtDateTime.ToString("dd-MM-yyyy\n HH:mm:ss");
-        return (t);
+        return dtDateTime.ToString("dd-MM-yyyy\n HH:mm:ss");
     }
 
     /// <summary>
