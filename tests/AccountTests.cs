@@ -79,6 +79,14 @@ namespace Tests
             game.UntilShown("txt_UID: " + StaticData.user.userId);
         }
 
+        // The profile's avatar picker, with its 21 avatars listed.
+        static void OpenAvatarPicker(GameSession game)
+        {
+            OpenProfile(game);
+            game.Input.Press("PlayerInfoController", "ChangeAvaOnClick");
+            game.Until(() => game.Screen.Split('\n').Count(l => l.Contains("AvatarItem(Clone)/ImaAvatar: [image] avatar_")) == 21);
+        }
+
         static void Ok(GameSession game, string text)
         {
             game.UntilShown(text);
@@ -257,9 +265,7 @@ namespace Tests
         public void AvatarPickerChangesTheAvatarOnTheServerTheHudAndTheProfile()
         {
             using var game = Lobby();
-            OpenProfile(game);
-            game.Input.Press("PlayerInfoController", "ChangeAvaOnClick");
-            game.Until(() => game.Screen.Split('\n').Count(l => l.Contains("AvatarItem(Clone)/ImaAvatar: [image] avatar_")) == 21);
+            OpenAvatarPicker(game);
             game.Input.Press("ListAvatar", "SwapOnClick");
             game.UntilShown("txtNotify: Bạn chưa chọn ảnh!");
 
@@ -279,9 +285,7 @@ namespace Tests
         public void AvatarPickerSelectsTheNextAvatarAfterOneIsDeselected()
         {
             using var game = Lobby();
-            OpenProfile(game);
-            game.Input.Press("PlayerInfoController", "ChangeAvaOnClick");
-            game.Until(() => game.Screen.Split('\n').Count(l => l.Contains("AvatarItem(Clone)/ImaAvatar: [image] avatar_")) == 21);
+            OpenAvatarPicker(game);
             // The fifth is picked and unpicked, then the sixth (sprite 6, avatar_07) is picked.
             game.Input.Press("AvatarItem(Clone)[4]");
             game.Input.Press("AvatarItem(Clone)[4]");

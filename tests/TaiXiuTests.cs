@@ -606,9 +606,7 @@ namespace Tests
                 game.Server.TaiXiuChat.Add(new System.Text.Json.Nodes.JsonObject { ["Sender"] = "Bình", ["Time"] = "20:00", ["SenderType"] = "0", ["Content"] = "Tài {x2} nhé" });
                 game.Server.TaiXiuChat.Add(new System.Text.Json.Nodes.JsonObject { ["Sender"] = "Hùng", ["Time"] = "20:01", ["SenderType"] = "0", ["Content"] = "Xỉu" });
             }
-            game.UntilShown("txtDisplayName: lan_nguyen");
-            game.Input.Press("GameIcon[3]", "Click");
-            game.Until(() => Tx != null && Tx.txtSession.text.StartsWith("#"));
+            Open(game);
             game.Input.Press("MiniTaiXiuController", "open_chat_panel");
             game.UntilShown("<color=#FFD800>Bình: </color><color=#FFFFFF>Tài {x2} nhé</color>");
             game.UntilShown("<color=#FFD800>Hùng: </color><color=#FFFFFF>Xỉu</color>");

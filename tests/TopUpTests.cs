@@ -211,13 +211,19 @@ namespace Tests
 
         // ---- job 6: reward exchange with the shop ----
 
+        // The reward dialog's shop tab, opened once the dialog has its settings.
+        static void OpenShop(GameSession game)
+        {
+            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
+            game.Input.Wait(0.5f);
+            game.Input.Press("btnShop");
+        }
+
         [Fact]
         public void ShopListsCardsByProviderTradesACardAndAProductAndShowsTheTrades()
         {
             using var game = Lobby(s => s.StartBalance = 400000);
-            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
-            game.Input.Wait(0.5f);
-            game.Input.Press("btnShop");
+            OpenShop(game);
             game.UntilShown("cntDoiThe_CardListHolder/MobileCardEntity(Clone)/txtKrao: 55,000 KRAO");
             // Mobifone first: two cards; the Viettel tab shows Viettel's three.
             Assert.Equal(2, Count(game.Screen, "MobileCardEntity(Clone)/txtVND: "));
@@ -261,9 +267,7 @@ namespace Tests
         public void ShopRefusesATradeThatWouldLeaveLessThanTheMinimum()
         {
             using var game = Lobby(s => s.TradeMinCash = 30000);
-            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
-            game.Input.Wait(0.5f);
-            game.Input.Press("btnShop");
+            OpenShop(game);
             game.UntilShown("MobileCardEntity(Clone)/txtKrao: 11,000 KRAO");
             // 55,000 + 30,000 left over: more than the 50,000 held.
             game.Input.Press("MobileCardEntity[1]");
@@ -282,9 +286,7 @@ namespace Tests
         public void ShopSaysATradeFailedWhenItsServiceDoesNotAnswer()
         {
             using var game = Lobby(s => s.StartBalance = 400000);
-            game.Input.Press("HUDCanvas", "LoadDoiThuongDialog");
-            game.Input.Wait(0.5f);
-            game.Input.Press("btnShop");
+            OpenShop(game);
             game.UntilShown("MobileCardEntity(Clone)/txtKrao: 55,000 KRAO");
             // The shop's web service goes down (the game server stays up): neither trade gets a reply.
             game.Server.StopWeb();
